@@ -1,0 +1,222 @@
+using System.Collections.Generic;
+using Plugin.Settings;
+using Plugin.Settings.Abstractions;
+
+namespace CRM.Models
+{
+    /// <summary>
+    /// Typed wrappers over the platform key-value store; every getter returns the default below
+    /// when the key was never written.
+    /// </summary>
+    public static class Settings
+    {
+        #region Setting Constants
+        private const string UserIdKey = "UserId";
+        private const int UserIdDefault = 0;
+
+        private const string UserNameKey = "UserName";
+        private static readonly string UserNameDefault = string.Empty;
+
+        private const string UserPassKey = "UserPass";
+        private static readonly string UserPassDefault = string.Empty;
+
+        private const string UserPersonNameKey = "UserPersonName";
+        private static readonly string UserPersonNameDefault = string.Empty;
+
+        private const string UserEmailKey = "UserEmail";
+        private static readonly string UserEmailDefault = string.Empty;
+
+        /// <summary>
+        /// Stored as a string, unlike UserId, so the getter and setter must keep using string
+        /// overloads.
+        /// </summary>
+        private const string UserMegaIdKey = "UserMegaId";
+        private static readonly string UserMegaIdDefault = string.Empty;
+
+        private const string UserRoleIdKey = "UserRoleId";
+        private static readonly string UserRoleIdDefault = string.Empty;
+
+        private const string UserRoleNameKey = "UserRoleName";
+        private static readonly string UserRoleNameDefault = string.Empty;
+
+        private const string UserRegionIdKey = "UserRegionId";
+        private const int UserRegionIdDefault = 0;
+
+        private const string UserRegionNameKey = "UserRegionName";
+        private static readonly string UserRegionNameDefault = string.Empty;
+
+        /// <summary>
+        /// The stored key names differ from the property names; renaming them would orphan values
+        /// already saved on devices.
+        /// </summary>
+        private const string UserMarketIdKey = "UserMercadoId";
+        private const int UserMarketIdDefault = 0;
+
+        private const string UserMarketNameKey = "UserMercadoName";
+        private static readonly string UserMarketNameDefault = string.Empty;
+
+        /// <summary>
+        /// Defaults to true, so a fresh install or a store emptied by Clear reads as a first login.
+        /// </summary>
+        private const string FirstLoginKey = "FirstLogin";
+        private const bool FirstLoginDefault = true;
+
+        private const string RptClientVendorFilterKey = "RptClientVendorFilter";
+        private static readonly string RptClientVendorFilterDefault = string.Empty;
+
+        /// <summary>
+        /// Key string includes the "Key" suffix, unlike RptClientVendorFilterKey; changing it loses
+        /// saved filters.
+        /// </summary>
+        private const string RptVendorRegionFilterKey = "RptVendorRegionFilterKey";
+        private static readonly string RptVendorRegionFilterDefault = string.Empty;
+
+        private const string RptRegionMarketFilterKey = "RptRegionMarketFilterKey";
+        private static readonly string RptRegionMarketFilterDefault = string.Empty;
+
+        /// <summary>
+        /// Wallet filters hold ids as ints, while the other report filters are strings; zero is the
+        /// unset value.
+        /// </summary>
+        private const string RptWalletRegionIdFilterKey = "RptWalletRegionIdFilterKey";
+        private static readonly int RptWalletRegionIdFilterDefault = 0;
+        private const string RptWalletMarketIdFilterKey = "RptWalletMarketIdFilterKey";
+        private static readonly int RptWalletMarketIdFilterDefault = 0;
+        #endregion
+
+        /// <summary>
+        /// Resolved on every access rather than cached, so each property reads the current plugin
+        /// instance.
+        /// </summary>
+        private static ISettings AppSettings { get => CrossSettings.Current; }
+
+        public static int UserId
+        {
+            get => AppSettings.GetValueOrDefault(UserIdKey, UserIdDefault);
+            set => AppSettings.AddOrUpdateValue(UserIdKey, value);
+        }
+
+        public static string UserName
+        {
+            get => AppSettings.GetValueOrDefault(UserNameKey, UserNameDefault);
+            set => AppSettings.AddOrUpdateValue(UserNameKey, value);
+        }
+
+        /// <summary>
+        /// Kept as plain text in settings storage.
+        /// </summary>
+        public static string UserPass
+        {
+            get => AppSettings.GetValueOrDefault(UserPassKey, UserPassDefault);
+            set => AppSettings.AddOrUpdateValue(UserPassKey, value);
+        }
+
+        public static string UserPersonName
+        {
+            get => AppSettings.GetValueOrDefault(UserPersonNameKey, UserPersonNameDefault);
+            set => AppSettings.AddOrUpdateValue(UserPersonNameKey, value);
+        }
+
+        public static string UserEmail
+        {
+            get => AppSettings.GetValueOrDefault(UserEmailKey, UserEmailDefault);
+            set => AppSettings.AddOrUpdateValue(UserEmailKey, value);
+        }
+
+        public static string UserMegaId
+        {
+            get => AppSettings.GetValueOrDefault(UserMegaIdKey, UserMegaIdDefault);
+            set => AppSettings.AddOrUpdateValue(UserMegaIdKey, value);
+        }
+
+        public static string UserRoleId
+        {
+            get => AppSettings.GetValueOrDefault(UserRoleIdKey, UserRoleIdDefault);
+            set => AppSettings.AddOrUpdateValue(UserRoleIdKey, value);
+        }
+
+        public static string UserRoleName
+        {
+            get => AppSettings.GetValueOrDefault(UserRoleNameKey, UserRoleNameDefault);
+            set => AppSettings.AddOrUpdateValue(UserRoleNameKey, value);
+        }
+
+        /// <summary>
+        /// Zero is returned until a region is stored, so zero cannot be told apart from an unset
+        /// value.
+        /// </summary>
+        public static int UserRegionId
+        {
+            get => AppSettings.GetValueOrDefault(UserRegionIdKey, UserRegionIdDefault);
+            set => AppSettings.AddOrUpdateValue(UserRegionIdKey, value);
+        }
+
+        public static string UserRegionName
+        {
+            get => AppSettings.GetValueOrDefault(UserRegionNameKey, UserRegionNameDefault);
+            set => AppSettings.AddOrUpdateValue(UserRegionNameKey, value);
+        }
+
+        public static int UserMarketId
+        {
+            get => AppSettings.GetValueOrDefault(UserMarketIdKey, UserMarketIdDefault);
+            set => AppSettings.AddOrUpdateValue(UserMarketIdKey, value);
+        }
+
+        public static string UserMarketName
+        {
+            get => AppSettings.GetValueOrDefault(UserMarketNameKey, UserMarketNameDefault);
+            set => AppSettings.AddOrUpdateValue(UserMarketNameKey, value);
+        }
+
+        public static bool FirstLogin
+        {
+            get => AppSettings.GetValueOrDefault(FirstLoginKey, FirstLoginDefault);
+            set => AppSettings.AddOrUpdateValue(FirstLoginKey, value);
+        }
+
+        //Filtros
+        public static string RptClientVendorFilter
+        {
+            get => AppSettings.GetValueOrDefault(RptClientVendorFilterKey, RptClientVendorFilterDefault);
+            set => AppSettings.AddOrUpdateValue(RptClientVendorFilterKey, value);
+        }
+
+        public static string RptVendorRegionFilter
+        {
+            get => AppSettings.GetValueOrDefault(RptVendorRegionFilterKey, RptVendorRegionFilterDefault);
+            set => AppSettings.AddOrUpdateValue(RptVendorRegionFilterKey, value);
+        }
+
+        public static string RptRegionMarketFilter
+        {
+            get => AppSettings.GetValueOrDefault(RptRegionMarketFilterKey, RptRegionMarketFilterDefault);
+            set => AppSettings.AddOrUpdateValue(RptRegionMarketFilterKey, value);
+        }
+
+        /// <summary>
+        /// Property name drops "Id" but the value is a region id read from
+        /// RptWalletRegionIdFilterKey.
+        /// </summary>
+        public static int RptWalletRegionFilter
+        {
+            get => AppSettings.GetValueOrDefault(RptWalletRegionIdFilterKey, RptWalletRegionIdFilterDefault);
+            set => AppSettings.AddOrUpdateValue(RptWalletRegionIdFilterKey, value);
+        }
+
+        public static int RptWalletMarketFilter
+        {
+            get => AppSettings.GetValueOrDefault(RptWalletMarketIdFilterKey, RptWalletMarketIdFilterDefault);
+            set => AppSettings.AddOrUpdateValue(RptWalletMarketIdFilterKey, value);
+        }
+
+        /// <summary>
+        /// Removes every key in the store, not only these, after which each getter returns its
+        /// default, including FirstLogin as true.
+        /// </summary>
+        public static void Clear()
+        {
+            AppSettings.Clear();
+        }
+    }
+}

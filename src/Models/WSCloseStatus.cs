@@ -1,0 +1,27 @@
+using System;
+using SQLite;
+
+namespace CRM.Models
+{
+    /// <summary>
+    /// Lookup list entry with display order and active flag, unique by Id.
+    /// </summary>
+    public class WSCloseStatus
+    {
+        [Unique]
+        public int Id { get; set; }
+        public string Description { get; set; }
+        public short Order { get; set; }
+        public bool Active { get; set; }
+    }
+
+    /// <summary>
+    /// Stored copy of the close status list, with the time of its last local update.
+    /// </summary>
+    [Table("DBCloseStatus")]
+    public class DBCloseStatus : WSCloseStatus
+    {
+        DateTime dateTime;
+        public DateTime LastUpdate { get => dateTime; set => dateTime = value; }
+    }
+}

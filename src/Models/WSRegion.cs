@@ -1,0 +1,26 @@
+using System;
+
+namespace CRM.Models
+{
+    public class WSRegion
+    {
+        /// <summary>
+        /// Unique index on the region id; MarketId links the region to a market.
+        /// </summary>
+        [SQLite.Unique]
+        public int RegionId { get; set; }
+        public int MarketId { get; set; }
+        public string SelvinixId { get; set; }
+        public string RegionDesc { get; set; }
+        public int ManagerId { get; set; }
+    }
+
+    [SQLite.Table("DBRegion")]
+    public class DBRegion : WSRegion
+    {
+        /// <summary>
+        /// Time this region was last copied from the service.
+        /// </summary>
+        public DateTime LastSync { get; set; }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+
+namespace CRM.Models
+{
+    public class WSSalesWorkYear
+    {
+        public int Year { get; set; }
+        public int Month { get; set; }
+        public string MarketMegaId { get; set; }
+        public string RegionMegaId { get; set; }
+        public string RegionName { get; set; }
+        public string RecordNum { get; set; }
+        public int ClientId { get; set; }
+        public int ClientMegaId { get; set; }
+        public string ClientName { get; set; }
+        public int VendorId { get; set; }
+        public int VendorMegaId { get; set; }
+        public string VendorName { get; set; }
+        public int SalesTypeId { get; set; }
+        public int Volumn { get; set; }
+    }
+
+    /// <summary>
+    /// No Table attribute, so SQLite-net names the table after the class.
+    /// </summary>
+    public class DBSalesWorkYear : WSSalesWorkYear
+    {
+        public DateTime LastSynced { get; set; }
+        /// <summary>
+        /// Kept only locally; the service model has no prospect or quote volumes.
+        /// </summary>
+        public int ProspectVolumn { get; set; }
+        public int QuoteVolumn { get; set; }
+
+        /// <summary>
+        /// Getter-only with no body, so these strings are always null; Ignore keeps them unstored.
+        /// </summary>
+        [SQLite.Ignore]
+        public string TotalVolumnStr { get; }
+
+        [SQLite.Ignore]
+        public string ProspectVolumnStr { get; }
+
+        [SQLite.Ignore]
+        public string QuoteVolumnStr { get; }
+    }
+}

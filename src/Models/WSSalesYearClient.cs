@@ -1,0 +1,30 @@
+using System;
+
+namespace CRM.Models
+{
+    public class WSSalesYearClient
+    {
+        /// <summary>
+        /// Ids arrive as strings here, unlike the integer ids in other sales models.
+        /// </summary>
+        public string VendorId { get; set; }
+        public string ClientId { get; set; }
+        public string ClientName { get; set; }
+        public int Year { get; set; }
+        public int Month { get; set; }
+        public decimal TotalSale { get; set; }
+        public decimal VendorGoal { get; set; }
+    }
+    public class DBSalesYearClient : WSSalesYearClient
+    {
+        /// <summary>
+        /// Auto-incremented local key, since the service rows carry no unique id.
+        /// </summary>
+        [SQLite.PrimaryKey]
+        [SQLite.AutoIncrement]
+        public int id { get; set; }
+        public DateTime LastSynced { get; set; }
+        [SQLite.Ignore]
+        public string TotalSaleToString { get; }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+
+namespace CRM.Models
+{
+    public class WSSalesYearMarket
+    {
+        public string MarketId { get; set; }
+        public string MarketName { get; set; }
+        public int Year { get; set; }
+        public int Month { get; set; }
+        public decimal TotalGoal { get; set; }
+        public decimal TotalSale { get; set; }
+        /// <summary>
+        /// Taken as sent by the service, not computed from goal and sale.
+        /// </summary>
+        public decimal Difference { get; set; }
+    }
+    public class DBSalesYearMarket : WSSalesYearMarket
+    {
+        /// <summary>
+        /// Auto-incremented local key; the same market and month may be stored more than once.
+        /// </summary>
+        [SQLite.PrimaryKey]
+        [SQLite.AutoIncrement]
+        public int Id { get; set; }
+        public DateTime LastSynced { get; set; }
+        [SQLite.Ignore]
+        public string TotalGoalToStr { get; }
+        [SQLite.Ignore]
+        public string TotalSaleToStr { get; }
+    }
+}

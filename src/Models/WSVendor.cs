@@ -1,0 +1,36 @@
+using System;
+using SQLite;
+
+namespace CRM.Models
+{
+    public class WSUser
+    {
+        /// <summary>
+        /// Both keys get separate unique indexes in the local table, so inserting a second row with
+        /// the same PersonId or SelvinixId fails.
+        /// </summary>
+        [Unique]
+        public int PersonId { set; get; }
+        [Unique]
+        public string SelvinixId { set; get; }
+        public string Username { set; get; }
+        public string PersonName { set; get; }
+        public string Email { set; get; }
+        public string RoleId { set; get; }
+        public string RoleName { set; get; }
+        public int RegionId { set; get; }
+        public string RegionName { set; get; }
+        public int MercadoId { set; get; }
+        public string MercadoName { set; get; }
+        public Boolean ActiveFlag { set; get; }
+    }
+
+    /// <summary>
+    /// Maps the user record to the DBVendor table; LastUpdate is the only column added locally.
+    /// </summary>
+    [Table("DBVendor")]
+    public class DBVendor : WSUser
+    {
+        public DateTime LastUpdate { set; get; }
+    }
+}

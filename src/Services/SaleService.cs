@@ -1,0 +1,31 @@
+using System.Net.Http;
+using CRM.Models;
+using Newtonsoft.Json;
+using Acr.UserDialogs;
+using SQLite;
+using Xamarin.Essentials;
+using System.Runtime.CompilerServices;
+
+namespace CRM.Services
+{
+    /// <summary>
+    /// Result of one sale-work sync call, with the report number it refers to and whether the
+    /// update succeeded.
+    /// </summary>
+    public class SaleWorkUpdateResult
+    {
+        public string ReportNum;
+        public bool UpdatedOK;
+        public string SyncType;
+    }
+
+    /// <summary>
+    /// Same shape as SaleWorkUpdateResult but kept as a separate type for comment syncs.
+    /// </summary>
+    public class CommentUpdateResult
+    {
+        public string ReportNum;
+        public bool UpdatedOK;
+        public string SyncType;
+    }
+}

@@ -1,0 +1,114 @@
+using System;
+using Xamarin.Forms;
+using Microcharts.Forms;
+using CRM.Models;
+using Microcharts;
+using CRM.Logic;
+using SkiaSharp;
+using Acr.UserDialogs;
+using Xamarin.Essentials;
+using Xamarin.CommunityToolkit.ObjectModel;
+using System.Linq;
+using CRM.Core.Api;
+using CRM.Logic.Clients.Abstractions;
+using CRM.Models.Data;
+using CRM.ViewModels;
+
+namespace CRM.ViewModels
+{
+    /// <summary>
+    /// All four values arrive as Shell query parameters. Only setting ItemId starts the load.
+    /// </summary>
+    [QueryProperty(nameof(ItemId), nameof(ItemId))]
+    [QueryProperty(nameof(CurrentTab), nameof(CurrentTab))]
+    [QueryProperty(nameof(RegionId), nameof(RegionId))]
+    [QueryProperty(nameof(MarketId), nameof(MarketId))]
+    public class WalletDetailReportViewModel : BaseViewModel
+    {
+        private int _itemId;
+        private string _currentTab;
+        private int _regionId;
+        private int _marketId;
+
+        public Command CloseCommand { get; }
+        private DBWallet _wallet;
+
+        public WalletDetailReportViewModel() : base()
+        {
+            CloseCommand = new Command(ExecuteCloseCommand);
+        }      
+
+        async void ExecuteCloseCommand()
+        {
+            await Shell.Current.GoToAsync("..");
+        }
+
+        /// <summary>
+        /// LoadData reads the tab and both ids, so it relies on Shell having set CurrentTab,
+        /// RegionId and MarketId before ItemId. If they arrive later, the values from the earlier
+        /// navigation are used.
+        /// </summary>
+        public int ItemId
+        {
+            set
+            {
+                _itemId = value;
+                try
+                {
+                    LoadData();
+                }
+                catch (Exception)
+                {
+                    Console.WriteLine("Failed to Load Item");
+                }
+
+            }
+        }
+
+        public string CurrentTab
+        {
+            set
+            {
+                _currentTab = value;
+            }
+        }
+
+        public int RegionId
+        {
+            set
+            {
+                _regionId = value;
+            }
+        }
+
+        public int MarketId
+        {
+            set
+            {
+                _marketId = value;
+            }
+        }
+
+        void LoadData()
+        {
+            // The row has to match both ItemId and a TipiPortofolit equal to the tab name that was
+            // passed in. The region and market ids choose which source URL is used.
+            var items = CRM.Logic.Client.GetItems<DBWallet>(Core.Logic.Client.GetOrRefreshItemsUrl<DBWallet>(_regionId, _marketId), false, true, true).Where(x => x.ItemId == _itemId && x.TipiPortofolit == _currentTab).ToList();
+            var item = items.Count > 0 ? items[0] : null;
+
+            if (item != null)
+                Wallet = item;
+
+            Title = Core.Logic.Labels.WalletTitle;
+        }
+
+        public DBWallet Wallet
+        {
+            set
+            {
+                if (_wallet == value) 
+                    return; SetProperty(ref _wallet, value); 
+            }
+        }
+    }
+}

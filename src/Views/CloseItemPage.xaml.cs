@@ -1,0 +1,17 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace CRM.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CloseItemPage : ContentPage
+    {
+        /// <summary>
+        /// The XAML contains only an empty StackLayout, so the page renders blank.
+        /// </summary>
+        public CloseItemPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

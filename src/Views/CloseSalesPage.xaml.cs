@@ -1,0 +1,23 @@
+using Acr.UserDialogs;
+
+using CRM.Models;
+using CRM.ViewModels;
+using CRM.Views.Base;
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace CRM.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CloseSalesPage : ContentPage
+    {
+        /// <summary>
+        /// Each item is shown through its ToString(), because the label binds to the item itself.
+        /// </summary>
+        public CloseSalesPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

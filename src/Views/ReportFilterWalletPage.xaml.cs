@@ -1,0 +1,17 @@
+using CRM.Models;
+using System.Collections.Generic;
+using Xamarin.CommunityToolkit.UI.Views;
+
+namespace CRM.Views
+{
+    public partial class ReportFilterWalletPage : Popup
+    {
+        /// <summary>
+        /// Takes the same tab, region and market inputs as ReportFilterPage, but no vendor list.
+        /// </summary>
+        public ReportFilterWalletPage(string tab, List<DBRegion> regions, List<DBMarket> markets)
+        {
+            InitializeComponent();
+        }
+    }
+}
