@@ -1,3 +1,5 @@
+using System.Globalization;
+using CRM.Services;
 using Xamarin.Forms;
 
 namespace CRM
@@ -18,6 +20,9 @@ namespace CRM
         public App()
         {
             InitializeComponent();
+            ThisApp = this;
+            CurrentLanguage.SetLanguage(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "es" ? "SPANISH" : "ENGLISH");
+            MainPage = new AppShell();
         }
 
         protected override void OnStart()

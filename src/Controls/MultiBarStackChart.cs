@@ -6,7 +6,6 @@ using Microcharts;
 
 using SkiaSharp;
 
-using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
 namespace CRM.Controls

@@ -1,6 +1,3 @@
-using CRM.Services;
-using Xamarin.CommunityToolkit.ObjectModel;
-using Xamarin.Essentials;
 
 namespace CRM.Models
 {

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SQLite;
 using CRM.Models;
-using CRM.ViewModels;
-using CRM.Clients;
 using CRM.Config;
-using CRM.DataStores;
 
 namespace CRM.Services
 {

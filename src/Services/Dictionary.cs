@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 
 namespace CRM.Services
 {
@@ -12,11 +11,15 @@ namespace CRM.Services
         //Inicio Menu
         string _settings;
         /// <summary>
-        /// Each property only stores into its own private field; a property never given a value
-        /// leaves its field null.
+        /// Each property stores into and reads its own private field; a property never given a
+        /// value leaves its field null.
         /// </summary>
         public string Settings
         {
+            get
+            {
+                return _settings;
+            }
             set
             {
                 _settings = value;
@@ -26,6 +29,10 @@ namespace CRM.Services
         string _home;
         public string Home
         {
+            get
+            {
+                return _home;
+            }
             set
             {
                 _home = value;
@@ -35,6 +42,10 @@ namespace CRM.Services
         string _about;
         public string About
         {
+            get
+            {
+                return _about;
+            }
             set
             {
                 _about = value;
@@ -44,6 +55,10 @@ namespace CRM.Services
         string _user;
         public string User
         {
+            get
+            {
+                return _user;
+            }
             set
             {
                 _user = value;
@@ -53,6 +68,10 @@ namespace CRM.Services
         string _pass;
         public string Pass
         {
+            get
+            {
+                return _pass;
+            }
             set
             {
                 _pass = value;
@@ -62,6 +81,10 @@ namespace CRM.Services
         string _login;
         public string Login
         {
+            get
+            {
+                return _login;
+            }
             set
             {
                 _login = value;
@@ -71,6 +94,10 @@ namespace CRM.Services
         string _name;
         public string Name
         {
+            get
+            {
+                return _name;
+            }
             set
             {
                 _name = value;
@@ -80,6 +107,10 @@ namespace CRM.Services
         string _email;
         public string Email
         {
+            get
+            {
+                return _email;
+            }
             set
             {
                 _email = value;
@@ -89,6 +120,10 @@ namespace CRM.Services
         string _phone;
         public string Phone
         {
+            get
+            {
+                return _phone;
+            }
             set
             {
                 _phone = value;
@@ -98,6 +133,10 @@ namespace CRM.Services
         string _role;
         public string Role
         {
+            get
+            {
+                return _role;
+            }
             set
             {
                 _role = value;
@@ -107,6 +146,10 @@ namespace CRM.Services
         string _market;
         public string Market
         {
+            get
+            {
+                return _market;
+            }
             set
             {
                 _market = value;
@@ -116,6 +159,10 @@ namespace CRM.Services
         string _region;
         public string Region
         {
+            get
+            {
+                return _region;
+            }
             set
             {
                 _region = value;
@@ -125,6 +172,10 @@ namespace CRM.Services
         string _logout;
         public string Logout
         {
+            get
+            {
+                return _logout;
+            }
             set
             {
                 _logout = value;
@@ -134,6 +185,10 @@ namespace CRM.Services
         string _updates;
         public string Updates
         {
+            get
+            {
+                return _updates;
+            }
             set
             {
                 _updates = value;
@@ -143,6 +198,10 @@ namespace CRM.Services
         string _cleanData;
         public string CleanData
         {
+            get
+            {
+                return _cleanData;
+            }
             set
             {
                 _cleanData = value;
@@ -152,6 +211,10 @@ namespace CRM.Services
         string _eraseData;
         public string EraseData
         {
+            get
+            {
+                return _eraseData;
+            }
             set
             {
                 _eraseData = value;
@@ -161,6 +224,10 @@ namespace CRM.Services
         string _updateCatalogs;
         public string UpdateCatalogs
         {
+            get
+            {
+                return _updateCatalogs;
+            }
             set
             {
                 _updateCatalogs = value;
@@ -174,6 +241,10 @@ namespace CRM.Services
         string _salesWork;
         public string SalesWork
         {
+            get
+            {
+                return _salesWork;
+            }
             set
             {
                 _salesWork = value;
@@ -183,6 +254,10 @@ namespace CRM.Services
         string _prospect;
         public string Prospects
         {
+            get
+            {
+                return _prospect;
+            }
             set
             {
                 _prospect = value;
@@ -192,6 +267,10 @@ namespace CRM.Services
         string _quotes;
         public string Quotes
         {
+            get
+            {
+                return _quotes;
+            }
             set
             {
                 _quotes = value;
@@ -201,6 +280,10 @@ namespace CRM.Services
         string _closed;
         public string Closed
         {
+            get
+            {
+                return _closed;
+            }
             set
             {
                 _closed = value;
@@ -211,6 +294,10 @@ namespace CRM.Services
         string _client;
         public string Client
         {
+            get
+            {
+                return _client;
+            }
             set
             {
                 _client = value;
@@ -224,6 +311,10 @@ namespace CRM.Services
         string _record;
         public string Record
         {
+            get
+            {
+                return _record;
+            }
             set
             {
                 _record = value;
@@ -233,6 +324,10 @@ namespace CRM.Services
         string _opportunity;
         public string Opportunity
         {
+            get
+            {
+                return _opportunity;
+            }
             set
             {
                 _opportunity = value;
@@ -242,6 +337,10 @@ namespace CRM.Services
         string _status;
         public string Status
         {
+            get
+            {
+                return _status;
+            }
             set
             {
                 _status = value;
@@ -251,6 +350,10 @@ namespace CRM.Services
         string _comments;
         public string Comments
         {
+            get
+            {
+                return _comments;
+            }
             set
             {
                 _comments = value;
@@ -260,6 +363,10 @@ namespace CRM.Services
         string _vendorComments;
         public string VendorComments
         {
+            get
+            {
+                return _vendorComments;
+            }
             set
             {
                 _vendorComments = value;
@@ -269,6 +376,10 @@ namespace CRM.Services
         string _line;
         public string Line
         {
+            get
+            {
+                return _line;
+            }
             set
             {
                 _line = value;
@@ -278,6 +389,10 @@ namespace CRM.Services
         string _goal;
         public string Goal
         {
+            get
+            {
+                return _goal;
+            }
             set
             {
                 _goal = value;
@@ -287,6 +402,10 @@ namespace CRM.Services
         string _sales;
         public string Sales
         {
+            get
+            {
+                return _sales;
+            }
             set
             {
                 _sales = value;
@@ -300,6 +419,10 @@ namespace CRM.Services
         string _commingSoon;
         public string CommingSoon
         {
+            get
+            {
+                return _commingSoon;
+            }
             set
             {
                 _commingSoon = value;
@@ -314,6 +437,10 @@ namespace CRM.Services
 
         public string GoalvsSales
         {
+            get
+            {
+                return _GoalvsSales;
+            }
             set
             {
                 _GoalvsSales = value;
@@ -323,6 +450,10 @@ namespace CRM.Services
         string _authorizing;
         public string Authorizing
         {
+            get
+            {
+                return _authorizing;
+            }
             set
             {
                 _authorizing = value;
@@ -332,6 +463,10 @@ namespace CRM.Services
         string _new;
         public string New
         {
+            get
+            {
+                return _new;
+            }
             set
             {
                 _new = value;
@@ -341,6 +476,10 @@ namespace CRM.Services
         string _contact;
         public string Contact
         {
+            get
+            {
+                return _contact;
+            }
             set
             {
                 _contact = value;
@@ -354,6 +493,10 @@ namespace CRM.Services
         string _buisnessName;
         public string BuisnessName
         {
+            get
+            {
+                return _buisnessName;
+            }
             set
             {
                 _buisnessName = value;
@@ -366,6 +509,10 @@ namespace CRM.Services
         string _clientId;
         public string ClientId
         {
+            get
+            {
+                return _clientId;
+            }
             set
             {
                 _clientId = value;
@@ -375,6 +522,10 @@ namespace CRM.Services
         string _reports;
         public string Reports
         {
+            get
+            {
+                return _reports;
+            }
             set
             {
                 _reports = value;
@@ -388,6 +539,10 @@ namespace CRM.Services
         string _loading;
         public string Loading
         {
+            get
+            {
+                return _loading;
+            }
             set
             {
                 _loading = value;

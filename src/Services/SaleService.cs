@@ -1,10 +1,3 @@
-using System.Net.Http;
-using CRM.Models;
-using Newtonsoft.Json;
-using Acr.UserDialogs;
-using SQLite;
-using Xamarin.Essentials;
-using System.Runtime.CompilerServices;
 
 namespace CRM.Services
 {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
@@ -29,6 +30,25 @@ namespace CRM.ViewModels
         protected void OnPropertyChanged([CallerMemberName] string propertyName = "")
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>
+        /// Stores the value and raises PropertyChanged when it differs from the field's; returns
+        /// whether it changed.
+        /// </summary>
+        protected bool SetProperty<T>(ref T backingStore, T value, [CallerMemberName] string propertyName = "")
+        {
+            if (EqualityComparer<T>.Default.Equals(backingStore, value))
+                return false;
+
+            backingStore = value;
+            OnPropertyChanged(propertyName);
+            return true;
+        }
+
+        protected bool SetValue<T>(ref T backingStore, T value, [CallerMemberName] string propertyName = "")
+        {
+            return SetProperty(ref backingStore, value, propertyName);
         }
     }
 }

@@ -1,16 +1,12 @@
-using CRM.EventHandlers;
 using CRM.Models;
 using CRM.Resx;
 using CRM.Services;
 using CRM.SData;
-using CRM.Utils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace CRM.ViewModels
 {

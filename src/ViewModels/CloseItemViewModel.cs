@@ -1,4 +1,3 @@
-using CRM.EventHandlers;
 using CRM.Models;
 using CRM.Resx;
 using CRM.Services;
@@ -8,9 +7,7 @@ using CRM.Views;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace CRM.ViewModels
 {

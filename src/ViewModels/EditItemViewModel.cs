@@ -7,7 +7,6 @@ using Xamarin.Forms;
 using Xamarin.Essentials;
 using CRM.Views;
 using CRM.DAL;
-using System.Security.Cryptography.X509Certificates;
 
 namespace CRM.ViewModels
 {

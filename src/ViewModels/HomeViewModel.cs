@@ -3,7 +3,6 @@ using CRM.Models;
 using CRM.Views;
 using System;
 using System.Threading.Tasks;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using static CRM.Models.AppConstants;
 

@@ -1,10 +1,7 @@
 using CRM.DAL;
 using CRM.Models;
-using CRM.Views;
-using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Xamarin.Essentials;
 
 using static CRM.Models.AppConstants;
 

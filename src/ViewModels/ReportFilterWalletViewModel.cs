@@ -1,12 +1,9 @@
 using CRM.Models;
-using CRM.Repositories;
 using CRM.Views;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Xamarin.CommunityToolkit.Extensions;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace CRM.ViewModels

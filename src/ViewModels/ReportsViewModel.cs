@@ -2,9 +2,7 @@ using CRM.Models;
 using CRM.Repositories;
 using CRM.Services;
 using CRM.Views;
-using System;
 using System.Linq;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace CRM.ViewModels

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microcharts;
 using SkiaSharp;
 using Microcharts.Forms;
-using Xamarin.CommunityToolkit.UI.Views;
 using System.Linq;
 using Xamarin.Forms;
 using CRM.Models;
@@ -11,7 +10,6 @@ using System;
 using CRM.Controls;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using Xamarin.Forms.Xaml;
 
 namespace CRM.ViewModels
 {

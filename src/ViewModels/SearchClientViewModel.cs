@@ -10,7 +10,6 @@ using Acr.UserDialogs;
 using CRM.Models;
 using CRM.Views;
 using CRM.Services;
-using CRM.Exceptions;
 
 namespace CRM.ViewModels
 {

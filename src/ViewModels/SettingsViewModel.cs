@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO.Compression;
 using System.Threading.Tasks;
 
 using Xamarin.Forms;
@@ -9,8 +7,6 @@ using Acr.UserDialogs;
 
 using CRM.Models;
 using CRM.Services;
-using CRM.Views;
-using CRM.Exceptions;
 
 namespace CRM.ViewModels
 {

@@ -4,13 +4,11 @@ using CRM.Logic;
 using CRM.Models;
 using Microcharts;
 using Microcharts.Forms;
-using Newtonsoft.Json;
 using SkiaSharp;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Entry = Microcharts.Entry;
 

@@ -1,14 +1,7 @@
 using System;
 using Xamarin.Forms;
-using Microcharts.Forms;
 using CRM.Models;
-using Microcharts;
-using CRM.Logic;
-using SkiaSharp;
-using Acr.UserDialogs;
-using Xamarin.Essentials;
 using System.Linq;
-using Xamarin.CommunityToolkit.ObjectModel;
 
 namespace CRM.ViewModels
 {

@@ -1,18 +1,7 @@
 using System;
 using Xamarin.Forms;
-using Microcharts.Forms;
 using CRM.Models;
-using Microcharts;
-using CRM.Logic;
-using SkiaSharp;
-using Acr.UserDialogs;
-using Xamarin.Essentials;
-using Xamarin.CommunityToolkit.ObjectModel;
 using System.Linq;
-using CRM.Core.Api;
-using CRM.Logic.Clients.Abstractions;
-using CRM.Models.Data;
-using CRM.ViewModels;
 
 namespace CRM.ViewModels
 {

@@ -1,11 +1,8 @@
-using Acr.UserDialogs;
 
 using CRM.Controls;
 using CRM.Models;
 using CRM.ViewModels;
-using CRM.Views.Base;
 
-using Microcharts;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,8 +1,6 @@
-using Acr.UserDialogs;
 
 using CRM.Models;
 using CRM.ViewModels;
-using CRM.Views.Base;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

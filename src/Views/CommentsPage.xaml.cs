@@ -1,6 +1,5 @@
 using CRM.Models;
 using CRM.ViewModels;
-using CRM.Views.Base;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

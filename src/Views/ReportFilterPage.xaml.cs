@@ -1,14 +1,10 @@
 using CRM.Models;
 using CRM.Resx;
-using CRM.ViewModels;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
 using Xamarin.CommunityToolkit.UI.Views;
-using CRM.EventHandlers;
-using CRM.Services;
 using CRM.SData;
 
 namespace CRM.Views
