@@ -16,6 +16,7 @@ namespace CRM.Models
         public decimal Difference { set; get; }
     }
 
+    [Table("SalesYearRegion")]
     public class DBSalesYearRegion : WSSalesYearRegion
     {
         /// <summary>

@@ -16,6 +16,7 @@ namespace CRM.Models
         public decimal Difference { set; get; }
     }
 
+    [Table("SalesYearVendor")]
     public class DBSalesYearVendor : WSSalesYearVendor
     {
         [PrimaryKey, AutoIncrement]

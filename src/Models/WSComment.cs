@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using SQLite;
 namespace CRM.Models
 {
@@ -28,6 +29,34 @@ namespace CRM.Models
         [Ignore]
         public string CreatedDateStr { get => created.ToString("yyyy/MM/dd hh:mm"); }
         #endregion
+
+        #region Upload (UpdateComments)
+        /// <summary>
+        /// The fields of the comment upload: the record (report number) and its comments in list.
+        /// </summary>
+        [Ignore]
+        public string consecutiveItemNumber { get => recordNum; set => recordNum = value; }
+        [Ignore]
+        public string comment { get => message; set => message = value; }
+        [Ignore]
+        public DateTime date { get => created; set => created = value; }
+        [Ignore]
+        public string time { get => created.ToString("HH:mm"); }
+        [Ignore]
+        public string first { get; set; }
+        [Ignore]
+        public int consecutiveCom { get; set; }
+        [Ignore]
+        public bool isRecord { get; set; }
+        [Ignore]
+        public DateTime dateRegistry { get; set; }
+        [Ignore]
+        public string movement { get; set; }
+        [Ignore]
+        public string email { get; set; }
+        [Ignore]
+        public List<WSComment> list { get; set; } = new List<WSComment>();
+        #endregion
     }
 
     /// <summary>
@@ -45,5 +74,7 @@ namespace CRM.Models
         public int SaleLocalId { get; set; }
         public DateTime LastUpdate { get; set; }
         public bool Synced { get; set; }
+        public bool IsError { get; set; }
+        public DateTime DateFollow { get; set; }
     }
 }

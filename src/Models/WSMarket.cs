@@ -18,5 +18,13 @@ namespace CRM.Models
     public class DBMarket : WSMarket
     {
         public DateTime LastSync { get; set; }
+
+        /// <summary>
+        /// The market's id and name under the names the report filters use.
+        /// </summary>
+        [SQLite.Ignore]
+        public int Id { get => MarketId; set => MarketId = value; }
+        [SQLite.Ignore]
+        public string Description { get => MarketDesc; set => MarketDesc = value; }
     }
 }

@@ -22,5 +22,13 @@ namespace CRM.Models
         /// Time this region was last copied from the service.
         /// </summary>
         public DateTime LastSync { get; set; }
+
+        /// <summary>
+        /// The region's id and name under the names the report filters use.
+        /// </summary>
+        [SQLite.Ignore]
+        public int Id { get => RegionId; set => RegionId = value; }
+        [SQLite.Ignore]
+        public string Description { get => RegionDesc; set => RegionDesc = value; }
     }
 }

@@ -6,8 +6,12 @@ namespace CRM.Models
     }
 
     /// <summary>
-    /// Stored copy with no extra columns and no key attribute.
+    /// Stored copy, keyed by its number (Name), so the same number is kept once.
     /// </summary>
-    [SQLite.Table("DBReportNum")]
-    public class DBReportNum : WSReportNum{}
+    [SQLite.Table("ReportNum")]
+    public class DBReportNum : WSReportNum
+    {
+        [SQLite.PrimaryKey]
+        public string Name { get => ReportValue; set => ReportValue = value; }
+    }
 }

@@ -31,6 +31,133 @@ namespace CRM.Models
         public int UserId { set; get; }
         public DateTime Created { set; get; }
         public DateTime? CloseDate { set; get; }
+
+        #region Upload (UpdateSaleWorks)
+        /// <summary>
+        /// The fields of the sales work upload: the ones the row holds are its own values under the
+        /// upload's names; the others belong to the upload alone.
+        /// </summary>
+        [Ignore]
+        public string consecutive { get => RecordNum; set => RecordNum = value; }
+        [Ignore]
+        public int client { get => ClientId; set => ClientId = value; }
+        [Ignore]
+        public string name { get => ClientName; set => ClientName = value; }
+        [Ignore]
+        public string contact { get => Contact; set => Contact = value; }
+        [Ignore]
+        public string phone { get => Phone; set => Phone = value; }
+        [Ignore]
+        public string clientMail { get => Email; set => Email = value; }
+        [Ignore]
+        public int line { get => LineId; set => LineId = value; }
+        [Ignore]
+        public int createBy { get => UserId; set => UserId = value; }
+        [Ignore]
+        public DateTime? closeDate { get => CloseDate; set => CloseDate = value; }
+        [Ignore]
+        public int codProject { get => ProyectId; set => ProyectId = value; }
+        [Ignore]
+        public int sClientType { get => ClientTypeId; set => ClientTypeId = value; }
+        [Ignore]
+        public int count { get => Volumn; set => Volumn = value; }
+        [Ignore]
+        public string noteDetail { get => Specify; set => Specify = value; }
+        [Ignore]
+        public int saleOrigin { get => SalesTypeId; set => SalesTypeId = value; }
+        [Ignore]
+        public int? origin { get => GainReasonId; set => GainReasonId = value; }
+        [Ignore]
+        public int? lostReason { get => CloseStatusId; set => CloseStatusId = value; }
+        [Ignore]
+        public int? fac { get => SaleOrder; set => SaleOrder = value; }
+        [Ignore]
+        public DateTime createDate { get => Created; set => Created = value; }
+        [Ignore]
+        public decimal ene { get; set; }
+        [Ignore]
+        public decimal feb { get; set; }
+        [Ignore]
+        public decimal mar { get; set; }
+        [Ignore]
+        public decimal apr { get; set; }
+        [Ignore]
+        public decimal may { get; set; }
+        [Ignore]
+        public decimal jun { get; set; }
+        [Ignore]
+        public decimal jul { get; set; }
+        [Ignore]
+        public decimal ago { get; set; }
+        [Ignore]
+        public decimal sep { get; set; }
+        [Ignore]
+        public decimal oct { get; set; }
+        [Ignore]
+        public decimal nov { get; set; }
+        [Ignore]
+        public decimal dec { get; set; }
+        [Ignore]
+        public decimal total { get; set; }
+        [Ignore]
+        public decimal budget { get; set; }
+        [Ignore]
+        public decimal percentage { get; set; }
+        [Ignore]
+        public decimal probability { get; set; }
+        [Ignore]
+        public DateTime? date { get; set; }
+        [Ignore]
+        public DateTime? date1 { get; set; }
+        [Ignore]
+        public DateTime? saleDate { get; set; }
+        [Ignore]
+        public string agentMail { get; set; }
+        [Ignore]
+        public string saleDestiny { get; set; }
+        [Ignore]
+        public string address { get; set; }
+        [Ignore]
+        public string projectDesign { get; set; }
+        [Ignore]
+        public string dist { get; set; }
+        [Ignore]
+        public string esFinal { get; set; }
+        [Ignore]
+        public string ledControl { get; set; }
+        [Ignore]
+        public string materialPipe { get; set; }
+        [Ignore]
+        public string bank { get; set; }
+        [Ignore]
+        public string projectName { get; set; }
+        [Ignore]
+        public string projectNameAlt { get; set; }
+        [Ignore]
+        public string ouser { get; set; }
+        [Ignore]
+        public string stepCall { get; set; }
+        [Ignore]
+        public string promoCode { get; set; }
+        [Ignore]
+        public string promoName { get; set; }
+        [Ignore]
+        public string promoUsed { get; set; }
+        [Ignore]
+        public string regionCode { get; set; }
+        [Ignore]
+        public string regionName { get; set; }
+        [Ignore]
+        public string representative { get; set; }
+        [Ignore]
+        public string screenSerial { get; set; }
+        [Ignore]
+        public string supervisor { get; set; }
+        [Ignore]
+        public string agentCode { get; set; }
+        [Ignore]
+        public string agentName { get; set; }
+        #endregion
     }
 
     [Table("DBSaleWork")]
@@ -42,6 +169,8 @@ namespace CRM.Models
         /// </summary>
         [PrimaryKey, AutoIncrement]
         public int LocalId { set; get; }
+        [Ignore]
+        public int Id { get => LocalId; set => LocalId = value; }
         public DateTime LastUpdate { set; get; }
         public Boolean Synced { set; get; }
         public DateTime? SyncedOn { set; get; }

@@ -6,7 +6,9 @@ namespace CRM.Models
     {
         public int Year { get; set; }
         public int Month { get; set; }
+        [SQLite.Column("SaleWork_IdMarket")]
         public string MarketMegaId { get; set; }
+        [SQLite.Column("SaleWork_IdRegion")]
         public string RegionMegaId { get; set; }
         public string RegionName { get; set; }
         public string RecordNum { get; set; }
@@ -20,9 +22,7 @@ namespace CRM.Models
         public int Volumn { get; set; }
     }
 
-    /// <summary>
-    /// No Table attribute, so SQLite-net names the table after the class.
-    /// </summary>
+    [SQLite.Table("SalesWorkYear")]
     public class DBSalesWorkYear : WSSalesWorkYear
     {
         public DateTime LastSynced { get; set; }

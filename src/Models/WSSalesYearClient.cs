@@ -15,6 +15,7 @@ namespace CRM.Models
         public decimal TotalSale { get; set; }
         public decimal VendorGoal { get; set; }
     }
+    [SQLite.Table("SalesYearClient")]
     public class DBSalesYearClient : WSSalesYearClient
     {
         /// <summary>
@@ -22,7 +23,7 @@ namespace CRM.Models
         /// </summary>
         [SQLite.PrimaryKey]
         [SQLite.AutoIncrement]
-        public int id { get; set; }
+        public int Id { get; set; }
         public DateTime LastSynced { get; set; }
         [SQLite.Ignore]
         public string TotalSaleToString { get; }

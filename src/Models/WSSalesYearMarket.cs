@@ -15,6 +15,7 @@ namespace CRM.Models
         /// </summary>
         public decimal Difference { get; set; }
     }
+    [SQLite.Table("SalesYearMarket")]
     public class DBSalesYearMarket : WSSalesYearMarket
     {
         /// <summary>

@@ -32,5 +32,13 @@ namespace CRM.Models
     public class DBVendor : WSUser
     {
         public DateTime LastUpdate { set; get; }
+
+        /// <summary>
+        /// The vendor's id and name under the names the report filters use.
+        /// </summary>
+        [Ignore]
+        public int Id { get => PersonId; set => PersonId = value; }
+        [Ignore]
+        public string Description { get => PersonName; set => PersonName = value; }
     }
 }

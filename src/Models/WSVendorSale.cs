@@ -6,19 +6,30 @@ namespace CRM.Models
     public class WSVendorSale
     {
         /// <summary>
-        /// Each [Unique] here makes its own single-column index in SQLite-net, so two rows may not
-        /// share a Year or a Month on their own.
+        /// Vendor, year and month together are unique: one row per vendor and month.
         /// </summary>
-        [Unique]
+        [Indexed(Name = "VendorMonth", Order = 1, Unique = true)]
         public string VendedorId { set; get; }
-        [Unique]
+        [Indexed(Name = "VendorMonth", Order = 2, Unique = true)]
         public int Year { set; get; }
-        [Unique]
+        [Indexed(Name = "VendorMonth", Order = 3, Unique = true)]
         public int Month { set; get; }
         public string VendedorName { set; get; }
         public decimal TotalGoal { set; get; }
         public decimal TotalSale { set; get; }
         public decimal Difference { set; get; }
+        public int Id { set; get; }
+        public int CompanyId { set; get; }
+
+        /// <summary>
+        /// The vendor's name, goal and id under the names the service's profile fields use.
+        /// </summary>
+        [Ignore]
+        public string Name { get => VendedorName; set => VendedorName = value; }
+        [Ignore]
+        public decimal SalesTarget { get => TotalGoal; set => TotalGoal = value; }
+        [Ignore]
+        public int UserProfileId { get => int.TryParse(VendedorId, out var id) ? id : 0; set => VendedorId = value.ToString(); }
     }
 
     [Table("DBVendorSale")]

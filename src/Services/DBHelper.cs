@@ -45,7 +45,8 @@ namespace CRM.Services
             {
                 // The last argument turns off storing DateTime values as ticks.
                 db = new SQLiteConnection(Common.FileName,Common.Flags,false);
-                db.CreateTable<DBUser>();
+                db.CreateTable<DBVendor>();
+                db.CreateTable<DBLog>();
                 db.CreateTable<DBClient>();
                 db.CreateTable<DBClientType>();
                 db.CreateTable<DBMarket>();
@@ -85,7 +86,7 @@ namespace CRM.Services
         {
             try
             {
-                var res = db.DeleteAll<DBUser>();
+                var res = db.DeleteAll<DBVendor>();
                 res = db.DeleteAll<DBProyect>();
                 res = db.DeleteAll<DBFamily>();
                 res = db.DeleteAll<DBRegion>();
@@ -275,7 +276,7 @@ namespace CRM.Services
         {
             try
             {
-                db.DeleteAll<DBUser>();
+                db.DeleteAll<DBVendor>();
             }
             catch (Exception ex)
             {
@@ -284,14 +285,14 @@ namespace CRM.Services
         }
 
         /// <summary>
-        /// Vendors are stored as DBUser rows, so this rebuilds the user table.
+        /// Vendors are stored as DBVendor rows, so this rebuilds the vendor table.
         /// </summary>
         public void RecreateVendors()
         {
             try
             {
-                db.DropTable<DBUser>();
-                db.CreateTable<DBUser>();
+                db.DropTable<DBVendor>();
+                db.CreateTable<DBVendor>();
             }
             catch (Exception ex)
             {
@@ -671,7 +672,7 @@ namespace CRM.Services
             {
                 // InsertAll rather than InsertOrReplaceAll, so families must be cleared first or a
                 // duplicate key throws and the batch fails.
-                db.InsertAll(families);
+                db.InsertOrReplaceAll(families);
             }
             catch (Exception ex)
             {
@@ -686,7 +687,7 @@ namespace CRM.Services
             {
                 // Like families, weights are inserted without replace and need ClearFamilyWeights
                 // to run first.
-                db.InsertAll(families);
+                db.InsertOrReplaceAll(families);
             }
             catch (Exception ex)
             {
@@ -825,11 +826,15 @@ namespace CRM.Services
                     CompanyId = sale.CompanyId,
                     Name = sale.Name,
                     SalesTarget = sale.SalesTarget,
-                    UserProfileId = sale.UserProfileId
+                    UserProfileId = sale.UserProfileId,
+                    Year = sale.Year,
+                    Month = sale.Month,
+                    TotalSale = sale.TotalSale,
+                    Difference = sale.Difference,
+                    LastUpdate = DateTime.Now
                 };
-                // Plain Insert, so a second call with an Id already stored fails and the error is
-                // only reported.
-                db.Insert(dbVendorSale);
+                // A vendor's month is stored once: a later download of it replaces the row.
+                db.InsertOrReplace(dbVendorSale);
             }
             catch (Exception ex)
             {

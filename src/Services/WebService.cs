@@ -14,7 +14,13 @@ namespace CRM.Services
         private const string _hostname = "apps.sales-portal.example";
         private const int _portNumber = 80;
 
-        private const string MAIN_URL = @"http://apps.sales-portal.example/crmws/CRMService.svc/";
+        /// <summary>
+        /// The service's address; the setting CRM_SERVICE_URL (e.g. http://127.0.0.1:5080) replaces
+        /// the host part.
+        /// </summary>
+        private static string MAIN_URL => (Environment.GetEnvironmentVariable("CRM_SERVICE_URL") ?? "http://" + _hostname) + "/crmws/CRMService.svc/";
+
+        public static string HttpsProtocol { get; } = "https://";
 
         public static string Hostname { get; private set; } = _hostname;
 
@@ -32,11 +38,24 @@ namespace CRM.Services
             {
                 AuthenticateM = Authenticate;
             }
-            AuthenticateM.BeginInvoke(username, password, (IAsyncResult asyncResult) => { 
-                var result = AuthenticateM.EndInvoke(asyncResult);
-                callback?.Invoke(result);
-            }, null);
-            
+            Task.Run(() => callback?.Invoke(AuthenticateM(username, password)));
+        }
+
+        /// <summary>
+        /// The user's own information from the service, or null when the user or the password is
+        /// wrong or the service cannot be reached.
+        /// </summary>
+        private static WSUser Authenticate(string username, string password)
+        {
+            try
+            {
+                return GetUserInformation(username, password).GetAwaiter().GetResult()
+                    .FirstOrDefault(u => string.Equals(u.Username, username, StringComparison.OrdinalIgnoreCase));
+            }
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException)
+            {
+                return null;
+            }
         }
 
         #region Types
