@@ -20,7 +20,7 @@ namespace CRM.Models
         private const string UserPassKey = "UserPass";
         private static readonly string UserPassDefault = string.Empty;
 
-        private const string UserPersonNameKey = "UserPersonName";
+        private const string UserPersonNameKey = "fio";
         private static readonly string UserPersonNameDefault = string.Empty;
 
         private const string UserEmailKey = "UserEmail";
@@ -82,6 +82,18 @@ namespace CRM.Models
         private static readonly int RptWalletRegionIdFilterDefault = 0;
         private const string RptWalletMarketIdFilterKey = "RptWalletMarketIdFilterKey";
         private static readonly int RptWalletMarketIdFilterDefault = 0;
+
+        /// <summary>
+        /// Keys of the sync markers kept directly in the phone's preferences.
+        /// </summary>
+        public const string LocalSQLKeyLastUpdate = "LocalSQLKeyLastUpdate";
+        public const string LocalOnlyKeyLastSendWork = "LocalOnlyKeyLastSendWork";
+        /// <summary>
+        /// The time of the last full download (Unix seconds); 0 asks for a new one.
+        /// </summary>
+        public const string LocalOnlyKeyLastDataUpdate = "LocalOnlyKeyLastDataUpdate";
+        public const string LocalSettingKeySOSData64 = "LocalSettingKeySOSData64";
+        public const string LocalSettingKeySOSData = "LocalSettingKeySOSData";
         #endregion
 
         /// <summary>

@@ -36,5 +36,13 @@ namespace CRM.Models
     public class DBVendorSale : WSVendorSale
     {
         public DateTime LastUpdate { set; get; }
+
+        /// <summary>
+        /// The month's goal and sales as the home screen reads them.
+        /// </summary>
+        [Ignore]
+        public decimal? SaleGoal { get => TotalGoal; }
+        [Ignore]
+        public decimal? SaleAmount { get => TotalSale; }
     }
 }

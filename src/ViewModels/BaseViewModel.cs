@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using CRM.Config;
+using CRM.Models;
+using CRM.Services;
 
 namespace CRM.ViewModels
 {
@@ -20,6 +24,11 @@ namespace CRM.ViewModels
             get { return title; }
             set { title = value; OnPropertyChanged(); }
         }
+
+        /// <summary>
+        /// The local data.
+        /// </summary>
+        public DataStore DataStore { get; } = new DataStore();
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -49,6 +58,67 @@ namespace CRM.ViewModels
         protected bool SetValue<T>(ref T backingStore, T value, [CallerMemberName] string propertyName = "")
         {
             return SetProperty(ref backingStore, value, propertyName);
+        }
+
+        /// <summary>
+        /// Downloads the catalogs of the signed-in user's service into the local tables; without
+        /// a session there is nothing to download.
+        /// </summary>
+        protected async Task RefreshCatalogs()
+        {
+            var user = Settings.UserName;
+            var password = Settings.UserPass;
+            if (string.IsNullOrEmpty(user))
+                return;
+            var db = DBHelper.Database;
+            try
+            {
+                var types = await WebService.GetTypes(user, password);
+                db.ClearClientType();
+                db.AddClientType(types);
+                var families = await WebService.GetFamilias(user, password);
+                db.ClearFamilies();
+                db.AddFamily(families);
+                var weights = await WebService.GetFamilyWeights(user, password);
+                db.ClearFamilyWeights();
+                db.AddFamilyWeights(weights);
+                var projects = await WebService.GetProjects(user, password);
+                db.ClearProyects();
+                db.AddProyect(projects);
+                var closeStatuses = await WebService.GetCloseStatus(user, password);
+                db.ClearCloseStatuses();
+                db.AddCloseStatus(closeStatuses);
+                var gainReasons = await WebService.GetGainReasons(user, password);
+                db.ClearGainReasons();
+                db.AddGainReason(gainReasons);
+                var lines = await WebService.GetLines(user, password);
+                db.ClearLines();
+                db.AddLine(lines);
+                var markets = await WebService.GetMarkets(user, password);
+                db.ClearMarkets();
+                db.AddMarket(markets);
+                var regions = await WebService.GetRegions(user, password);
+                db.ClearRegions();
+                db.AddRegion(regions);
+            }
+            catch (System.Exception ex)
+            {
+                Common.TrySendError(ex);
+            }
+        }
+
+        /// <summary>
+        /// Removes the previous user's data (vendors, clients, contacts, wallet and vendor sales)
+        /// before the signed-in user's is downloaded.
+        /// </summary>
+        protected void ResetUserData()
+        {
+            var db = DBHelper.Database;
+            db.ClearVendors();
+            db.ClearClients();
+            db.ClearContacts();
+            db.ClearWallet();
+            db.ClearVendorSales();
         }
     }
 }

@@ -25,9 +25,8 @@ namespace CRM.ViewModels
         public HomeViewModel()
         {
             SettingsCommand = new Command(OnSettingsClick);
-            // IsBusy is set back to false straight after ExecuteLoadDataCommand, which is async
-            // void and not awaited, so it does not cover the load itself. CanExecute is never
-            // re-evaluated either.
+            // IsBusy stays set until ExecuteLoadDataCommand, async void and not awaited, ends the
+            // load. CanExecute is never re-evaluated.
             loadDataCommand = new Command(
                 execute: () =>
                 {
@@ -35,7 +34,6 @@ namespace CRM.ViewModels
                     this.OnPropertyChanged("DataFamily");
                     this.IsBusy = true;
                     ExecuteLoadDataCommand();
-                    this.IsBusy = false;
                 },
                 canExecute: () =>
                 {

@@ -48,8 +48,12 @@ namespace Phone
         public override void Post(SendOrPostCallback d, object state)
         {
             Touch();
-            queue.Add((d, state, false));
+            if (!queue.IsAddingCompleted)
+                queue.TryAdd((d, state, false));
         }
+
+        /// <summary>Ends the loop: what the app posts later is dropped (the phone is off).</summary>
+        public void Stop() => queue.CompleteAdding();
 
         /// <summary>Counts as activity of the app: the quiet time starts again.</summary>
         public void Touch() => Interlocked.Exchange(ref lastActivity, clock.ElapsedMilliseconds);

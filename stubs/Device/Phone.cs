@@ -1,6 +1,6 @@
 // The phone stand-in (not a phone): gives Xamarin.Forms its platform services, starts the app
 // (new CRM.App()) on its own main thread, shows the current page as text and takes the user's
-// commands: tap, type, pick, back, go, png, network, screen; an open alert waits for ok, cancel or
+// commands: tap, type, pick, back, go, menu, png, network, screen; an open alert waits for ok, cancel or
 // the text of a choice. It also provides what the phone provides to the app: the dialogs
 // (Acr.UserDialogs), preferences, network state and a data folder (Xamarin.Essentials stand-in).
 using System;
@@ -24,10 +24,10 @@ namespace Phone
     public sealed class PhoneDevice : IUserDialogs
     {
         /// <summary>How long the main thread must stay quiet before a screen is shown.</summary>
-        public int QuietMs { get; set; } = int.TryParse(Environment.GetEnvironmentVariable("CRM_DEVICE_QUIET_MS"), out var q) ? q : 300;
+        public int QuietMs { get; set; } = int.TryParse(Environment.GetEnvironmentVariable("CRM_DEVICE_QUIET_MS"), out var q) ? q : 700;
 
         /// <summary>The longest wait for the app to become idle after a command.</summary>
-        public int LimitMs { get; set; } = 30000;
+        public int LimitMs { get; set; } = 20000;
 
         readonly List<Dialog> dialogs = new();
         readonly List<string> notices = new();
@@ -68,6 +68,9 @@ namespace Phone
             return WaitAndShow();
         }
 
+        /// <summary>Switches the phone off: the app's main thread stops.</summary>
+        public void Stop() => loop?.Stop();
+
         /// <summary>Runs one command as the user types it and returns the screen that follows.</summary>
         public string Send(string command)
         {
@@ -93,9 +96,11 @@ namespace Phone
             {
                 var d = dialogs[0];
                 dialogs.RemoveAt(0);
-                d.Answer(w[0] == "choose" ? string.Join(' ', w.Skip(1)) : w[0]);
+                d.Answer(w[0] == "choose" ? string.Join(' ', w.Skip(1)) : w[0] == "ok" && d.Accept == null ? "cancel" : w[0]);
                 return null;
             }
+            if (dialogs.Count > 0 && w[0] != "network")
+                throw new InvalidOperationException("an alert is open: answer it with ok, cancel or choose TEXT");
             switch (w[0])
             {
                 case "tap":
@@ -110,6 +115,14 @@ namespace Phone
                 case "go":
                     _ = Shell.Current.GoToAsync(Arg(1));
                     return null;
+                case "menu":
+                    var items = Shell.Current.Items.Where(i => i.FlyoutItemIsVisible && i.IsEnabled).ToList();
+                    if (w.Length > 1)
+                    {
+                        _ = Shell.Current.GoToAsync("//" + items[int.Parse(w[1]) - 1].Route);
+                        return null;
+                    }
+                    return "menu: " + string.Join(" ", items.Select((i, n) => $"({n + 1}) {i.Title}"));
                 case "png":
                     return Png(Element(Arg(1)), Arg(2));
                 case "network":
@@ -275,21 +288,25 @@ namespace Phone
             public void OnNext(T value) => next(value);
         }
 
-        /// <summary>Waits until the app is idle (as a platform, sending appearing and disappearing
-        /// as pages change), then returns the screen.</summary>
+        /// <summary>Waits until the app is idle: nothing ran on its main thread for a while, no
+        /// request to a server is open and no loading indicator shows (meanwhile, as a platform, it
+        /// sends appearing and disappearing as pages change); then returns the screen.</summary>
         public string WaitAndShow()
         {
             var sw = Stopwatch.StartNew();
             while (sw.ElapsedMilliseconds < LimitMs)
             {
-                if (loop.Invoke(Lifecycle, probe: true) || Volatile.Read(ref httpInFlight) > 0)
+                if (loop.Invoke(Lifecycle, probe: true) || Volatile.Read(ref httpInFlight) > 0 || loading != null)
                     loop.Touch();
                 Thread.Sleep(20);
                 if (loop.IsQuiet(QuietMs))
                     break;
             }
-            return loop.Invoke(Render, probe: true);
+            return Screen = loop.Invoke(Render, probe: true);
         }
+
+        /// <summary>The screen shown last.</summary>
+        public string Screen { get; private set; }
 
         /// <summary>Sends Appearing to the page now shown and Disappearing to the one before; true
         /// when it changed.</summary>

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Reflection;
 using CRM.Services;
 using CrmService;
@@ -27,6 +29,7 @@ namespace CRM.Tests
         /// <summary>A new data folder, as on a new phone: the app's database opens there next.</summary>
         public static void NewPhoneData()
         {
+            current?.Stop();
             _ = Server;
             Environment.SetEnvironmentVariable("CRM_DATA_DIR", Path.Combine(Path.GetTempPath(), "crm-tests", Guid.NewGuid().ToString("N")));
             var field = typeof(DBHelper).GetField("database", BindingFlags.NonPublic | BindingFlags.Static);
@@ -34,12 +37,36 @@ namespace CRM.Tests
             field.SetValue(null, null);
         }
 
+        static PhoneDevice current;
+
         public static PhoneDevice Phone(out string firstScreen)
         {
             NewPhoneData();
-            var phone = new PhoneDevice();
-            firstScreen = phone.Start();
+            current = new PhoneDevice();
+            firstScreen = current.Start();
+            return current;
+        }
+
+        /// <summary>The app started and signed in as the user (password "secret"), on Home.</summary>
+        public static PhoneDevice SignedIn(string user = "ana")
+        {
+            var phone = Phone(out _);
+            phone.Type("entry", user, 1);
+            phone.Type("entry", "secret", 2);
+            phone.Tap("button: Login");
             return phone;
         }
+
+        /// <summary>The number of the n-th element of the last screen whose line holds the text.</summary>
+        public static string Find(this PhoneDevice phone, string text, int n = 1)
+        {
+            var lines = phone.Screen.Split('\n').Where(l => l.Contains(text) && Regex.IsMatch(l, @"^\s*\d+ ")).ToList();
+            Assert.True(lines.Count >= n, $"no '{text}' on the screen:\n{phone.Screen}");
+            return lines[n - 1].Trim().Split(' ')[0];
+        }
+
+        public static string Tap(this PhoneDevice phone, string text, int n = 1) => phone.Send("tap " + phone.Find(text, n));
+
+        public static string Type(this PhoneDevice phone, string element, string text, int n = 1) => phone.Send($"type {phone.Find(element, n)} {text}");
     }
 }
