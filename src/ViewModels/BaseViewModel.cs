@@ -8,7 +8,7 @@ using CRM.Services;
 
 namespace CRM.ViewModels
 {
-    public class BaseViewModel : INotifyPropertyChanged
+    public partial class BaseViewModel : INotifyPropertyChanged
     {
         private bool isBusy;
         private string title;
@@ -29,6 +29,11 @@ namespace CRM.ViewModels
         /// The local data.
         /// </summary>
         public DataStore DataStore { get; } = new DataStore();
+
+        /// <summary>
+        /// Whether the phone is on the internet.
+        /// </summary>
+        public bool IsConnected => ConnectionState.CheckConnection();
 
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -2,7 +2,7 @@
 // (new CRM.App()) on its own main thread, shows the current page as text and takes the user's
 // commands: tap, type, pick, back, go, menu, png, network, screen; an open alert waits for ok, cancel or
 // the text of a choice. It also provides what the phone provides to the app: the dialogs
-// (Acr.UserDialogs), preferences, network state and a data folder (Xamarin.Essentials stand-in).
+// (Acr.UserDialogs), toasts (IMessage), preferences, network state and a data folder (Xamarin.Essentials stand-in).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -57,6 +57,7 @@ namespace Phone
                 Device.SetIdiom(TargetIdiom.Phone);
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
                 UserDialogs.Instance = this;
+                DependencyService.RegisterSingleton<CRM.Services.IMessage>(new Toast(Notice));
                 MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) =>
                     Push(new Dialog { Title = args.Title, Message = args.Message, Accept = args.Accept, Cancel = args.Cancel, Answer = a => args.SetResult(a == "ok") }));
                 MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) =>
@@ -277,6 +278,14 @@ namespace Phone
                         else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") Interlocked.Decrement(ref httpInFlight);
                     }), (name, a, b) => true);
             }));
+        }
+
+        /// <summary>The phone's toast: a notice on the next screen.</summary>
+        sealed class Toast : CRM.Services.IMessage
+        {
+            readonly Action<string> show;
+            public Toast(Action<string> show) => this.show = show;
+            public void ShortAlert(string message) => show(message);
         }
 
         sealed class Observer<T> : IObserver<T>
