@@ -1,3 +1,4 @@
+using CRM.Views;
 using Xamarin.Forms;
 
 namespace CRM
@@ -7,6 +8,9 @@ namespace CRM
         public AppShell()
         {
             InitializeComponent();
+            Routing.RegisterRoute(nameof(DetailPage), typeof(DetailPage));
+            Routing.RegisterRoute(nameof(RequestPage), typeof(RequestPage));
+            Routing.RegisterRoute(nameof(CloseItemPage), typeof(CloseItemPage));
         }
     }
 }

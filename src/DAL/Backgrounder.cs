@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using CRM.Config;
 using CRM.Models;
 using CRM.Services;
 

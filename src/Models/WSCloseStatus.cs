@@ -13,6 +13,10 @@ namespace CRM.Models
         public string Description { get; set; }
         public short Order { get; set; }
         public bool Active { get; set; }
+        /// <summary>
+        /// The status value a sales work closed with this status takes.
+        /// </summary>
+        public int ConquestStatusValue { get; set; }
     }
 
     /// <summary>

@@ -76,5 +76,31 @@ namespace CRM.Models
         public bool Synced { get; set; }
         public bool IsError { get; set; }
         public DateTime DateFollow { get; set; }
+        /// <summary>
+        /// A comment written here: valid to send until the service has it (Sync).
+        /// </summary>
+        public bool IsValid { get; set; }
+        public string Guid { get; set; }
+        public string UpdateBy { get; set; }
+        [Ignore]
+        public DateTime UpdateDate { get => LastUpdate; set => LastUpdate = value; }
+
+        /// <summary>
+        /// The comment as an upload record of its report number.
+        /// </summary>
+        public WSComment ToWsComment()
+        {
+            return new WSComment { consecutiveItemNumber = RecordNum, dateRegistry = LastUpdate, list = { this } };
+        }
+
+        /// <summary>
+        /// Marks the comment as on the service.
+        /// </summary>
+        public DBComment Sync()
+        {
+            Synced = true;
+            IsValid = false;
+            return this;
+        }
     }
 }

@@ -5,5 +5,8 @@ namespace CRM.Resx
     /// </summary>
     public static class AppResources
     {
+        public const string Success = "Success";
+        public const string Error = "Error";
+        public const string Sync = "Sync";
     }
 }

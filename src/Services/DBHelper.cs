@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SQLite;
 using CRM.Models;
-using CRM.Config;
 
 namespace CRM.Services
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using CRM.Config;
 using CRM.Models;
 
 namespace CRM.Services

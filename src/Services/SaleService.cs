@@ -1,3 +1,4 @@
+using System;
 
 namespace CRM.Services
 {
@@ -20,5 +21,11 @@ namespace CRM.Services
         public string ReportNum;
         public bool UpdatedOK;
         public string SyncType;
+        /// <summary>
+        /// The local comment the result is for, who sent it and when.
+        /// </summary>
+        public string SaleWorkGuid;
+        public string LastUpdateBy;
+        public DateTime LastUpdateDate;
     }
 }

@@ -4,8 +4,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using CRM.Helpers;
-using CRM.Local_Database;
 using CRM.Models;
+using CRM.Resx;
 using CRM.Services;
 using CRM.Views;
 using Xamarin.Essentials;
@@ -50,14 +50,15 @@ namespace CRM.ViewModels
         /// <summary>
         /// Opens DetailPage with the fixed id 1, whatever item is selected.
         /// </summary>
-        private async void ExecutePromoCommand() => await Shell.Current.GoToAsync($"{nameof(DetailPage)}?id=1");
+        private async void ExecutePromoCommand() => await Shell.Current.GoToAsync($"{nameof(DetailPage)}?ItemId=1");
 
         /// <summary>
         /// Each of the three lists is rebuilt on every appearance, following the sort key saved in
-        /// Preferences.
+        /// Preferences. Coming back to the screen ends the busy state of the navigation that left it.
         /// </summary>
         public void OnAppearing()
         {
+            IsBusy = false;
             LastSynced = Preferences.Get(SettingsKey.LastSync, "");
             Title = Config.UserName;
 
@@ -66,7 +67,7 @@ namespace CRM.ViewModels
             ClosedRefresh();
         }
 
-        public string LastSynced { set => SetProperty(ref _lastSynced, value); }
+        public string LastSynced { get => _lastSynced; set => SetProperty(ref _lastSynced, value); }
 
         public DBSaleWork SelectedItem
         {
@@ -82,7 +83,7 @@ namespace CRM.ViewModels
 
         /// <summary>
         /// IsBusy is set before navigating, which blocks a second tap from starting another
-        /// navigation. Nothing in this class ever sets it back to false.
+        /// navigation until the screen appears again.
         /// </summary>
         async void OnAddItem(object obj)
         { if (!IsBusy) { IsBusy = true; await Shell.Current.GoToAsync(nameof(RequestPage)); } }
@@ -91,12 +92,12 @@ namespace CRM.ViewModels
         /// Despite its name, this command opens DetailPage for the item rather than deleting
         /// anything.
         /// </summary>
-        async void ExecuteDeleteCommand (DBSaleWork item)    { if (!IsBusy) { IsBusy = true; await Shell.Current.GoToAsync($"{nameof(DetailPage)}?id={item.id}"); } }
+        async void ExecuteDeleteCommand (DBSaleWork item)    { if (!IsBusy) { IsBusy = true; await Shell.Current.GoToAsync($"{nameof(DetailPage)}?ItemId={item.id}"); } }
 
         async void OnItemSelected(DBSaleWork item)
         {
             if (item == null) return;
-            if (!IsBusy) { IsBusy = true; await Shell.Current.GoToAsync($"{nameof(DetailPage)}?id={item.id}"); }
+            if (!IsBusy) { IsBusy = true; await Shell.Current.GoToAsync($"{nameof(DetailPage)}?ItemId={item.id}"); }
         }
 
         /// <summary>
@@ -104,7 +105,7 @@ namespace CRM.ViewModels
         /// parameter.
         /// </summary>
         async void OnCloseItemSelected(DBSaleWork item)
-        { if (!IsBusy) { IsBusy = true; await Shell.Current.GoToAsync($"{nameof(CloseItemPage)}?id={item.id}"); } }
+        { if (!IsBusy) { IsBusy = true; await Shell.Current.GoToAsync($"{nameof(CloseItemPage)}?ItemId={item.id}"); } }
 
         #region search saleitem
 
@@ -160,6 +161,7 @@ namespace CRM.ViewModels
         async void ProspectsRefresh()
         {
             var db = DataBase.Instance;
+            _allProspects = db.Connection.Query<DBSaleWork>("select * FROM [DBSaleWork] WHERE [DBSaleWork].[CloseDate] IS NULL AND [DBSaleWork].[QuoteDate] IS NULL AND [DBSaleWork].[ConquestStatusValue] < 5 ORDER BY [DBSaleWork].[SeqId]");
 
             // The saved sort key picks how Prospects is rebuilt; any value not matched below,
             // including a missing key, falls back to the unsorted list and records "Ascending".
@@ -205,6 +207,7 @@ namespace CRM.ViewModels
 
         void QuotesRefresh()
         {
+            _allQuotes = DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork] WHERE [DBSaleWork].[QuoteDate] IS NOT NULL AND [DBSaleWork].[CloseDate] IS NULL AND [DBSaleWork].[ConquestStatusValue] < 5  ORDER BY [DBSaleWork].[SeqId]");
             _searchQuote = Preferences.Get("SearchQuote", String.Empty);
             switch (_searchQuote)
             {
@@ -241,6 +244,7 @@ namespace CRM.ViewModels
 
         void ClosedRefresh()
         {
+            _allClosed = DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork],[DBCloseStatus] WHERE [DBSaleWork].[CloseDate] IS NOT NULL AND [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] ORDER BY [DBSaleWork].[SeqId]");
             _searchClose = Preferences.Get("SearchClose", String.Empty);
             switch (_searchClose)
             {

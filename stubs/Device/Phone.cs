@@ -146,7 +146,7 @@ namespace Phone
             var parts = target.Split('.');
             var element = Element(parts[0]);
             if (parts.Length > 1)
-                return TapRow(element, int.Parse(parts[1]));
+                return TapRow(element, int.Parse(parts[1]), parts.Length > 2 ? int.Parse(parts[2]) : 0);
             switch (element)
             {
                 case Button b: ((IButtonController)b).SendClicked(); break;
@@ -162,10 +162,17 @@ namespace Phone
             return null;
         }
 
-        string TapRow(object element, int row)
+        /// <summary>Taps row R of a list, or its K-th button when K is given.</summary>
+        string TapRow(object element, int row, int button)
         {
             switch (element)
             {
+                case ListView lv when button > 0:
+                    {
+                        var cell = ListRows(lv).ElementAt(row - 1).cell as ViewCell;
+                        ((IButtonController)Descendants(cell.View).OfType<Button>().ElementAt(button - 1)).SendClicked();
+                        return null;
+                    }
                 case ListView lv:
                     {
                         var (group, index, cell) = ListRows(lv).ElementAt(row - 1);
@@ -177,6 +184,11 @@ namespace Phone
                     {
                         var item = Items(cv.ItemsSource).ElementAt(row - 1);
                         var view = ItemView(cv, cv.ItemTemplate, item);
+                        if (button > 0)
+                        {
+                            ((IButtonController)Descendants(view).OfType<Button>().ElementAt(button - 1)).SendClicked();
+                            return null;
+                        }
                         var tapped = view == null ? null : Descendants(view).OfType<View>().FirstOrDefault(v => Tappable(v) != null);
                         if (tapped != null) Tappable(tapped).SendTapped(tapped);
                         else cv.SelectedItem = item;

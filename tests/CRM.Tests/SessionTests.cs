@@ -44,7 +44,7 @@ namespace CRM.Tests
         public void LogoutEmptiesTheLocalTablesAndShowsTheLogin()
         {
             var phone = Start.SignedIn("ana");
-            phone.Send("menu 2");
+            phone.Menu("Settings");
 
             var screen = phone.Tap("button: Log out");
 
@@ -57,7 +57,7 @@ namespace CRM.Tests
         public void UpdateDownloadsTheDataAgainOnAbout()
         {
             var phone = Start.SignedIn("ana");
-            phone.Send("menu 2");
+            phone.Menu("Settings");
             Db.DeleteAll<DBClient>();
 
             var screen = phone.Tap("button: Updates");
@@ -71,7 +71,7 @@ namespace CRM.Tests
         public void UpdateOfflineAsksToRetryAndLogsTheFailure()
         {
             var phone = Start.SignedIn("ana");
-            phone.Send("menu 2");
+            phone.Menu("Settings");
             phone.Send("network off");
 
             var screen = phone.Tap("button: Updates");

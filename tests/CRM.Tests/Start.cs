@@ -65,6 +65,13 @@ namespace CRM.Tests
             return lines[n - 1].Trim().Split(' ')[0];
         }
 
+        /// <summary>Opens the item of the app's menu (flyout) with that title.</summary>
+        public static string Menu(this PhoneDevice phone, string title)
+        {
+            var menu = phone.Send("menu");
+            return phone.Send("menu " + Regex.Match(menu, $@"\((\d+)\) {title}\b").Groups[1].Value);
+        }
+
         public static string Tap(this PhoneDevice phone, string text, int n = 1) => phone.Send("tap " + phone.Find(text, n));
 
         public static string Type(this PhoneDevice phone, string element, string text, int n = 1) => phone.Send($"type {phone.Find(element, n)} {text}");

@@ -2,11 +2,10 @@ using System;
 using System.Globalization;
 using System.IO;
 using CRM.Models;
-using CRM.Services;
 using SQLite;
 using Xamarin.Essentials;
 
-namespace CRM.Config
+namespace CRM.Services
 {
     public static class Common
     {
