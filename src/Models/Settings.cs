@@ -84,6 +84,14 @@ namespace CRM.Models
         private static readonly int RptWalletMarketIdFilterDefault = 0;
 
         /// <summary>
+        /// Picker positions of the region and market a report filter starts on.
+        /// </summary>
+        private const string DefaultRegionKey = "DefaultRegion";
+        private const int DefaultRegionDefault = 0;
+        private const string DefaultMarketKey = "DefaultMarket";
+        private const int DefaultMarketDefault = 0;
+
+        /// <summary>
         /// Keys of the sync markers kept directly in the phone's preferences.
         /// </summary>
         public const string LocalSQLKeyLastUpdate = "LocalSQLKeyLastUpdate";
@@ -220,6 +228,18 @@ namespace CRM.Models
         {
             get => AppSettings.GetValueOrDefault(RptWalletMarketIdFilterKey, RptWalletMarketIdFilterDefault);
             set => AppSettings.AddOrUpdateValue(RptWalletMarketIdFilterKey, value);
+        }
+
+        public static int DefaultRegion
+        {
+            get => AppSettings.GetValueOrDefault(DefaultRegionKey, DefaultRegionDefault);
+            set => AppSettings.AddOrUpdateValue(DefaultRegionKey, value);
+        }
+
+        public static int DefaultMarket
+        {
+            get => AppSettings.GetValueOrDefault(DefaultMarketKey, DefaultMarketDefault);
+            set => AppSettings.AddOrUpdateValue(DefaultMarketKey, value);
         }
 
         /// <summary>

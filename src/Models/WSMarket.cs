@@ -26,5 +26,20 @@ namespace CRM.Models
         public int Id { get => MarketId; set => MarketId = value; }
         [SQLite.Ignore]
         public string Description { get => MarketDesc; set => MarketDesc = value; }
+        [SQLite.Ignore]
+        public string NAME => MarketDesc;
+        [SQLite.Ignore]
+        public string MarketID => MarketId.ToString();
+        /// <summary>
+        /// The market's code in the sales system, sent with the report filter.
+        /// </summary>
+        [SQLite.Ignore]
+        public string SubmissionID => SelvinixId;
+        /// <summary>
+        /// The filter page lists only markets whose LINKED is 0; the service sends no link, so it
+        /// stays 0.
+        /// </summary>
+        [SQLite.Ignore]
+        public int LINKED { get; set; }
     }
 }

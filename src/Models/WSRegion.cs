@@ -30,5 +30,11 @@ namespace CRM.Models
         public int Id { get => RegionId; set => RegionId = value; }
         [SQLite.Ignore]
         public string Description { get => RegionDesc; set => RegionDesc = value; }
+        [SQLite.Ignore]
+        public string Name => RegionDesc;
+        [SQLite.Ignore]
+        public string NAME => RegionDesc;
+        [SQLite.Ignore]
+        public string RegionID => RegionId.ToString();
     }
 }

@@ -40,5 +40,9 @@ namespace CRM.Models
         public int Id { get => PersonId; set => PersonId = value; }
         [Ignore]
         public string Description { get => PersonName; set => PersonName = value; }
+        [Ignore]
+        public string NAME => PersonName;
+        [Ignore]
+        public string VendorID => PersonId.ToString();
     }
 }

@@ -1,3 +1,4 @@
+using CRM.Models;
 using CRM.Services;
 
 namespace CRM.SData
@@ -8,5 +9,13 @@ namespace CRM.SData
     public static class SqlService
     {
         static SQLite.SQLiteConnection Db => DBHelper.Database.Connection;
+
+        /// <summary>
+        /// Every stored vendor.
+        /// </summary>
+        public static SQLite.TableQuery<DBVendor> GetVendor()
+        {
+            return Db.Table<DBVendor>();
+        }
     }
 }
