@@ -1,3 +1,4 @@
+using CRM.Views;
 using Xamarin.Forms;
 
 namespace CRM
@@ -7,6 +8,9 @@ namespace CRM
         public AppShell()
         {
             InitializeComponent();
+            Routing.RegisterRoute("RESUMEREPORTPAGE", typeof(SalesReportPage));
+            Routing.RegisterRoute("SALESWORKREPORTPAGE", typeof(SalesWorkReportPage));
+            Routing.RegisterRoute("SALESWALLETREPORTPAGE", typeof(WalletByRegionPage));
         }
     }
 }

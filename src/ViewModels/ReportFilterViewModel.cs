@@ -1,4 +1,5 @@
 using CRM.Models;
+using CRM.Resx;
 using CRM.Views;
 using System;
 using System.Collections.Generic;
@@ -103,7 +104,7 @@ namespace CRM.ViewModels
             }
         }
 
-        private void ExecuteFilterCommand()
+        private async void ExecuteFilterCommand()
         {
             VendorReportFilter vendorReportFilter = new VendorReportFilter();
             // Zero means nothing was picked, so the current month or year is used instead. An
@@ -124,7 +125,8 @@ namespace CRM.ViewModels
             else if (currentTab == "WALLETPAGE")
                 url = "WALLETREPORTPAGE";
 
-            Shell.Current.GoToAsync(url, new Dictionary<string, object>{
+            await Application.Current.MainPage.Navigation.PopModalAsync();
+            await Shell.Current.GoToAsync(url, new Dictionary<string, object>{
                                                                     { "Filter", vendorReportFilter }
                                                                 });
         }
@@ -174,18 +176,18 @@ namespace CRM.ViewModels
         /// Each read returns a new list copy of the dictionary in insertion order.
         /// </summary>
         public List<KeyValuePair<string, int>> Months { get => this._months?.ToList(); }
-        public List<int> Years { set => SetProperty(ref _years, value); }
-        public int SelectedYear { set => SetProperty(ref _selectedYear, value); }
-        public KeyValuePair<string, int> SelectedMonth { set => SetProperty(ref _selectedMonth, value); }
-        public ObservableCollection<DBVendor> Vendors { set => SetProperty(ref _vendors, value); }
-        public ObservableCollection<DBRegion> Regions { set => SetProperty(ref _regions, value); }
-        public ObservableCollection<DBMarket> Markets { set => SetProperty(ref _markets, value); }
-        public DBVendor SelectedVendor { set => SetProperty(ref _selectedVendor, value); }
-        public DBRegion SelectedRegion { set => SetProperty(ref _selectedRegion, value); }
-        public DBMarket SelectedMarket { set => SetProperty(ref _selectedMarket, value); }
-        public bool VendorsVisible { set => SetProperty(ref _vendorsVisible, value); }
-        public bool RegionsVisible { set => SetProperty(ref _regionsVisible, value); }
-        public bool MarketsVisible { set => SetProperty(ref _marketsVisible, value); }
-        public string RptTitle { set => SetProperty(ref _rptTitle, value); }
+        public List<int> Years { get => _years; set => SetProperty(ref _years, value); }
+        public int SelectedYear { get => _selectedYear; set => SetProperty(ref _selectedYear, value); }
+        public KeyValuePair<string, int> SelectedMonth { get => _selectedMonth; set => SetProperty(ref _selectedMonth, value); }
+        public ObservableCollection<DBVendor> Vendors { get => _vendors; set => SetProperty(ref _vendors, value); }
+        public ObservableCollection<DBRegion> Regions { get => _regions; set => SetProperty(ref _regions, value); }
+        public ObservableCollection<DBMarket> Markets { get => _markets; set => SetProperty(ref _markets, value); }
+        public DBVendor SelectedVendor { get => _selectedVendor; set => SetProperty(ref _selectedVendor, value); }
+        public DBRegion SelectedRegion { get => _selectedRegion; set => SetProperty(ref _selectedRegion, value); }
+        public DBMarket SelectedMarket { get => _selectedMarket; set => SetProperty(ref _selectedMarket, value); }
+        public bool VendorsVisible { get => _vendorsVisible; set => SetProperty(ref _vendorsVisible, value); }
+        public bool RegionsVisible { get => _regionsVisible; set => SetProperty(ref _regionsVisible, value); }
+        public bool MarketsVisible { get => _marketsVisible; set => SetProperty(ref _marketsVisible, value); }
+        public string RptTitle { get => _rptTitle; set => SetProperty(ref _rptTitle, value); }
     }
 }

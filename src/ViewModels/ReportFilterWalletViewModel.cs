@@ -1,4 +1,5 @@
 using CRM.Models;
+using CRM.Resx;
 using CRM.Views;
 using System;
 using System.Collections.Generic;
@@ -33,7 +34,7 @@ namespace CRM.ViewModels
             this.Page = Page;
             this.currentTab = tab;
 
-            if (tab == "SALESREPORTPAGE")
+            if (tab == "WALLETPAGE")
                 this.RptTitle = AppResources.Reports_ReportSummary;
 
             this.Regions = new ObservableCollection<DBRegion>(regions.Where(v => string.IsNullOrEmpty(v.Name) == false)
@@ -52,7 +53,7 @@ namespace CRM.ViewModels
             Title = "Wallet";
         }
 
-        private void ExecuteFilterCommand()
+        private async void ExecuteFilterCommand()
         {
             VendorReportFilter vendorReportFilter = new VendorReportFilter();
             // The wallet report always uses the current month and year and no vendor.
@@ -64,7 +65,8 @@ namespace CRM.ViewModels
             vendorReportFilter.SubmitionId = this._selectedMarket == null ? "" : this._selectedMarket.SubmissionID;
 
 
-            Shell.Current.GoToAsync("SALESWALLETREPORTPAGE", new Dictionary<string, object>{
+            await Application.Current.MainPage.Navigation.PopModalAsync();
+            await Shell.Current.GoToAsync("SALESWALLETREPORTPAGE", new Dictionary<string, object>{
                                                                     { "Filter", vendorReportFilter }
                                                                 });
         }
@@ -73,12 +75,12 @@ namespace CRM.ViewModels
             this.RegionsVisible = true;
             this.MarketsVisible = true;
         }
-        public bool RegionsVisible { set => SetProperty(ref _regionsVisible, value); }
-        public bool MarketsVisible { set => SetProperty(ref _marketsVisible, value); }
-        public ObservableCollection<DBRegion> Regions { set => SetProperty(ref _regions, value); }
-        public ObservableCollection<DBMarket> Markets { set => SetProperty(ref _markets, value); }
-        public string RptTitle { set => SetProperty(ref _rptTitle, value); }
-        public DBRegion SelectedRegion { set => SetProperty(ref _selectedRegion, value); }
-        public DBMarket SelectedMarket { set => SetProperty(ref _selectedMarket, value); }
+        public bool RegionsVisible { get => _regionsVisible; set => SetProperty(ref _regionsVisible, value); }
+        public bool MarketsVisible { get => _marketsVisible; set => SetProperty(ref _marketsVisible, value); }
+        public ObservableCollection<DBRegion> Regions { get => _regions; set => SetProperty(ref _regions, value); }
+        public ObservableCollection<DBMarket> Markets { get => _markets; set => SetProperty(ref _markets, value); }
+        public string RptTitle { get => _rptTitle; set => SetProperty(ref _rptTitle, value); }
+        public DBRegion SelectedRegion { get => _selectedRegion; set => SetProperty(ref _selectedRegion, value); }
+        public DBMarket SelectedMarket { get => _selectedMarket; set => SetProperty(ref _selectedMarket, value); }
     }
 }

@@ -80,6 +80,6 @@ namespace CRM.ViewModels
             ReportFilterPage sdd = new ReportFilterPage(reportFilterViewModel);
             await Application.Current.MainPage.Navigation.PushModalAsync(sdd);
         }
-        public bool VisibleWalletByRegion { set => SetProperty(ref _visibleWalletByRegion, value); }
+        public bool VisibleWalletByRegion { get => _visibleWalletByRegion; set => SetProperty(ref _visibleWalletByRegion, value); }
     }
 }

@@ -6,11 +6,18 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.CommunityToolkit.UI.Views;
 using CRM.SData;
+using CRM.ViewModels;
 
 namespace CRM.Views
 {
     public partial class ReportFilterPage : Popup
     {
+        public ReportFilterPage(ReportFilterViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = viewModel;
+        }
+
         public ReportFilterPage(string tab, List<DBVendor> vendors, List<DBRegion> regions, List<DBMarket> markets)
         {
             InitializeComponent();

@@ -1,4 +1,5 @@
 using CRM.Models;
+using CRM.ViewModels;
 using System.Collections.Generic;
 using Xamarin.CommunityToolkit.UI.Views;
 
@@ -6,6 +7,12 @@ namespace CRM.Views
 {
     public partial class ReportFilterWalletPage : Popup
     {
+        public ReportFilterWalletPage(ReportFilterWalletViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = viewModel;
+        }
+
         /// <summary>
         /// Takes the same tab, region and market inputs as ReportFilterPage, but no vendor list.
         /// </summary>
