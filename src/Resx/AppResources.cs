@@ -8,5 +8,23 @@ namespace CRM.Resx
         public const string Success = "Success";
         public const string Error = "Error";
         public const string Sync = "Sync";
+        public const string Reports_ReportSummary = "Report summary";
+        public const string January = "January";
+        public const string February = "February";
+        public const string March = "March";
+        public const string April = "April";
+        public const string May = "May";
+        public const string June = "June";
+        public const string July = "July";
+        public const string August = "August";
+        public const string September = "September";
+        public const string October = "October";
+        public const string November = "November";
+        public const string December = "December";
+        public const string ByTeam = "By team";
+        public const string ByRegion = "By region";
+        public const string Wallet = "Wallet";
+        public const string WalletByRegion = "Wallet by region";
+        public const string Apply = "Apply";
     }
 }
