@@ -11,6 +11,8 @@ namespace CRM
             Routing.RegisterRoute(nameof(DetailPage), typeof(DetailPage));
             Routing.RegisterRoute(nameof(RequestPage), typeof(RequestPage));
             Routing.RegisterRoute(nameof(CloseItemPage), typeof(CloseItemPage));
+            Routing.RegisterRoute(nameof(CommentsPage).ToLower(), typeof(CommentsPage));
+            Routing.RegisterRoute(nameof(CloseSalesPage), typeof(CloseSalesPage));
             Routing.RegisterRoute("RESUMEREPORTPAGE", typeof(SalesReportPage));
             Routing.RegisterRoute("SALESWORKREPORTPAGE", typeof(SalesWorkReportPage));
             Routing.RegisterRoute("SALESWALLETREPORTPAGE", typeof(WalletByRegionPage));

@@ -82,10 +82,7 @@ namespace CRM.DAL
                         .ToList();
                     var results = await WebService.UpdateComments(records, Settings.UserName, Settings.UserPass);
                     foreach (var comment in comments.Where(c => results.Any(r => r.UpdatedOK && r.ReportNum == c.RecordNum)))
-                    {
-                        comment.Synced = true;
-                        db.UpdateComment(comment);
-                    }
+                        db.UpdateComment(comment.Sync());
                 }
             }
             catch (Exception ex)

@@ -9,5 +9,8 @@ namespace CRM.Models
     public class DBLine : WSLine
     {
         public DateTime LastUpdate { get; set; }
+
+        [SQLite.Ignore]
+        public string Name { get => Description; set => Description = value; }
     }
 }

@@ -1,5 +1,6 @@
 using SQLite;
 using System;
+using CRM.Services;
 
 namespace CRM.Models
 {
@@ -30,6 +31,7 @@ namespace CRM.Models
         public int RegionId { get; set; }
         public int MarketId { get; set; }
         public string Line { get; set; }
+        public int ClientTypeId { get; set; }
     }
 
     /// <summary>
@@ -43,5 +45,30 @@ namespace CRM.Models
         /// LastUpdate stays DateTime.MinValue until it is set.
         /// </summary>
         public DateTime LastUpdate { get => dateTime; set => dateTime = value; }
+
+        /// <summary>
+        /// The client under the names the opportunity screens use; its code (mega number) is also
+        /// its record number in the sales system.
+        /// </summary>
+        [Ignore]
+        public int Id { get => ClientId; set => ClientId = value; }
+        [Ignore]
+        public string Name { get => ClientName; set => ClientName = value; }
+        [Ignore]
+        public string Phone { get => PhoneNum; set => PhoneNum = value; }
+        [Ignore]
+        public string ClientCode { get => SelvinixId; set => SelvinixId = value; }
+        [Ignore]
+        public string RecordNum { get => SelvinixId; set => SelvinixId = value; }
+        [Ignore]
+        public string RecordNumFormat { get => SelvinixId.ToTitleListSeg(); set => SelvinixId = value; }
+        [Ignore]
+        public int ReportedByUserId { get => int.TryParse(VendedorId, out var id) ? id : 0; set => VendedorId = value.ToString(); }
+
+        /// <summary>
+        /// The client's contact (kept in DBContact).
+        /// </summary>
+        [Ignore]
+        public string Contact { get; set; }
     }
 }

@@ -23,11 +23,10 @@ namespace CRM.Models
         public int CreatedBy { get => createdBy; set => createdBy = value; }
         public bool Active { get => active; set => active = value; }
         /// <summary>
-        /// Ignore keeps this computed text out of the table; "hh" is 12-hour with no AM/PM, so
-        /// 14:05 shows as 02:05.
+        /// Ignore keeps this computed text out of the table; the hour is 24-hour.
         /// </summary>
         [Ignore]
-        public string CreatedDateStr { get => created.ToString("yyyy/MM/dd hh:mm"); }
+        public string CreatedDateStr { get => created.ToString("yyyy/MM/dd HH:mm"); }
         #endregion
 
         #region Upload (UpdateComments)
@@ -82,6 +81,16 @@ namespace CRM.Models
         public bool IsValid { get; set; }
         public string Guid { get; set; }
         public string UpdateBy { get; set; }
+        /// <summary>
+        /// The author's supervisor code.
+        /// </summary>
+        public string Supervisor { get; set; }
+        [Ignore]
+        public string Text { get => Message; set => Message = value; }
+        [Ignore]
+        public DateTime Datecreated { get => Created; set => Created = value; }
+        [Ignore]
+        public string vendedor_code { get => CreatedBy.ToString(); set => CreatedBy = int.TryParse(value, out var id) ? id : 0; }
         [Ignore]
         public DateTime UpdateDate { get => LastUpdate; set => LastUpdate = value; }
 

@@ -50,6 +50,10 @@ namespace CRM.Models
         public DateTime? SaleWorkEndingDate { set; get; }
         public string RegionName { set; get; }
         public decimal SalesSummary { set; get; }
+        /// <summary>
+        /// The code of the vendor's supervisor.
+        /// </summary>
+        public string Supervisor { set; get; }
 
         #region Upload (UpdateSaleWorks)
         /// <summary>
@@ -90,6 +94,8 @@ namespace CRM.Models
         public int? lostReason { get => CloseStatusId; set => CloseStatusId = value; }
         [Ignore]
         public int? fac { get => SaleOrder; set => SaleOrder = value; }
+        [Ignore]
+        public string supervisor { get => Supervisor; set => Supervisor = value; }
         [Ignore]
         public DateTime createDate { get => Created; set => Created = value; }
         [Ignore]
@@ -171,8 +177,6 @@ namespace CRM.Models
         [Ignore]
         public string screenSerial { get; set; }
         [Ignore]
-        public string supervisor { get; set; }
-        [Ignore]
         public string agentCode { get; set; }
         [Ignore]
         public string agentName { get; set; }
@@ -200,6 +204,21 @@ namespace CRM.Models
         public string Contact1Name { get => Contact; set => Contact = value; }
         [Ignore]
         public string Contact1ReportsAccount1Name { get => Contact; set => Contact = value; }
+
+        /// <summary>
+        /// The sale under the names of the opportunity editor: its status is its close status, its
+        /// stage its status value; a sale never sent to the service is new.
+        /// </summary>
+        [Ignore]
+        public int? SaleStatusId { get => CloseStatusId; set => CloseStatusId = value; }
+        [Ignore]
+        public int StageId { get => ConquestStatusValue; set => ConquestStatusValue = value; }
+        [Ignore]
+        public string vendedor_code { get => UserId.ToString(); set => UserId = int.TryParse(value, out var id) ? id : 0; }
+        [Ignore]
+        public int StatusSale { get => !Synced && SyncedOn == null ? (int)enumState.nuevo : (int)enumState.editado; }
+        [Ignore]
+        public DateTime CreatedOnMovil { get => Created; set => Created = value; }
         public DateTime LastUpdate { set; get; }
         public Boolean Synced { set; get; }
         public DateTime? SyncedOn { set; get; }

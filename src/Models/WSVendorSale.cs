@@ -20,6 +20,10 @@ namespace CRM.Models
         public decimal Difference { set; get; }
         public int Id { set; get; }
         public int CompanyId { set; get; }
+        /// <summary>
+        /// Whether the vendor may take clients of the blacklist.
+        /// </summary>
+        public bool verify_blacklist_individual_permission { set; get; }
 
         /// <summary>
         /// The vendor's name, goal and id under the names the service's profile fields use.

@@ -8,6 +8,15 @@ namespace CRM.Resx
         public const string Success = "Success";
         public const string Error = "Error";
         public const string Sync = "Sync";
+        public const string Save = "Save";
+        public const string SearchClient = "Search client";
+        public const string SearchLine = "Search line";
+        public const string SaleType = "Sale type";
+        public const string ProductType = "Product type";
+        public const string Volume = "Volume";
+        public const string CloseDate = "Close date";
+        public const string SaleOrder = "Sale order";
+        public const string Specify = "Specify";
         public const string Reports_ReportSummary = "Report summary";
         public const string January = "January";
         public const string February = "February";

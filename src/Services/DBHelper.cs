@@ -46,6 +46,7 @@ namespace CRM.Services
                 db = new SQLiteConnection(Common.FileName,Common.Flags,false);
                 db.CreateTable<DBVendor>();
                 db.CreateTable<DBLog>();
+                db.CreateTable<DBSaleChange>();
                 db.CreateTable<DBClient>();
                 db.CreateTable<DBClientType>();
                 db.CreateTable<DBMarket>();

@@ -94,14 +94,14 @@ namespace CRM.Services
 
         #region Clients
 
-        public async static Task<List<WSClient>> GetClients(string user, string password)
+        public async static Task<List<WSClient>> GetClients(string user, string password, string id = "")
         {
             const string urlF = "DatosClientes?{0}";
 
             string control = await CRM.Services.AccessManager.GetControl(user, password);
 
             string query = Helpers.ClassHelper.Base64Encode("usr=" + user + "&pass=" + password
-                + "&id=" + ""
+                + "&id=" + id
                 + "&origen=" + "P1"
                 + "&control=" + control
                 + "&");

@@ -172,13 +172,13 @@ namespace CRM.ViewModels
 
             if (result == "0")
             {
-                DBSale sale = await DataStore.GetItemAsync(this._localId);
+                DBSaleWork sale = await DataStore.GetItemAsync(this._localId);
 
                 // A sale closed as won also gets a stage-change row with the close date, which is
                 // then sent to the server together with other pending changes.
                 if (sale.SaleStatusId == AppConstants.SaleStatus.CERRADA_GANADO)
                 {
-                    DBSaleDetail saleDetail = DataStore.GetCloseStatusSaleDetail(AppConstants.SaleStatus.ETAPAS.CERRADO, this._localId);
+                    DBSaleWork saleDetail = DataStore.GetCloseStatusSaleDetail(AppConstants.SaleStatus.ETAPAS.CERRADO, this._localId);
                        
                     DBSaleChange saleChange = new DBSaleChange()
                     {
@@ -200,7 +200,7 @@ namespace CRM.ViewModels
                 // this sale; otherwise the editor just closes.
                 if (this._addSpecify || this._addGains)
                 {
-                    await Shell.Current.GoToAsync($"{nameof(CloseSalePage)}?{nameof(CloseSaleViewModel.LocalId)}={this._localId.ToString()}");
+                    await Shell.Current.GoToAsync($"{nameof(CloseSalesPage)}?{nameof(CloseSaleViewModel.LocalId)}={this._localId.ToString()}");
                 }
                 else
                 {
@@ -217,12 +217,12 @@ namespace CRM.ViewModels
         private async void OnCommentClicked(object obj)
         {
             // The sale is saved first so the comments page gets a valid local id. The same id is
-            // passed as both ItemId and SaleLocalId, with CanAdd=1.
+            // passed as both ItemId and SaleLocalId, with CanAdd=true.
             string result = await SaveSale();
 
             if (result == "0")
             {
-                await Shell.Current.GoToAsync($"{nameof(CommentsPage).ToLower()}?{nameof(CommentsViewModel.ItemId)}={this._localId.ToString()}&{nameof(CommentsViewModel.SaleLocalId)}={this._localId.ToString()}&{nameof(CommentsViewModel.CanAdd)}=1");
+                await Shell.Current.GoToAsync($"{nameof(CommentsPage).ToLower()}?{nameof(CommentsViewModel.ItemId)}={this._localId.ToString()}&{nameof(CommentsViewModel.SaleLocalId)}={this._localId.ToString()}&{nameof(CommentsViewModel.CanAdd)}=true");
             }
             else
             {

@@ -16,6 +16,7 @@ namespace CRM.Views
         public CloseSalesPage()
         {
             InitializeComponent();
+            BindingContext = new CloseSaleViewModel();
         }
     }
 }

@@ -10,11 +10,12 @@ namespace CRM.Views
     public partial class CommentsPage : ContentPage
     {
         /// <summary>
-        /// The XAML contains only an empty StackLayout, so the page renders blank.
+        /// The sale's comments (ItemId) and, when CanAdd, the entry to add one.
         /// </summary>
         public CommentsPage()
         {
             InitializeComponent();
+            BindingContext = new CommentsViewModel();
         }
     }
 }

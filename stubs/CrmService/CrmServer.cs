@@ -53,7 +53,7 @@ namespace CrmService
                 ["GetProyecto"] = r => List(Table("projects")),
                 ["GetPromociones"] = r => List(Table("promotions")),
                 ["DatosClientes"] = Clients,
-                ["GetContactosC"] = r => List(Table("contacts").Where(c => OwnClientIds(r).Contains((int)c["ClientId"]))),
+                ["GetContactosC"] = r => List(Table("contacts")),
                 ["GetComments"] = r => List(Table("comments").Where(c => r["records"].Split(',').Contains((string)c["RecordNum"]))),
                 ["GetProxyControl"] = ReportNumbers,
                 ["GetTrabajos"] = r => List(Table("saleWorks").Where(s => !OwnOnly(r) || (int)s["UserId"] == r.UserId)),

@@ -36,15 +36,23 @@ namespace CRM.Tests
         [Fact]
         public async Task UpdateSaleWorksChangesTheServersRow()
         {
+            var rows = (Newtonsoft.Json.Linq.JArray)Start.Server.Data["saleWorks"];
+            var row = rows.First(s => (string)s["RecordNum"] == "0000102");
+            var before = row.DeepClone();
             var work = new DBSaleWork { RecordNum = "0000102", ClientId = 12346, Contact = "Nuevo Contacto", Volumn = 95, Created = DateTime.Now };
+            try
+            {
+                var results = await WebService.UpdateSaleWorks(new List<WSSaleWork> { work }, "ana", "secret");
 
-            var results = await WebService.UpdateSaleWorks(new List<WSSaleWork> { work }, "ana", "secret");
-
-            Assert.True(results.Single().UpdatedOK);
-            Assert.Equal("0000102", results.Single().ReportNum);
-            var row = Start.Server.Data["saleWorks"].First(s => (string)s["RecordNum"] == "0000102");
-            Assert.Equal("Nuevo Contacto", (string)row["Contact"]);
-            Assert.Equal(95, (int)row["Volumn"]);
+                Assert.True(results.Single().UpdatedOK);
+                Assert.Equal("0000102", results.Single().ReportNum);
+                Assert.Equal("Nuevo Contacto", (string)row["Contact"]);
+                Assert.Equal(95, (int)row["Volumn"]);
+            }
+            finally
+            {
+                row.Replace(before);
+            }
         }
 
         [Fact]
