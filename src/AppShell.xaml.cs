@@ -13,6 +13,8 @@ namespace CRM
             Routing.RegisterRoute(nameof(CloseItemPage), typeof(CloseItemPage));
             Routing.RegisterRoute(nameof(CommentsPage).ToLower(), typeof(CommentsPage));
             Routing.RegisterRoute(nameof(CloseSalesPage), typeof(CloseSalesPage));
+            Routing.RegisterRoute(nameof(ClientLookupPage), typeof(ClientLookupPage));
+            Routing.RegisterRoute(nameof(LineClientLookupPage), typeof(LineClientLookupPage));
             Routing.RegisterRoute("RESUMEREPORTPAGE", typeof(SalesReportPage));
             Routing.RegisterRoute("SALESWORKREPORTPAGE", typeof(SalesWorkReportPage));
             Routing.RegisterRoute("SALESWALLETREPORTPAGE", typeof(WalletByRegionPage));

@@ -102,6 +102,14 @@ namespace CRM.Models
         public const string LocalOnlyKeyLastDataUpdate = "LocalOnlyKeyLastDataUpdate";
         public const string LocalSettingKeySOSData64 = "LocalSettingKeySOSData64";
         public const string LocalSettingKeySOSData = "LocalSettingKeySOSData";
+
+        /// <summary>
+        /// The last document number this phone used and the control id of the one in use.
+        /// </summary>
+        private const string LastRecordNumKey = "LastRecordNum";
+        private const int LastRecordNumDefault = 0;
+        private const string IDControlKey = "IDControl";
+        private const int IDControlDefault = 0;
         #endregion
 
         /// <summary>
@@ -187,6 +195,28 @@ namespace CRM.Models
         {
             get => AppSettings.GetValueOrDefault(UserMarketNameKey, UserMarketNameDefault);
             set => AppSettings.AddOrUpdateValue(UserMarketNameKey, value);
+        }
+
+        /// <summary>
+        /// The signed-in user's login, under the name the closing and wallet screens use.
+        /// </summary>
+        public static string User => UserName;
+
+        /// <summary>
+        /// The user's series of order documents: the user's code with the service.
+        /// </summary>
+        public static string OrderSerie => UserMegaId;
+
+        public static int LastRecordNum
+        {
+            get => AppSettings.GetValueOrDefault(LastRecordNumKey, LastRecordNumDefault);
+            set => AppSettings.AddOrUpdateValue(LastRecordNumKey, value);
+        }
+
+        public static int IDControl
+        {
+            get => AppSettings.GetValueOrDefault(IDControlKey, IDControlDefault);
+            set => AppSettings.AddOrUpdateValue(IDControlKey, value);
         }
 
         public static bool FirstLogin

@@ -23,5 +23,18 @@ namespace CRM.Models
     {
         DateTime dateTime;
         public DateTime LastUpdate { get => dateTime; set => dateTime = value; }
+
+        /// <summary>
+        /// The row's id under the name the closing screen uses.
+        /// </summary>
+        [Ignore]
+        public int LocalId { get => Id; set => Id = value; }
+
+        /// <summary>
+        /// Two rows of the same client type are the same type (a picker finds a row read apart).
+        /// </summary>
+        public override bool Equals(object obj) => obj is DBClientType other && other.Id == Id;
+
+        public override int GetHashCode() => Id;
     }
 }

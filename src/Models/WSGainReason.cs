@@ -33,5 +33,11 @@ namespace CRM.Models
     {
         DateTime dateTime;
         public DateTime LastUpdate { get => dateTime; set => dateTime = value; }
+
+        /// <summary>
+        /// The row's id under the name the closing screen uses.
+        /// </summary>
+        [Ignore]
+        public int MEGA_ID { get => Id; set => Id = value; }
     }
 }

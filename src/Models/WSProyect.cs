@@ -18,5 +18,11 @@ namespace CRM.Models
     public class DBProyect : WSProyect
     {
         public DateTime LastUpdate { get; set; }
+
+        /// <summary>
+        /// The row's id under the name the closing screen uses.
+        /// </summary>
+        [SQLite.Ignore]
+        public int LocalId { get => Id; set => Id = value; }
     }
 }

@@ -17,6 +17,7 @@ namespace CRM.Resx
         public const string CloseDate = "Close date";
         public const string SaleOrder = "Sale order";
         public const string Specify = "Specify";
+        public const string CloseLastDocumentSyncMsg = "The last closing synced is {0}: sync before closing again";
         public const string Reports_ReportSummary = "Report summary";
         public const string January = "January";
         public const string February = "February";

@@ -35,7 +35,7 @@ namespace CRM.SData
 
         public override string ToString()
         {
-            return $"{DOCUMENT_NUM} | {BILL_CUSTOMER} | {QTY} | {CLOSE_STATUS_ID}";
+            return $"{BILL_CUSTOMER} | {DOCUMENT_NUM} | {QTY}";
         }
     }
 }

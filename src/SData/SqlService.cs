@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using CRM.Models;
 using CRM.Services;
 
@@ -17,5 +19,65 @@ namespace CRM.SData
         {
             return Db.Table<DBVendor>();
         }
+
+        /// <summary>
+        /// The stored client with that code (mega number), with its line and contact.
+        /// </summary>
+        public static List<ClientRow> GetClientById2(string megaId)
+        {
+            return Db.Query<ClientRow>(
+                "SELECT c.ClientName AS NAME, c.Line AS LINK, c.Email AS EMAIL, c.PhoneNum AS PHONE, t.ContactName AS CONTACT, c.ClientId AS LocalId, c.ClientTypeId AS CLIENT_TYPE_ID " +
+                "FROM DBClient c LEFT JOIN DBContact t ON t.ClientId = c.ClientId WHERE c.SelvinixId = ?", megaId);
+        }
+
+        public static DBClientType GetClientTypeById(int? id)
+        {
+            return Db.Table<DBClientType>().FirstOrDefault(t => t.Id == id);
+        }
+
+        /// <summary>
+        /// The order document number in use in the series (the control id), as text.
+        /// </summary>
+        public static string GetWorkLastRecord(string serie)
+        {
+            return Settings.IDControl.ToString();
+        }
+
+        /// <summary>
+        /// The last closing number of the series the service has (the highest order number of
+        /// the user's sales work downloaded closed), 0 when none.
+        /// </summary>
+        public static int GetCloseLastRecord(string serie)
+        {
+            return SyncedClosings().Select(s => s.SaleOrder ?? 0).DefaultIfEmpty(0).Max();
+        }
+
+        /// <summary>
+        /// That last closing's document, as "series-number".
+        /// </summary>
+        public static string GetWorkLastRecordRes(string serie)
+        {
+            return serie + "-" + GetCloseLastRecord(serie);
+        }
+
+        static IEnumerable<DBSaleWork> SyncedClosings()
+        {
+            var user = Settings.UserId;
+            return Db.Table<DBSaleWork>().Where(s => s.UserId == user && s.Synced && s.CloseDate != null).ToList();
+        }
+    }
+
+    /// <summary>
+    /// A client as the closing screen reads it.
+    /// </summary>
+    public class ClientRow
+    {
+        public string NAME { get; set; }
+        public string LINK { get; set; }
+        public string EMAIL { get; set; }
+        public string PHONE { get; set; }
+        public string CONTACT { get; set; }
+        public int LocalId { get; set; }
+        public int? CLIENT_TYPE_ID { get; set; }
     }
 }

@@ -16,7 +16,7 @@ namespace CRM.ViewModels
     /// </summary>
     [QueryProperty(nameof(ItemId), nameof(ItemId))]
     [QueryProperty(nameof(Param), nameof(Param))]
-    public class CloseItemViewModel : BaseViewModel
+    public partial class CloseItemViewModel : BaseViewModel
     {
         private string itemId;
         private string param;
@@ -101,19 +101,13 @@ namespace CRM.ViewModels
         }
 
         /// <summary>
-        /// Loads the client by its MegaId, builds a draft closing record and hands it to the
-        /// CloseViewModel on the main page, then navigates back. A null or empty id, or a client
-        /// that is not found, only clears IsBusy.
+        /// Loads the client by its MegaId, builds a draft closing record with the choices made and
+        /// hands it to a close-sale screen, which it opens. A null or empty id, or a client that
+        /// is not found, only clears IsBusy.
         /// </summary>
         private void SetClientInfo(string itemId, bool reportNum)
         {
             ClientMegaId = itemId;
-
-            // Because these selections are cleared here, the draft below always takes the fallback
-            // family, weight and project ids.
-            _familySelected = null;
-            _familyWeightSelected = null;
-            _proyectSelected = null;
 
             if (ClientMegaId != null && ClientMegaId.Length > 0)
             {
@@ -160,7 +154,7 @@ namespace CRM.ViewModels
                     _recordNum = recordNum;
                     RecordNumFormat = Settings.OrderSerie + "-" + recordNum;
 
-                    var vm = Application.Current.MainPage.BindingContext as CRM.SData.CloseViewModel;
+                    var vm = new CloseSaleViewModel { SaleLocalId = saleLocalId };
                     CloseList closeinfo = new CloseList();
 
 
@@ -277,8 +271,6 @@ namespace CRM.ViewModels
                     closeinfo.UpdatedOffLine = 1;
                     closeinfo.ISDELETED = 0;
 
-                    // This requires the main page's BindingContext to be a CloseViewModel, because
-                    // the "as" cast yields null for any other type.
                     vm.CloseInfo = closeinfo;
                     vm.AddGains = AddGains;
                     vm.AddSpecify = AddSpecify;
@@ -288,9 +280,9 @@ namespace CRM.ViewModels
                     _localId = client[0].LocalId;
 
                     IsBusy = false;
-                    // The navigation is not awaited, so this method returns before the back
-                    // navigation completes.
-                    Shell.Current.GoToAsync("..");
+                    // The navigation is not awaited, so this method returns before the close-sale
+                    // screen shows.
+                    Shell.Current.Navigation.PushAsync(new CloseSalesPage(vm));
                 }
                 else
                 {

@@ -1,3 +1,4 @@
+using CRM.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -6,12 +7,21 @@ namespace CRM.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CloseItemPage : ContentPage
     {
+        readonly CloseItemViewModel viewModel;
+
         /// <summary>
-        /// The XAML contains only an empty StackLayout, so the page renders blank.
+        /// The closing of the sale named by ItemId; picking a client builds it.
         /// </summary>
         public CloseItemPage()
         {
             InitializeComponent();
+            BindingContext = viewModel = new CloseItemViewModel();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            viewModel.OnAppearing();
         }
     }
 }

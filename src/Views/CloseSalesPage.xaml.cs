@@ -18,5 +18,11 @@ namespace CRM.Views
             InitializeComponent();
             BindingContext = new CloseSaleViewModel();
         }
+
+        public CloseSalesPage(CloseSaleViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = viewModel;
+        }
     }
 }

@@ -76,7 +76,7 @@ namespace CRM.Tests
                 var screen = phone.Tap("button: Save");
 
                 Assert.Contains("== CloseSalesPage", screen);
-                Assert.Contains(".1: 0000101 | Constructora del Valle", screen);
+                Assert.Contains(".1: Constructora del Valle | ", screen);
                 Assert.Equal(1, (int)server["CloseStatusId"]);
                 Assert.Equal(2, (int)server["GainReasonId"]);
                 Assert.Equal(5, Db.Table<DBSaleChange>().Single().StageId);

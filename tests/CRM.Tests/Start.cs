@@ -74,6 +74,14 @@ namespace CRM.Tests
 
         public static string Tap(this PhoneDevice phone, string text, int n = 1) => phone.Send("tap " + phone.Find(text, n));
 
+        /// <summary>Taps the first list row of the last screen whose line holds the text.</summary>
+        public static string TapRow(this PhoneDevice phone, string text)
+        {
+            var row = phone.Screen.Split('\n').Where(l => l.Contains(text)).Select(l => Regex.Match(l, @"^\s*(\d+\.\d+): ")).FirstOrDefault(m => m.Success);
+            Assert.True(row != null, $"no row '{text}' on the screen:\n{phone.Screen}");
+            return phone.Send("tap " + row.Groups[1].Value);
+        }
+
         public static string Type(this PhoneDevice phone, string element, string text, int n = 1) => phone.Send($"type {phone.Find(element, n)} {text}");
     }
 }

@@ -1,0 +1,91 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace CRM.Tests
+{
+    /// <summary>Closing a sale: CloseItemPage builds the closing, the close-sale screen saves it.</summary>
+    public class CloseSaleTests
+    {
+        static Phone.PhoneDevice ClosingOfFirstProspect()
+        {
+            var phone = Start.SignedIn("ana");
+            phone.Menu("Sales Work");
+            phone.Send("tap " + phone.Find("list") + ".1.1");
+            return phone;
+        }
+
+        static string PickClient(Phone.PhoneDevice phone, string client)
+        {
+            phone.Tap("button: Search client");
+            return phone.TapRow(client);
+        }
+
+        [Fact]
+        public void TheClosingOpensWithTheSaleAndItsLists()
+        {
+            var screen = ClosingOfFirstProspect().Screen;
+
+            Assert.Contains("== CloseItemPage", screen);
+            Assert.Contains("label: Constructora del Valle", screen);
+            Assert.Contains("label: Ingeniería Norte", screen);
+            Assert.Matches(@"picker \[Sale type\]: -  \(0\) Nueva \(1\) Cambio \(2\) Primera compra", screen);
+            Assert.Matches(@"picker: -  \(0\) Ganada \(1\) Perdida \(2\) En evaluación", screen);
+        }
+
+        [Fact]
+        public void PickingAClientBuildsAClosingWithTheNextDocumentNumber()
+        {
+            var phone = ClosingOfFirstProspect();
+
+            var screen = PickClient(phone, "Constructora del Valle | 700000001");
+
+            Assert.Contains("== CloseSalesPage", screen);
+            Assert.Contains(".1: Constructora del Valle | 150000000 | 120", screen);
+        }
+
+        [Fact]
+        public void WithTheServerAheadTheLastClosingIsNotifiedAndNoClosingIsBuilt()
+        {
+            var row = (JObject)Start.Server.Data["saleWorks"].First(s => (string)s["RecordNum"] == "0000103");
+            row["SaleOrder"] = 150000005;
+            try
+            {
+                var phone = ClosingOfFirstProspect();
+
+                var screen = PickClient(phone, "Constructora del Valle | 700000001");
+
+                Assert.Contains("NOTICE: The last closing synced is V101-150000005", screen);
+                Assert.Contains("== CloseItemPage", screen);
+            }
+            finally
+            {
+                row["SaleOrder"] = null;
+            }
+        }
+
+        [Fact]
+        public void SavingTheClosingMovesTheSaleToClosed()
+        {
+            var phone = ClosingOfFirstProspect();
+            var row = (JObject)Start.Server.Data["saleWorks"].First(s => (string)s["RecordNum"] == "0000101");
+            var before = row.DeepClone();
+            try
+            {
+                phone.Send("pick " + phone.Find("(0) Ganada") + " 0");
+                PickClient(phone, "Constructora del Valle | 700000001");
+
+                var screen = phone.Tap("button: Save");
+
+                Assert.Contains("== SalesWorkPage", screen);
+                Assert.Matches(@"list \(2 rows\)\s+\d+\.1: Constructora del Valle \| Jorge Salas \| Tubería \| Ganada", screen);
+                Assert.Equal(150000000, (int)row["SaleOrder"]);
+                Assert.Equal(1, (int)row["CloseStatusId"]);
+            }
+            finally
+            {
+                row.Replace(before);
+            }
+        }
+    }
+}
