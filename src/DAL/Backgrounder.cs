@@ -21,8 +21,8 @@ namespace CRM.DAL
 
         /// <summary>
         /// Downloads the user's data into the local tables: clients, contacts, sales work and its
-        /// comments, promotions, wallet, vendors and this month's sales. An empty user name means
-        /// the signed-in user.
+        /// comments, promotions, wallet, vendors and this month's sales, then keeps the time of
+        /// this download (Settings.LastUpdate). An empty user name means the signed-in user.
         /// </summary>
         public static async Task GetRemoteDataAsync(string userName)
         {
@@ -46,6 +46,7 @@ namespace CRM.DAL
                 db.AddWallet(wallet);
                 db.AddVendors(await WebService.GetUserInformation(user, password));
                 db.AddVendorMonthSale(await WebService.GetVendorSale(user, password, DateTime.Now.Year, DateTime.Now.Month));
+                Settings.LastUpdate = DateTime.Now;
             }
             catch (Exception ex)
             {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
@@ -90,6 +91,22 @@ namespace CRM.Models
         private const int DefaultRegionDefault = 0;
         private const string DefaultMarketKey = "DefaultMarket";
         private const int DefaultMarketDefault = 0;
+        private const string DefaultWarehouseKey = "DefaultWarehouse";
+        private const int DefaultWarehouseDefault = 0;
+        private const string DefaultVendorKey = "DefaultVendor";
+        private const int DefaultVendorDefault = 0;
+        private const string DefaultTeamMemberKey = "DefaultTeamMember";
+        private const int DefaultTeamMemberDefault = 0;
+
+        /// <summary>
+        /// Whether the client wallet is kept for use without a connection, and how clients are
+        /// searched (the user's choice, or the default one until there is a choice).
+        /// </summary>
+        private const string IsOfflineEnabledKey = "IsOfflineEnabled";
+        private const bool IsOfflineEnabledDefault = false;
+        private const string DefaultClientSearchTypeKey = "DefaultClientSearchType";
+        private const int DefaultClientSearchTypeDefault = 0;
+        private const string ClientSearchTypeKey = "ClientSearchType";
 
         /// <summary>
         /// Keys of the sync markers kept directly in the phone's preferences.
@@ -240,6 +257,61 @@ namespace CRM.Models
         {
             get => AppSettings.GetValueOrDefault(DefaultMarketKey, DefaultMarketDefault);
             set => AppSettings.AddOrUpdateValue(DefaultMarketKey, value);
+        }
+
+        public static int DefaultWarehouse
+        {
+            get => AppSettings.GetValueOrDefault(DefaultWarehouseKey, DefaultWarehouseDefault);
+            set => AppSettings.AddOrUpdateValue(DefaultWarehouseKey, value);
+        }
+
+        public static int DefaultVendor
+        {
+            get => AppSettings.GetValueOrDefault(DefaultVendorKey, DefaultVendorDefault);
+            set => AppSettings.AddOrUpdateValue(DefaultVendorKey, value);
+        }
+
+        public static int DefaultTeamMember
+        {
+            get => AppSettings.GetValueOrDefault(DefaultTeamMemberKey, DefaultTeamMemberDefault);
+            set => AppSettings.AddOrUpdateValue(DefaultTeamMemberKey, value);
+        }
+
+        /// <summary>
+        /// The signed-in user's name, under the name the sales screens use.
+        /// </summary>
+        public static string User
+        {
+            get => UserName;
+            set => UserName = value;
+        }
+
+        public static bool IsOfflineEnabled
+        {
+            get => AppSettings.GetValueOrDefault(IsOfflineEnabledKey, IsOfflineEnabledDefault);
+            set => AppSettings.AddOrUpdateValue(IsOfflineEnabledKey, value);
+        }
+
+        public static int DefaultClientSearchType
+        {
+            get => AppSettings.GetValueOrDefault(DefaultClientSearchTypeKey, DefaultClientSearchTypeDefault);
+            set => AppSettings.AddOrUpdateValue(DefaultClientSearchTypeKey, value);
+        }
+
+        public static int ClientSearchType
+        {
+            get => AppSettings.GetValueOrDefault(ClientSearchTypeKey, DefaultClientSearchType);
+            set => AppSettings.AddOrUpdateValue(ClientSearchTypeKey, value);
+        }
+
+        /// <summary>
+        /// The time of the last full download of the user's data (kept as the Unix seconds of
+        /// LocalOnlyKeyLastDataUpdate).
+        /// </summary>
+        public static DateTime LastUpdate
+        {
+            get => DateTimeOffset.FromUnixTimeSeconds(AppSettings.GetValueOrDefault(LocalOnlyKeyLastDataUpdate, 0)).LocalDateTime;
+            set => AppSettings.AddOrUpdateValue(LocalOnlyKeyLastDataUpdate, (int)new DateTimeOffset(value).ToUnixTimeSeconds());
         }
 
         /// <summary>

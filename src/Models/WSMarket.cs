@@ -41,5 +41,10 @@ namespace CRM.Models
         /// </summary>
         [SQLite.Ignore]
         public int LINKED { get; set; }
+        /// <summary>
+        /// Whether the market is among those chosen for the wallet report's filter.
+        /// </summary>
+        [SQLite.Ignore]
+        public bool SelectedMarketId { get; set; }
     }
 }

@@ -36,5 +36,10 @@ namespace CRM.Models
         public string NAME => RegionDesc;
         [SQLite.Ignore]
         public string RegionID => RegionId.ToString();
+        /// <summary>
+        /// Whether the region is among those chosen for the wallet report's filter.
+        /// </summary>
+        [SQLite.Ignore]
+        public bool SelectedRegionId { get; set; }
     }
 }

@@ -32,6 +32,11 @@ namespace CRM.Models
         private decimal vtasCredito;
         private DateTime lastUpdatedOnServer;
         private DateTime lastUpdatedOnLocal;
+        private string tipiPortofolit;
+        private decimal regulli;
+        private decimal monitorim;
+        private decimal fwl;
+        private decimal slwo;
 
         public int CarteraClientesSnapshotId { get => carteraClientesSnapshotId; set => carteraClientesSnapshotId = value; }
         public string SalesRepList { get => salesRepList; set => salesRepList = value; }
@@ -55,6 +60,16 @@ namespace CRM.Models
         public decimal VtasCredito { get => vtasCredito; set => vtasCredito = value; }
         public DateTime LastUpdatedOnServer { get => lastUpdatedOnServer; set => lastUpdatedOnServer = value; }
         public DateTime LastUpdatedOnLocal { get => lastUpdatedOnLocal; set => lastUpdatedOnLocal = value; }
+
+        /// <summary>
+        /// The portfolio the row belongs to ("0": none), and its wallet by quality: regular,
+        /// monitored, watch list and long-term write-off.
+        /// </summary>
+        public string TipiPortofolit { get => tipiPortofolit; set => tipiPortofolit = value; }
+        public decimal Regulli { get => regulli; set => regulli = value; }
+        public decimal Monitorim { get => monitorim; set => monitorim = value; }
+        public decimal FWL { get => fwl; set => fwl = value; }
+        public decimal SLWO { get => slwo; set => slwo = value; }
     }
 
     /// <summary>
@@ -113,5 +128,38 @@ namespace CRM.Models
         public string Mas120ToString { get => Decimal.Round(Mas120, 0).ToString("C"); }
         [Ignore]
         public string CarteraToString { get => Decimal.Round(Cartera, 0).ToString("C"); }
+
+        /// <summary>
+        /// The row and its client under the names the wallet screens use; the client is the
+        /// entity (Model is this class's name for a client's wallet) and its id is its code.
+        /// </summary>
+        [Ignore]
+        public int ItemId => CarteraClientesSnapshotId;
+        [Ignore]
+        public int EntityId => ClienteId;
+        [Ignore]
+        public string Model => GetType().Name;
+        [Ignore]
+        public string EntityName => ClienteName;
+        [Ignore]
+        public string EntityFN => ClienteId.ToString();
+        [Ignore]
+        public int MarketId => MercadoId;
+        [Ignore]
+        public string MarketName => MercadoName;
+        [Ignore]
+        public string NAME => ClienteName;
+
+        /// <summary>
+        /// The client's contact data, joined from DBClient by SqlService.ViewClientWallet.
+        /// </summary>
+        [Ignore]
+        public string EMAIL { get; set; } = "";
+        [Ignore]
+        public string PHONE { get; set; } = "";
+        [Ignore]
+        public string MEGA_ID { get; set; } = "";
+        [Ignore]
+        public string LINE { get; set; } = "";
     }
 }

@@ -35,5 +35,13 @@ namespace CRM.Resx
         public const string Wallet = "Wallet";
         public const string WalletByRegion = "Wallet by region";
         public const string Apply = "Apply";
+        public const string OwnWHserie = "OWN";
+        public const string ViewOwnWallet = "OwnWallet";
+        public const string SyncTime = "Synced {0}";
+        public const string ClientWalletMsgSync = "Sync to download your wallet";
+        public const string ClientsNotFoundSindNoResults = "No clients found";
+        public const string Refresh = "Refresh";
+        public const string Filter = "Filter";
+        public const string Close = "Close";
     }
 }
