@@ -44,6 +44,47 @@ namespace CRM.Controls
 
         public float HeaderTextSize;
 
+        /// <summary>
+        /// One colour per series, in turn.
+        /// </summary>
+        readonly SKPaint[] paintArray = new SKPaint[]{
+            new SKPaint
+            {
+                Style = SKPaintStyle.Fill,
+                Color = SKColors.Red
+            },
+            new SKPaint
+            {
+                Style = SKPaintStyle.Fill,
+                Color = SKColors.Blue
+            },
+            new SKPaint
+            {
+                Style = SKPaintStyle.Fill,
+                Color = SKColors.Green
+            },
+            new SKPaint
+            {
+                Style = SKPaintStyle.Fill,
+                Color = SKColors.Orange
+            },
+            new SKPaint
+            {
+                Style = SKPaintStyle.Fill,
+                Color = SKColors.Yellow
+            },
+            new SKPaint
+            {
+                Style = SKPaintStyle.Fill,
+                Color = SKColors.Violet
+            },
+            new SKPaint
+            {
+                Style = SKPaintStyle.Fill,
+                Color = SKColors.Indigo
+            }
+        };
+
         public IEnumerable<IEnumerable<ChartEntry>> MultiBarEntries
         {
             get => multiBarEntries;
@@ -55,6 +96,28 @@ namespace CRM.Controls
             get => legendNames;
             set => legendNames = value;
         }
+
+        private Dictionary<string, List<Entry>> entries;
+
+        /// <summary>
+        /// The series by legend name: their entries are the bars (MultiBarEntries), their names
+        /// the legend (LegendNames).
+        /// </summary>
+        public new Dictionary<string, List<Entry>> Entries
+        {
+            get => entries;
+            set
+            {
+                entries = value;
+                MultiBarEntries = value?.Values;
+                LegendNames = value?.Keys.ToList();
+            }
+        }
+
+        /// <summary>
+        /// The space kept between two neighbouring bars.
+        /// </summary>
+        public float InnerPadding { get; set; }
 
         private int BarWidth
         {
@@ -87,10 +150,18 @@ namespace CRM.Controls
             }
 
             Ypoints = new Dictionary<int, Dictionary<int, float>>();
+            // The series stack, so the tallest bar is the largest sum of one slot's values.
             var multilineValues = new List<float>();
             foreach (var item in multiBarEntries)
+            {
+                int slot = 0;
                 foreach (var point in item)
-                    multilineValues.Add(point.Value);
+                {
+                    if (multilineValues.Count <= slot)
+                        multilineValues.Add(0);
+                    multilineValues[slot++] += point.Value;
+                }
+            }
 
             //calculate max min
             if (Math.Abs(multilineMin - 0) < 0.01f)
@@ -199,47 +270,10 @@ namespace CRM.Controls
             if (multilineMax == 0)
                 return;
 
-            float barWidth = DEFAULT_BARWIDTH;
+            // At most the default width, keeping InnerPadding between neighbouring bars.
+            float barWidth = points.Length == 0 ? DEFAULT_BARWIDTH : Math.Min(DEFAULT_BARWIDTH, itemSize.Width / points.Length - InnerPadding);
             float barHeight;
             float halfBarWidth = barWidth / 2;
-
-            SKPaint[] paintArray = new SKPaint[]{
-            new SKPaint
-            {
-                Style = SKPaintStyle.Fill,
-                Color = SKColors.Red
-            },
-            new SKPaint
-            {
-                Style = SKPaintStyle.Fill,
-                Color = SKColors.Blue
-            },
-            new SKPaint
-            {
-                Style = SKPaintStyle.Fill,
-                Color = SKColors.Green
-            },
-            new SKPaint
-            {
-                Style = SKPaintStyle.Fill,
-                Color = SKColors.Orange
-            },
-            new SKPaint
-            {
-                Style = SKPaintStyle.Fill,
-                Color = SKColors.Yellow
-            },
-            new SKPaint
-            {
-                Style = SKPaintStyle.Fill,
-                Color = SKColors.Violet
-            },
-            new SKPaint
-            {
-                Style = SKPaintStyle.Fill,
-                Color = SKColors.Indigo
-            }
-        };
 
             var labelPaint = new SKPaint
             {
@@ -250,6 +284,7 @@ namespace CRM.Controls
                 IsAntialias = true
             };
 
+            var texts = new List<(string text, float x, float y, int slot)>();
             int i = 0;
             foreach (var item in multiBarEntries)
             {
@@ -265,31 +300,33 @@ namespace CRM.Controls
                 var bars = entries.Zip(points, (e, p) => new
                 {
                     X = p.X,
-                    value = e.Value
+                    value = e.Value,
+                    label = e.Label
                 }).ToList();
 
                 foreach (var b in bars)
                 {
-                    // A negative height extends the bar upward from YOrigin. Example: value 50
-                    // with max 200 and an area height of 200 gives -50.
+                    // A negative height extends the bar upward from the top of the bar below it
+                    // in the slot (YOrigin for the first series). Example: value 50 with max 200
+                    // and an area height of 200 gives -50.
                     barHeight = -(float)(itemSize.Height * (b.value / multilineMax));
+                    float bottom = i > 0 && Ypoints[i - 1].TryGetValue(j, out var below) ? below : YOrigin;
 
-                    // The colour is chosen by slot j rather than by series, cycling through seven
-                    // paints.
-                    var paint = paintArray[j % paintArray.Length];
+                    // The colour is chosen by series i, cycling through seven paints.
+                    var paint = paintArray[i % paintArray.Length];
 
                     paint.Color = new SKColor(paint.Color.Red, paint.Color.Green, paint.Color.Blue);
 
                     var r = SKRect.Create(
                         b.X - halfBarWidth,
-                        YOrigin,
+                        bottom,
                         barWidth,
                         barHeight
                     );
 
-                    // Create leaves Top at YOrigin with Bottom above it, so Top always moves up 1
-                    // px. The min below then picks the bar's upper edge, or YOrigin-1 for a zero
-                    // value.
+                    // Create leaves Top at the bar's base with Bottom above it; on YOrigin Top moves
+                    // up 1 px. The min below then picks the bar's upper edge, or YOrigin-1 for a
+                    // zero value.
                     r.Top = r.Top == YOrigin ? YOrigin - 1 : r.Top;
                     float top = Math.Min(r.Top, r.Bottom);
 
@@ -297,9 +334,14 @@ namespace CRM.Controls
 
                     canvas.DrawRect(r, paint);
 
-                    // The value text goes 5 px above the bar only when the chart is not animated.
+                    // The value text goes in the middle of its bar, only when the chart is not
+                    // animated; it is drawn once all bars are, so no bar covers it.
                     if (!IsAnimated)
-                        canvas.DrawText(b.value.ToString("N0"), b.X, top - 5, labelPaint);
+                        texts.Add((b.value.ToString("N0"), b.X, (top + bottom) / 2 + LabelTextSize / 3, j));
+
+                    // The slot's label goes under the first series' bar, in the space kept for it.
+                    if (i == 0 && !string.IsNullOrEmpty(b.label))
+                        canvas.DrawText(b.label, b.X, YOrigin + LabelTextSize, labelPaint);
 
                     j++;
                 }
@@ -309,6 +351,14 @@ namespace CRM.Controls
 
             }
 
+            // A text that would overlap the text of the bar below it goes up, above that one.
+            var textBelow = new Dictionary<int, float>();
+            foreach (var t in texts)
+            {
+                float y = textBelow.TryGetValue(t.slot, out var below) ? Math.Min(t.y, below - LabelTextSize) : t.y;
+                canvas.DrawText(t.text, t.x, y, labelPaint);
+                textBelow[t.slot] = y;
+            }
         }
 
         /// <summary>
@@ -336,8 +386,8 @@ namespace CRM.Controls
 
         private void DrawLegend(SKCanvas canvas, int width, int height)
         {
-            // The legend starts at height / 1.2, so a height of 600 puts it at 500. Only the first
-            // name is drawn, next to a red dot.
+            // The legend starts at height / 1.2, so a height of 600 puts it at 500. Each name is
+            // drawn next to a dot of its series' colour, one after the other.
             float Offset = (float)Math.Round(height / 1.2, 0);
 
             var dot = new SKPaint
@@ -352,10 +402,15 @@ namespace CRM.Controls
                 Color = SKColors.Black
             };
 
-            canvas.DrawCircle(15, Offset + 8, 10, dot);
-
             paint.TextSize = 22;
-            canvas.DrawText(legendNames[0], 35, Offset + 15, paint);
+            float x = 15;
+            for (int n = 0; n < legendNames.Count; n++)
+            {
+                dot.Color = paintArray[n % paintArray.Length].Color;
+                canvas.DrawCircle(x, Offset + 8, 10, dot);
+                canvas.DrawText(legendNames[n], x + 20, Offset + 15, paint);
+                x += 45 + paint.MeasureText(legendNames[n]);
+            }
         }
 
     }
