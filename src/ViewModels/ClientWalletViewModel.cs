@@ -36,7 +36,7 @@ namespace CRM.ViewModels
             _walletList = new List<DBWallet>();
         }
 
-        public string SearchText { set { _search = value; } }
+        public string SearchText { get => _search; set { _search = value; LoadClients(false); } }
 
         public ObservableCollection<DBWallet> Wallet
         {
@@ -44,20 +44,21 @@ namespace CRM.ViewModels
             set { _wallet = value; OnPropertyChanged(); }
         }
 
+        /// <summary>
+        /// Opens the client's wallet.
+        /// </summary>
         async void OnItemSelected(DBWallet item)
         {
             if (item == null)
                 return;
+            await App.Navigator.PushAsync(typeof(Views.WalletDetailClientPage), new Controls.AdvancedEntry.NavigationModel.NavigationParameters { { "ItemId", item.EntityId } });
         }
 
         async void LoadClients(bool reload)
         {
-            _search = null;
             if (reload)
             {
-                // Assigning the backing field directly bypasses the Wallet setter, so no
-                // PropertyChanged is raised for Wallet here.
-                _wallet = new ObservableCollection<DBWallet>(_walletList);
+                Wallet = new ObservableCollection<DBWallet>(_walletList);
             }
             else
             {
@@ -70,16 +71,16 @@ namespace CRM.ViewModels
                 // to 8.
                 if (Settings.User == "SALESUSER1" || Settings.User == "SALESUSER2")
                 {
-                    _wallet = new ObservableCollection<DBWallet>(_walletList);
+                    Wallet = new ObservableCollection<DBWallet>(_walletList);
                     Settings.DefaultClientSearchType = 8;
                 }
                 else if (Settings.ClientSearchType == 1)
                 {
-                    _wallet = new ObservableCollection<DBWallet>(_walletList);
+                    Wallet = new ObservableCollection<DBWallet>(_walletList);
                 }
                 else
                 {
-                    _wallet = new ObservableCollection<DBWallet>(SqlService.ViewClientWallet(AppResources.OwnWHserie, AppResources.ViewOwnWallet).ToList());
+                    Wallet = new ObservableCollection<DBWallet>(SqlService.ViewClientWallet(AppResources.OwnWHserie, AppResources.ViewOwnWallet).ToList());
                 }
             }
 
@@ -91,7 +92,7 @@ namespace CRM.ViewModels
                 c.EMAIL.ToLower().Contains(search) || c.PHONE.ToLower().Contains(search) ||
                 c.MEGA_ID.ToLower().Contains(search) || c.LINE.ToLower().Contains(search));
 
-                _wallet = new ObservableCollection<DBWallet>(records);
+                Wallet = new ObservableCollection<DBWallet>(records);
             }
 
             if (_wallet.Count > 0)

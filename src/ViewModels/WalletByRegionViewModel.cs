@@ -68,6 +68,7 @@ namespace CRM.ViewModels
                 }
             });
             selectedTab = "REGION";
+            Tabs = new List<string> { selectedTab, "MARKET" };
             MessagingCenter.Instance.Unsubscribe<SelectMarketssViewModel>(this, "MarketsUpdated");
             // Markets sent by the selection page are merged into the local list by Id, and entries
             // already present are kept as they are.
@@ -130,6 +131,8 @@ namespace CRM.ViewModels
         {
             set
             {
+                itemId = value;
+                LoadDataByRol();
             }
         }        
 
@@ -218,7 +221,7 @@ namespace CRM.ViewModels
             uniqueRegionNames = uniqueRegionNames.Distinct().ToList();
 
             // Add empty entries for regions that don't have values
-            foreach (var wallet in resultDelq)
+            foreach (var wallet in resultDelq.ToList())
             {
                 // Missing names are added as zero rows. Every series then has one entry per name,
                 // and the stacked bars line up by index.
@@ -235,7 +238,7 @@ namespace CRM.ViewModels
                 }
             }
 
-            foreach (var wallet in resultFWL)
+            foreach (var wallet in resultFWL.ToList())
             {
                 foreach (var regionName in uniqueRegionNames.Where(c => !resultFWL.Any(x => x.RegionName == c)).ToList())
                 {
@@ -250,7 +253,7 @@ namespace CRM.ViewModels
                 }
             }
 
-            foreach (var wallet in resultSLWO)
+            foreach (var wallet in resultSLWO.ToList())
             {
                 foreach (var regionName in uniqueRegionNames.Where(c => !resultSLWO.Any(x => x.RegionName == c)).ToList())
                 {
@@ -404,8 +407,9 @@ namespace CRM.ViewModels
                         }
                     });
 
-                    // The chart is built before the refresh-file path is removed, and after the
-                    // data request has finished.
+                    // The rows of the region and market, then the chart built from them, before
+                    // the refresh-file path is removed and after the data request has finished.
+                    DataRegion = CRM.Logic.Client.GetItems<DBWallet>(Core.Logic.Client.GetOrRefreshItemsUrl<DBWallet>(int.Parse(regionId), int.Parse(marketId)), false, true, true).ToList();
                     CreateChartRegion();
 
                     Core.Logic.Client.RemoveCurrentPageRefreshDataFilePath();
@@ -511,8 +515,8 @@ namespace CRM.ViewModels
 
         public void Segment_ItemChanged(object sender, SelectedItemChangedEventArgs e)
         {
-           
-            
+            selectedTab = (string)e.SelectedItem;
+            LoadDataByRol(true, true);
         }
 
         async void RefreshTab()
@@ -522,6 +526,7 @@ namespace CRM.ViewModels
 
         public List<string> Tabs
         {
+            get => _tabs;
             set
             {
                 if (_tabs == value)
@@ -532,6 +537,7 @@ namespace CRM.ViewModels
 
         public MultiBarStackChart MultiBarChartRegion
         {
+            get => _multiBarChartRegion;
             set
             {
                 if (_multiBarChartRegion == value)
@@ -542,6 +548,7 @@ namespace CRM.ViewModels
 
         public MultiBarStackChart MultiBarChartRegionAxis
         {
+            get => _multiBarChartRegionAxis;
             set
             {
                 if (_multiBarChartRegionAxis == value)
@@ -552,6 +559,7 @@ namespace CRM.ViewModels
 
         public bool RegionVisible
         {
+            get => _regionVisible;
             set
             {
                 if (_regionVisible == value)
@@ -561,6 +569,7 @@ namespace CRM.ViewModels
         }
         public bool MarketVisible
         {
+            get => _marketVisible;
             set
             {
                 if (_marketVisible == value)
@@ -570,6 +579,7 @@ namespace CRM.ViewModels
         }
         public string LastSync
         {
+            get => _lastSync;
             set
             {
                 if (_lastSync == value)
@@ -580,6 +590,7 @@ namespace CRM.ViewModels
 
         public string SubTitleRegion 
         { 
+            get => _subTitleRegion;
             set 
             { 
                 if (_subTitleRegion == value) return; 
@@ -589,6 +600,7 @@ namespace CRM.ViewModels
 
         public string SubTitleMarket
         {
+            get => _subTitleMarket;
             set
             {
                 if (_subTitleMarket == value) return;
@@ -598,6 +610,7 @@ namespace CRM.ViewModels
 
         public string TitleTotalWalletRegion 
         { 
+            get => _titleTotalWalletRegion;
             set 
             { 
                 if (_titleTotalWalletRegion == value) return; 
@@ -607,6 +620,7 @@ namespace CRM.ViewModels
 
         public string TitleTotalWalletMarket
         {
+            get => _titleTotalWalletMarket;
             set
             {
                 if (_titleTotalWalletMarket == value) return;
@@ -616,6 +630,7 @@ namespace CRM.ViewModels
         
         public string RegionName
         {
+            get => _regionName;
             set
             {
                 if (_regionName == value)
@@ -624,6 +639,7 @@ namespace CRM.ViewModels
             }
         }
         public string MarketName {
+            get => _marketName;
             set
             {
                 if (_marketName == value) return;
@@ -634,6 +650,7 @@ namespace CRM.ViewModels
 
         public List<DBRegion> Regions 
         {
+            get => _regions;
             set {
                 if (_regions == value)
                     return;
@@ -643,6 +660,7 @@ namespace CRM.ViewModels
         
         public List<DBMarket> Markets
         {
+            get => _markets;
             set
             {
                 if (_markets == value)
@@ -653,6 +671,7 @@ namespace CRM.ViewModels
 
         public List<DBWallet> DataRegion
         {
+            get => _dataRegion;
             set
             {
                 if (_dataRegion == value)
@@ -663,6 +682,7 @@ namespace CRM.ViewModels
 
         public List<DBWallet> DataMarket
         {
+            get => _dataMarket;
             set
             {
                 if (_dataMarket == value)
@@ -673,6 +693,7 @@ namespace CRM.ViewModels
 
         public int DynamicHeight 
         {
+            get => _dynamicHeight;
             set
             {
                 if (_dynamicHeight == value)

@@ -26,6 +26,7 @@ namespace CRM.ViewModels
 
         public DBWallet Wallet
         {
+            get => _wallet;
             set
             {
                 if (_wallet == value)
@@ -36,6 +37,7 @@ namespace CRM.ViewModels
 
         public string ClientName
         {
+            get => _clientName;
             set
             {
                 if (_clientName == value)

@@ -6,7 +6,8 @@ using System.Linq;
 namespace CRM.ViewModels
 {
     /// <summary>
-    /// All four values arrive as Shell query parameters. Only setting ItemId starts the load.
+    /// All four values arrive as query parameters; the page loads the row once it appears, when
+    /// all of them are set.
     /// </summary>
     [QueryProperty(nameof(ItemId), nameof(ItemId))]
     [QueryProperty(nameof(CurrentTab), nameof(CurrentTab))]
@@ -32,25 +33,11 @@ namespace CRM.ViewModels
             await Shell.Current.GoToAsync("..");
         }
 
-        /// <summary>
-        /// LoadData reads the tab and both ids, so it relies on Shell having set CurrentTab,
-        /// RegionId and MarketId before ItemId. If they arrive later, the values from the earlier
-        /// navigation are used.
-        /// </summary>
         public int ItemId
         {
             set
             {
                 _itemId = value;
-                try
-                {
-                    LoadData();
-                }
-                catch (Exception)
-                {
-                    Console.WriteLine("Failed to Load Item");
-                }
-
             }
         }
 
@@ -62,23 +49,23 @@ namespace CRM.ViewModels
             }
         }
 
-        public int RegionId
+        public string RegionId
         {
             set
             {
-                _regionId = value;
+                _regionId = int.Parse(value);
             }
         }
 
-        public int MarketId
+        public string MarketId
         {
             set
             {
-                _marketId = value;
+                _marketId = int.Parse(value);
             }
         }
 
-        void LoadData()
+        public void LoadData()
         {
             // The row has to match both ItemId and a TipiPortofolit equal to the tab name that was
             // passed in. The region and market ids choose which source URL is used.
@@ -93,6 +80,7 @@ namespace CRM.ViewModels
 
         public DBWallet Wallet
         {
+            get => _wallet;
             set
             {
                 if (_wallet == value) 

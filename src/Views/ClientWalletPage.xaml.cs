@@ -12,12 +12,26 @@ namespace CRM.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ClientWalletPage : ContentPage
     {
+        readonly ClientWalletViewModel viewModel;
+
         /// <summary>
-        /// The XAML binds Items and IsBusy, but no BindingContext is assigned here.
+        /// The client wallet list; it loads when it appears.
         /// </summary>
         public ClientWalletPage()
         {
             InitializeComponent();
+            BindingContext = viewModel = new ClientWalletViewModel();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            viewModel.LoadItemsCommand.Execute(null);
+        }
+
+        void Wallet_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            viewModel.ItemTapped.Execute(e.Item);
         }
     }
 }
