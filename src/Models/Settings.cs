@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 
@@ -110,6 +112,22 @@ namespace CRM.Models
         private const int LastRecordNumDefault = 0;
         private const string IDControlKey = "IDControl";
         private const int IDControlDefault = 0;
+
+        /// <summary>
+        /// The close reasons a new opportunity starts with (the evaluation one) and one whose last
+        /// participation the service reports takes; the last time an opportunity was saved
+        /// offline; whether the dashboard and the opportunities must be read again.
+        /// </summary>
+        private const string DefaultCloseReasonKey = "DefaultCloseReason";
+        private static readonly string DefaultCloseReasonDefault = "3";
+        private const string DefaultLastParticipationReasonKey = "DefaultLastParticipationReason";
+        private static readonly string DefaultLastParticipationReasonDefault = string.Empty;
+        private const string LastAvailableExecutionKey = "LastAvailableExecution";
+        private static readonly DateTime LastAvailableExecutionDefault = DateTime.MinValue;
+        private const string MustUpdateDashboardDataCacheKey = "MustUpdateDashboardDataCache";
+        private const bool MustUpdateDashboardDataCacheDefault = false;
+        private const string MustUpdateOpportunitiesDataCacheKey = "MustUpdateOpportunitiesDataCache";
+        private const bool MustUpdateOpportunitiesDataCacheDefault = false;
         #endregion
 
         /// <summary>
@@ -217,6 +235,30 @@ namespace CRM.Models
         {
             get => AppSettings.GetValueOrDefault(IDControlKey, IDControlDefault);
             set => AppSettings.AddOrUpdateValue(IDControlKey, value);
+        }
+
+        public static Task<string> DefaultCloseReason =>
+            Task.FromResult(AppSettings.GetValueOrDefault(DefaultCloseReasonKey, DefaultCloseReasonDefault));
+
+        public static Task<string> DefaultLastParticipationReason =>
+            Task.FromResult(AppSettings.GetValueOrDefault(DefaultLastParticipationReasonKey, DefaultLastParticipationReasonDefault));
+
+        public static DateTime LastAvailableExecution
+        {
+            get => AppSettings.GetValueOrDefault(LastAvailableExecutionKey, LastAvailableExecutionDefault);
+            set => AppSettings.AddOrUpdateValue(LastAvailableExecutionKey, value);
+        }
+
+        public static bool MustUpdateDashboardDataCache
+        {
+            get => AppSettings.GetValueOrDefault(MustUpdateDashboardDataCacheKey, MustUpdateDashboardDataCacheDefault);
+            set => AppSettings.AddOrUpdateValue(MustUpdateDashboardDataCacheKey, value);
+        }
+
+        public static bool MustUpdateOpportunitiesDataCache
+        {
+            get => AppSettings.GetValueOrDefault(MustUpdateOpportunitiesDataCacheKey, MustUpdateOpportunitiesDataCacheDefault);
+            set => AppSettings.AddOrUpdateValue(MustUpdateOpportunitiesDataCacheKey, value);
         }
 
         public static bool FirstLogin

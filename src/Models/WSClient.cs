@@ -70,5 +70,19 @@ namespace CRM.Models
         /// </summary>
         [Ignore]
         public string Contact { get; set; }
+
+        /// <summary>
+        /// The client as the new-opportunity screen reads it: its code, its division (its market),
+        /// its currency's id (the service sends the currency's code only, so none: 0) and whether
+        /// it is a prospect.
+        /// </summary>
+        [Ignore]
+        public string MegaId { get => SelvinixId; set => SelvinixId = value; }
+        [Ignore]
+        public int DivisionId { get => MarketId; set => MarketId = value; }
+        [Ignore]
+        public int Currency { get; set; }
+        [Ignore]
+        public bool Prospect { get; set; }
     }
 }

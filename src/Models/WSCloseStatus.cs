@@ -17,6 +17,11 @@ namespace CRM.Models
         /// The status value a sales work closed with this status takes.
         /// </summary>
         public int ConquestStatusValue { get; set; }
+        /// <summary>
+        /// The reason a sale closed with this status is given, and whether it records what won it.
+        /// </summary>
+        public int CloseReasonId { get; set; }
+        public bool Gains { get; set; }
     }
 
     /// <summary>

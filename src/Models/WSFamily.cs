@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using SQLite;
 
 namespace CRM.Models
@@ -38,5 +39,11 @@ namespace CRM.Models
         /// </summary>
         [Ignore]
         public int LocalId { get => Id; set => Id = value; }
+
+        /// <summary>
+        /// The family's weights (stored in DBFamilyWeight), as the new-opportunity screen offers them.
+        /// </summary>
+        [Ignore]
+        public List<DBFamilyWeight> Weights { get; set; }
     }
 }

@@ -99,6 +99,20 @@ namespace CRM.Models
         [Ignore]
         public DateTime createDate { get => Created; set => Created = value; }
         [Ignore]
+        public int materialPipe { get => FamilyId; set => FamilyId = value; }
+        [Ignore]
+        public int screenSerial { get => WeightId; set => WeightId = value; }
+        [Ignore]
+        public int saleDestiny { get => ProductTypeId; set => ProductTypeId = value; }
+        [Ignore]
+        public string projectDesign { get => ConquestProductName; set => ConquestProductName = value; }
+        [Ignore]
+        public string stepCall { get => StateName; set => StateName = value; }
+        [Ignore]
+        public int probability { get => ConquestStatusValue; set => ConquestStatusValue = value; }
+        [Ignore]
+        public string agentName { get => CreateBy; set => CreateBy = value; }
+        [Ignore]
         public decimal ene { get; set; }
         [Ignore]
         public decimal feb { get; set; }
@@ -129,8 +143,6 @@ namespace CRM.Models
         [Ignore]
         public decimal percentage { get; set; }
         [Ignore]
-        public decimal probability { get; set; }
-        [Ignore]
         public DateTime? date { get; set; }
         [Ignore]
         public DateTime? date1 { get; set; }
@@ -139,19 +151,13 @@ namespace CRM.Models
         [Ignore]
         public string agentMail { get; set; }
         [Ignore]
-        public string saleDestiny { get; set; }
-        [Ignore]
         public string address { get; set; }
-        [Ignore]
-        public string projectDesign { get; set; }
         [Ignore]
         public string dist { get; set; }
         [Ignore]
         public string esFinal { get; set; }
         [Ignore]
         public string ledControl { get; set; }
-        [Ignore]
-        public string materialPipe { get; set; }
         [Ignore]
         public string bank { get; set; }
         [Ignore]
@@ -160,8 +166,6 @@ namespace CRM.Models
         public string projectNameAlt { get; set; }
         [Ignore]
         public string ouser { get; set; }
-        [Ignore]
-        public string stepCall { get; set; }
         [Ignore]
         public string promoCode { get; set; }
         [Ignore]
@@ -175,11 +179,7 @@ namespace CRM.Models
         [Ignore]
         public string representative { get; set; }
         [Ignore]
-        public string screenSerial { get; set; }
-        [Ignore]
         public string agentCode { get; set; }
-        [Ignore]
-        public string agentName { get; set; }
         #endregion
     }
 

@@ -44,5 +44,16 @@ namespace CRM.Models
         public string NAME => PersonName;
         [Ignore]
         public string VendorID => PersonId.ToString();
+
+        /// <summary>
+        /// The person as the new-opportunity screen reads it: its name, its code with the service
+        /// and the kind of task its activities take (the service sends none: 0).
+        /// </summary>
+        [Ignore]
+        public string Name => PersonName;
+        [Ignore]
+        public string RfcStr => SelvinixId;
+        [Ignore]
+        public int Typetask { get; set; }
     }
 }

@@ -70,6 +70,9 @@ namespace CRM.Services
                 db.CreateTable<DBSalesYearMarket>();
                 db.CreateTable<DBSalesYearRegion>();
                 db.CreateTable<DBSalesWorkYear>();
+                db.CreateTable<DBCatalog>();
+                db.CreateTable<DBCurrency>();
+                db.CreateTable<DBExchangeRate>();
                 
             }
             catch (Exception ex)

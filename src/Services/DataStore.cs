@@ -150,7 +150,7 @@ namespace CRM.Services
             comment.IsValid = true;
             comment.Active = true;
             comment.LastUpdate = DateTime.Now;
-            DBHelper.Database.AddComment(comment);
+            Db.Insert(comment);
             return Task.CompletedTask;
         }
 

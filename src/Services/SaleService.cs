@@ -11,6 +11,10 @@ namespace CRM.Services
         public string ReportNum;
         public bool UpdatedOK;
         public string SyncType;
+        /// <summary>
+        /// Why the service refused the sale (a key of its catalogs, e.g. ERROR_DOUBLEITEM).
+        /// </summary>
+        public string Error;
     }
 
     /// <summary>

@@ -25,8 +25,6 @@ namespace CRM.ViewModels
 
         public ObservableCollection<CloseList> Items { get; } = new ObservableCollection<CloseList>();
 
-        public Command SaveCommand { get; }
-
         /// <summary>
         /// The sale the closings handed over are for.
         /// </summary>

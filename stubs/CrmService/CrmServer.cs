@@ -56,6 +56,7 @@ namespace CrmService
                 ["GetContactosC"] = r => List(Table("contacts")),
                 ["GetComments"] = r => List(Table("comments").Where(c => r["records"].Split(',').Contains((string)c["RecordNum"]))),
                 ["GetProxyControl"] = ReportNumbers,
+                ["GetCatalogos"] = r => List(Table("catalogs")),
                 ["GetTrabajos"] = r => List(Table("saleWorks").Where(s => !OwnOnly(r) || (int)s["UserId"] == r.UserId)),
                 ["GetTrabajoVentasAnio"] = SalesWorkYears,
                 ["GetVentasAniokCliente"] = r => List(Month(r, "salesYearClients").Where(x => Is(x, "VendorId", r["idVendedor"]))),
@@ -225,9 +226,17 @@ namespace CrmService
             ["OrigenVentaGan"] = "GainReasonId",
             ["Razonperdido"] = "CloseStatusId",
             ["Fac"] = "SaleOrder",
+            ["MaterialTubo"] = "FamilyId",
+            ["SerialMalla"] = "WeightId",
+            ["DestinoVenta"] = "ProductTypeId",
+            ["DiseñoProyecto"] = "ConquestProductName",
+            ["PasoLlama"] = "StateName",
+            ["Probabilidad"] = "ConquestStatusValue",
+            ["VendedorNombre"] = "CreateBy",
         };
 
-        /// <summary>Each posted row updates the row with its record number, or is added as a new one.</summary>
+        /// <summary>Each posted row updates the row with its record number, or is added as a new one;
+        /// a new one is refused (ERROR_DOUBLEITEM) while the client has an open one of its family.</summary>
         JToken UpdateSaleWorks(Request r)
         {
             var results = new JArray();
@@ -236,6 +245,12 @@ namespace CrmService
                 var recordNum = (string)item["Consecutivo"];
                 var row = Table("saleWorks").FirstOrDefault(s => (string)s["RecordNum"] == recordNum) as JObject;
                 var added = row == null;
+                if (added && Table("saleWorks").Any(s => (string)s["ClientId"] == (string)item["Cliente"] && (string)s["FamilyId"] == (string)item["MaterialTubo"]
+                    && (s["CloseDate"] == null || s["CloseDate"].Type == JTokenType.Null)))
+                {
+                    results.Add(new JObject { ["ReportNum"] = recordNum, ["UpdatedOK"] = false, ["Error"] = "ERROR_DOUBLEITEM" });
+                    continue;
+                }
                 if (added)
                 {
                     row = new JObject { ["UserId"] = r.UserId, ["Created"] = DateTime.Now };

@@ -65,9 +65,11 @@ namespace Xamarin.Essentials
         public static string Get(string key, string defaultValue) => Read(key, defaultValue);
         public static int Get(string key, int defaultValue) => Read(key, defaultValue);
         public static bool Get(string key, bool defaultValue) => Read(key, defaultValue);
+        public static DateTime Get(string key, DateTime defaultValue) => Read(key, defaultValue);
         public static void Set(string key, string value) => Write(key, value);
         public static void Set(string key, int value) => Write(key, value);
         public static void Set(string key, bool value) => Write(key, value);
+        public static void Set(string key, DateTime value) => Write(key, value);
 
         public static void Remove(string key) => Write(key, null);
 

@@ -68,6 +68,7 @@ namespace CRM.Tests
         {
             var phone = FirstProspect();
             var server = (JObject)Start.Server.Data["saleWorks"].First(s => (string)s["RecordNum"] == "0000101");
+            var before = server.DeepClone();
             try
             {
                 phone.Send("pick " + phone.Find("picker [Status]") + " 0");
@@ -83,9 +84,7 @@ namespace CRM.Tests
             }
             finally
             {
-                server["CloseStatusId"] = null;
-                server["GainReasonId"] = null;
-                server["CloseDate"] = null;
+                server.Replace(before);
             }
         }
 

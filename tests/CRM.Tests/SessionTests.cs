@@ -21,7 +21,7 @@ namespace CRM.Tests
             Assert.Contains("label: 24,001", phone.Screen);
             Assert.Equal("Ana López", Settings.UserPersonName);
             Assert.Equal(3, Db.Table<DBClient>().Count());
-            Assert.Equal(4, Db.Table<DBFamily>().Count());
+            Assert.Equal(5, Db.Table<DBFamily>().Count());
         }
 
         [Fact]
