@@ -15,6 +15,10 @@ namespace CRM
             Routing.RegisterRoute(nameof(CloseSalesPage), typeof(CloseSalesPage));
             Routing.RegisterRoute(nameof(ClientLookupPage), typeof(ClientLookupPage));
             Routing.RegisterRoute(nameof(LineClientLookupPage), typeof(LineClientLookupPage));
+            Routing.RegisterRoute(nameof(ClientListPage), typeof(ClientListPage));
+            Routing.RegisterRoute(nameof(ClientLineListPage), typeof(ClientLineListPage));
+            Routing.RegisterRoute(nameof(ClientLinePage), typeof(ClientLinePage));
+            Routing.RegisterRoute(nameof(NewCommentPage), typeof(NewCommentPage));
             Routing.RegisterRoute("RESUMEREPORTPAGE", typeof(SalesReportPage));
             Routing.RegisterRoute("SALESWORKREPORTPAGE", typeof(SalesWorkReportPage));
             Routing.RegisterRoute("SALESWALLETREPORTPAGE", typeof(WalletByRegionPage));

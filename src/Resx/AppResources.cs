@@ -11,6 +11,7 @@ namespace CRM.Resx
         public const string Save = "Save";
         public const string SearchClient = "Search client";
         public const string SearchLine = "Search line";
+        public const string AddLine = "Add line";
         public const string SaleType = "Sale type";
         public const string ProductType = "Product type";
         public const string Volume = "Volume";

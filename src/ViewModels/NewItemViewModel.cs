@@ -6,6 +6,7 @@ using CRM.Views;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -107,6 +108,10 @@ namespace CRM.ViewModels
 
             SaveCommand = new Command(OnSaveClicked);
             CommentCommand = _commentCommand;
+            ClientTypes = DataStore.GetCatalog<DBClientType>();
+            Proyects = DataStore.GetCatalog<DBProyect>();
+            CloseStatuses = DataStore.GetCatalog<DBCloseStatus>();
+            GainReasons = DataStore.GetCatalog<DBGainReason>();
             SearchClientCommand = _searchClientCommand;
             SearchLineCommand = _searchLineCommand;
             AddCommand = _addCommand;
@@ -255,7 +260,7 @@ namespace CRM.ViewModels
                         int fabricTypeId = 0;
                         int weightClassId = 0;
 
-                        DBPerson dataResult = await App.Database.GetPersonAsync(personIdFromClient);
+                        DBVendor dataResult = await App.Database.GetPersonAsync(personIdFromClient);
 
                         var docOpenedVolumeResult = await CrmManager.DocOpened_volumen(_clientId, personIdFromClient).ConfigureAwait(false);
                         DocOpenedVolumeResult dataResult3 = docOpenedVolumeResult;
@@ -369,13 +374,13 @@ namespace CRM.ViewModels
 
                     if (prospect == 1)
                     {
-                        DBCustomer dataResult = await App.Database.GetCustomerAsync(_clientId);
+                        DBClient dataResult = await App.Database.GetCustomerAsync(_clientId);
 
                         if (dataResult != null)
                         {
                             ClientMegaId = dataResult.MegaId;
                             ClientName = dataResult.Name;
-                            Contact = $"{dataResult.ContactName} {dataResult.ContactLast1} {dataResult.ContactLast2}";
+                            Contact = dataResult.Contact;
                             Email = dataResult.Email;
                             Phone = dataResult.Phone;
                             // Defaults for a new record. Volumn also serves as the family id
@@ -387,7 +392,7 @@ namespace CRM.ViewModels
 
                             if (_lineId != 0)
                             {
-                                DBCustomerLine dataResult2 = await App.Database.GetCustomerLineAsync(_lineId);
+                                DBLine dataResult2 = await App.Database.GetCustomerLineAsync(_lineId);
 
                                 if (dataResult2 != null)
                                 {
@@ -492,13 +497,13 @@ namespace CRM.ViewModels
                     {
                         // Same defaults and currency rules as the customer branch, read from the
                         // prospecting record.
-                        DBCustomerProspecting dataResult = await App.Database.GetCustomerProspectingAsync(_clientId);
+                        DBClient dataResult = await App.Database.GetCustomerProspectingAsync(_clientId);
 
                         if (dataResult != null)
                         {
                             ClientMegaId = dataResult.MegaId;
                             ClientName = dataResult.Name;
-                            Contact = $"{dataResult.ContactName} {dataResult.ContactLast1} {dataResult.ContactLast2}";
+                            Contact = dataResult.Contact;
                             Email = dataResult.Email;
                             Phone = dataResult.Phone;
                             SaleOrder = 50;
@@ -597,18 +602,20 @@ namespace CRM.ViewModels
             }
         }
 
+        protected override int ClientLineId => _lineId;
+
         private void SetLine(string itemId)
         {
             if (itemId != null)
             {
                 // Blocks the calling thread until the lookup finishes.
-                DBCustomerLine lineFromCE = App.Database.GetCustomerLineAsync(itemId).Result;
+                DBLine lineFromCE = App.Database.GetCustomerLineAsync(itemId).Result;
                 Line = lineFromCE.Name;
                 _lineId = lineFromCE.Id;
 
+                // Clearing through the setter calls SetLine(null), which does nothing.
+                Param = null;
             }
-            // Clearing through the setter calls SetLine(null), which only reassigns Param.
-            Param = null;
         }
 
         /// <summary>
@@ -624,10 +631,10 @@ namespace CRM.ViewModels
                 string lenguaje = await SystemPreferences.TwoLetterISOLanguageName;
 
                 // Obtener los damos de la Seleccion del Cliente
-                DBCustomer dataResult1 = await App.Database.GetCustomerAsync(_clientId);
+                DBClient dataResult1 = await App.Database.GetCustomerAsync(_clientId);
                 // With no line id selected, the line lookup is skipped and lineId becomes 0.
-                DBCustomerLine dataResult2 = (_lineId is 0 ? null : await App.Database.GetCustomerLineAsync(_lineId));
-                DBPerson dataResult3 = await App.Database.GetPersonAsync(CrmManager.PersonIdFromClient(_clientId));
+                DBLine dataResult2 = (_lineId is 0 ? null : await App.Database.GetCustomerLineAsync(_lineId));
+                DBVendor dataResult3 = await App.Database.GetPersonAsync(CrmManager.PersonIdFromClient(_clientId));
 
                 // Both missing records are logged separately. No alert is shown, and the page
                 // stays open with IsBusy cleared.
@@ -668,7 +675,7 @@ namespace CRM.ViewModels
                     bool isProspect = dataResult1.Prospect;
                     string memberId = Constants.UserProfile.UserCode;
                     string supervisorId = Constants.UserProfile.SuperiorCode;
-                    int lineId = dataResult2?.LineId ?? 0;
+                    int lineId = dataResult2?.Id ?? 0;
                     int operationId = dataResult3.Id;
                     int clientId = (int)dataResult1.Id;
 
@@ -707,8 +714,8 @@ namespace CRM.ViewModels
                     // The close date is always today at save time, whatever was shown before.
                     CloseDateFormat = DateTime.Now.ToString("dd/MM/yyyy");
 
-                    // The parse is culture-dependent. If it fails, closeDate is DateTime.MinValue.
-                    DateTime.TryParse(CloseDateFormat, out DateTime closeDate);
+                    // Read back in the format it was written in, whatever the phone's culture.
+                    DateTime.TryParseExact(CloseDateFormat, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime closeDate);
                     _closeDate = closeDate;
                     // Non-numeric text, such as RfcStr from the edit path, parses to 0 and
                     // triggers the fallback below.
@@ -771,7 +778,28 @@ namespace CRM.ViewModels
 
                             lenguaje,
                             isLocal,
-                            userIsAdmin);
+                            userIsAdmin,
+
+                            // The screen's choices, saved with the opportunity.
+                            new DBSaleWork
+                            {
+                                RecordNum = recordNum.ToString(),
+                                ClientName = ClientName,
+                                Contact = Contact,
+                                Email = Email,
+                                Phone = Phone,
+                                ClientTypeId = ClientTypeSelected?.Id ?? 0,
+                                Volumn = Volumn,
+                                FamilyId = FamilySelected?.Id ?? 0,
+                                ConquestProductName = FamilySelected?.Description,
+                                WeightId = FamilyWeightSelected?.Id ?? 0,
+                                ProyectId = ProyectSelected?.Id ?? 0,
+                                SalesTypeId = SaleTypeSelected,
+                                ProductTypeId = ProductTypeSelected,
+                                SaleOrder = SaleOrder,
+                                GainReasonId = GainReasonSelected?.Id,
+                                Specify = Specify
+                            });
 
                         Settings.MustUpdateDashboardDataCache = true;
                         string troCloseReasonId = null;
@@ -887,7 +915,7 @@ namespace CRM.ViewModels
 
                                         _closeDate,
                                         activityTypeId,
-                                        (int)results.pTroStatus[0],
+                                        results.pTroStatus[0] - '0',
                                         CloseStatusSelected.Id,
                                         CloseStatusSelected.CloseReasonId,
                                         GainReasonSelected.Id,
@@ -924,6 +952,9 @@ namespace CRM.ViewModels
                                     await Application.Current.MainPage.DisplayAlert(BaseTextResources.Caption_ErrorREST, BaseTextResources.Caption_WSErrorREST_UNK, BaseTextResources.Accept);
 
                                     await Application.Current.MainPage.Navigation.PopAsync();
+
+                                    // Stops the save; the page has already been popped.
+                                    return;
                                 }
                             }
                             else if (results.pTroStatus != BaseTextResources.OpportunityStatus1)
@@ -937,14 +968,12 @@ namespace CRM.ViewModels
 
                             if (CloseChange && AddGains)
                             {
-                                // int.Parse throws on non-numeric RecordNumFormat. The catch below
-                                // then logs, alerts and pops the page.
-                                SPResult spResultgains = await CrmManager.SaveOperationGain(results.pTroLocalID, int.Parse(RecordNumFormat), divisionId, memberId, supervisorId, clientId, operationId, 0, 0);
+                                SPResult spResultgains = await CrmManager.SaveOperationGain(results.pTroLocalID, recordNum, divisionId, memberId, supervisorId, clientId, operationId, 0, 0);
                             }
 
                             if (AddSpecify && !string.IsNullOrEmpty(Specify))
                             {
-                                SPResult spResultSpecify = await CrmManager.SaveOperationSpecify(results.pTroLocalID, int.Parse(RecordNumFormat), divisionId, memberId, supervisorId, clientId, operationId, 0, 0);
+                                SPResult spResultSpecify = await CrmManager.SaveOperationSpecify(results.pTroLocalID, recordNum, divisionId, memberId, supervisorId, clientId, operationId, 0, 0);
                             }
 
                             // Navigates back before setting the cache flags, so the previous page
@@ -1172,7 +1201,7 @@ namespace CRM.ViewModels
                 if (value != null)
                 {
                     // Sticky: once true it stays true for the life of this view model.
-                    _closeChange = CloseChange || (_closeStatusSelected != null && value.Id != _closeStatusSelected.Id);
+                    CloseChange = CloseChange || (_closeStatusSelected != null && value.Id != _closeStatusSelected.Id);
                     SetValue(ref _closeStatusSelected, value);
                 }
             }

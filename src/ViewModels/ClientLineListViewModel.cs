@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.Linq;
+using CRM.Models;
+using Xamarin.Forms;
+
+namespace CRM.ViewModels
+{
+    /// <summary>
+    /// The stored lines to pick one from: the client's (ClientId), or all of them.
+    /// </summary>
+    [QueryProperty(nameof(ClientId), nameof(ClientId))]
+    public class ClientLineListViewModel : BaseViewModel
+    {
+        private int clientId;
+        private List<DBLine> lines;
+
+        public ClientLineListViewModel()
+        {
+            Lines = DataStore.GetCatalog<DBLine>();
+        }
+
+        /// <summary>
+        /// The client whose lines show: the line the client is stored with (WSClient.Line).
+        /// </summary>
+        public int ClientId
+        {
+            get => clientId;
+            set
+            {
+                clientId = value;
+                var client = DataStore.GetCatalog<DBClient>().FirstOrDefault(c => c.ClientId == value);
+                Lines = DataStore.GetCatalog<DBLine>().Where(l => l.Description == client?.Line).ToList();
+            }
+        }
+
+        public List<DBLine> Lines
+        {
+            get => lines;
+            set => SetProperty(ref lines, value);
+        }
+
+        /// <summary>
+        /// Goes back with the line picked (its id, as Param).
+        /// </summary>
+        public async void OnLineSelected(DBLine line)
+        {
+            await Shell.Current.GoToAsync($"..?Param={line.Id}");
+        }
+    }
+}

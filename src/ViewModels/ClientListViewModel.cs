@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CRM.Models;
+using Xamarin.Forms;
+
+namespace CRM.ViewModels
+{
+    /// <summary>
+    /// The stored clients to pick one from, for the screen that asked (Source: Opportunity, the
+    /// new-opportunity screen).
+    /// </summary>
+    [QueryProperty(nameof(Source), nameof(Source))]
+    public class ClientListViewModel : BaseViewModel
+    {
+        public ClientListViewModel()
+        {
+            Clients = DataStore.GetCatalog<DBClient>();
+        }
+
+        public string Source { get; set; }
+
+        public List<DBClient> Clients { get; }
+
+        /// <summary>
+        /// Goes back with the client picked as the ItemId the opportunity reads: its code, its id,
+        /// its line (0: none) and that it is a customer.
+        /// </summary>
+        public async void OnClientSelected(DBClient client)
+        {
+            var line = DataStore.GetCatalog<DBLine>().FirstOrDefault(l => l.Description == client.Line);
+            var itemId = $"{{CD:{client.SelvinixId},clientId:'{client.ClientId}',lineId:'{line?.Id ?? 0}',prospecto:1}}";
+            await Shell.Current.GoToAsync($"..?ItemId={Uri.EscapeDataString(itemId)}");
+        }
+    }
+}
