@@ -20,6 +20,7 @@ namespace CRM.ViewModels
         private int saleLocalId;
         private string _text;
         private string recordNum;
+        private ObservableCollection<DBComment> _comments;
 
         public Command AddCommand { get; }
 
@@ -47,6 +48,12 @@ namespace CRM.ViewModels
             await Shell.Current.Navigation.PopAsync();
         }
 
+        public new ObservableCollection<DBComment> Comments
+        {
+            get => _comments;
+            set => SetProperty(ref _comments, value);
+        }
+
         public string Text
         {
             get => _text;
@@ -55,7 +62,7 @@ namespace CRM.ViewModels
 
         /// <summary>
         /// async void, so a failure in the data call is not caught by the setter that starts it,
-        /// and Comments stays empty until the query finishes.
+        /// and Comments stays null until the query finishes.
         /// </summary>
         private async void GetComments(string value)
         {
