@@ -1,3 +1,4 @@
+using CRM.Views;
 using Xamarin.Forms;
 
 namespace CRM
@@ -7,6 +8,8 @@ namespace CRM
         public AppShell()
         {
             InitializeComponent();
+            Routing.RegisterRoute(nameof(EditClientPage), typeof(EditClientPage));
+            Routing.RegisterRoute(nameof(EditLinePage), typeof(EditLinePage));
         }
     }
 }

@@ -3,11 +3,18 @@ using System;
 namespace CRM.Models
 {
     /// <summary>
-    /// Local copy of a line; WSLine is declared elsewhere, this adds only the sync time.
+    /// Local copy of a line; WSLine is declared elsewhere, this adds the sync time and the
+    /// id's other name.
     /// </summary>
     [SQLite.Table("DBLine")]
     public class DBLine : WSLine
     {
         public DateTime LastUpdate { get; set; }
+
+        /// <summary>
+        /// The line's id under the name the line search uses.
+        /// </summary>
+        [SQLite.Ignore]
+        public int LineID => Id;
     }
 }

@@ -43,5 +43,11 @@ namespace CRM.Models
         /// LastUpdate stays DateTime.MinValue until it is set.
         /// </summary>
         public DateTime LastUpdate { get => dateTime; set => dateTime = value; }
+
+        /// <summary>
+        /// The client's id under the name the searches use.
+        /// </summary>
+        [Ignore]
+        public int id => ClientId;
     }
 }

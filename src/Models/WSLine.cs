@@ -20,6 +20,11 @@ namespace CRM.Models
         public int Id { get => id; set => id = value; }
         public string Description { get => description; set => description = value; }
         public bool Active { get => active; set => active = value; }
+        /// <summary>
+        /// The phone number of the line and the client it belongs to.
+        /// </summary>
+        public string PhoneNumber { get; set; }
+        public int ClientId { get; set; }
         
         #endregion
     }

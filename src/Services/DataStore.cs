@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using CRM.Models;
 
@@ -43,6 +45,34 @@ namespace CRM.Services
             db.ClearSalesYearMarket();
             db.ClearSalesWorkYear();
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The signed-in user's name with the CRM service.
+        /// </summary>
+        public string CurrentLogin => Settings.UserName;
+
+        /// <summary>
+        /// The signed-in user as the service calls take it.
+        /// </summary>
+        public SessionUser User => new SessionUser();
+
+        /// <summary>
+        /// The stored clients (the signed-in user's, as downloaded); neither argument narrows them.
+        /// </summary>
+        public Task<IEnumerable<DBClient>> GetClientsAsync(int kind, bool forceRefresh)
+        {
+            return Task.FromResult<IEnumerable<DBClient>>(Db.Table<DBClient>().ToList());
+        }
+
+        /// <summary>
+        /// The stored phone lines, only the active ones when asked, of one client (0: of all).
+        /// </summary>
+        public Task<IEnumerable<DBLine>> GetLinesAsync(bool activeOnly, int idClient)
+        {
+            var lines = Db.Table<DBLine>().ToList()
+                .Where(l => (!activeOnly || l.Active) && (idClient == 0 || l.ClientId == idClient));
+            return Task.FromResult(lines);
         }
     }
 }

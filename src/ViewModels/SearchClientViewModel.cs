@@ -61,6 +61,7 @@ namespace CRM.ViewModels
 
         public ObservableCollection<DBClient> Clients
         {
+            get => _clients;
             set => SetProperty(ref _clients, value);
         }
 

@@ -49,6 +49,7 @@ namespace CRM.ViewModels
 
         public ObservableCollection<DBLine> Lines
         {
+            get => _lines;
             set => SetProperty(ref _lines, value);
         }
 
