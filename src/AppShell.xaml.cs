@@ -10,6 +10,7 @@ namespace CRM
             InitializeComponent();
             Routing.RegisterRoute(nameof(EditClientPage), typeof(EditClientPage));
             Routing.RegisterRoute(nameof(EditLinePage), typeof(EditLinePage));
+            Routing.RegisterRoute(nameof(PromoDetailPage), typeof(PromoDetailPage));
         }
     }
 }

@@ -1,3 +1,7 @@
+using System.IO;
+using CRM.Services;
+using Xamarin.Essentials;
+
 namespace CRM.Models
 {
     /// <summary>
@@ -13,5 +17,15 @@ namespace CRM.Models
         /// The user's role code, e.g. "AG" a vendor, "AD" an administrator.
         /// </summary>
         public static string UserType => Settings.UserRoleId;
+
+        /// <summary>
+        /// The host of the CRM service.
+        /// </summary>
+        public static string APIURL => WebService.Hostname;
+
+        /// <summary>
+        /// The folder of the promotions' images, in the app's data folder.
+        /// </summary>
+        public static string PromotionImagePath() => Path.Combine(FileSystem.AppDataDirectory, "promotions");
     }
 }

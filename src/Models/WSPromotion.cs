@@ -30,6 +30,21 @@ namespace CRM.Models
         public DateTime? IniciaVigencia { get; set; }
         public DateTime? TerminaVigencia { get; set; }
         public DateTime LastUpdatedOn { get; set; }
+        /// <summary>
+        /// The promotion's address (for a WALLET promotion, its wallet), its texts in English and
+        /// Portuguese (Descripcion is the Spanish one), whom it is for, whether it is a monthly
+        /// template, its link and the name of its image.
+        /// </summary>
+        public string Url { get; set; }
+        public string En { get; set; }
+        public string Pt { get; set; }
+        public string VendorId { get; set; }
+        public string MarketsString { get; set; }
+        public string RegionsString { get; set; }
+        public string VendorsString { get; set; }
+        public bool PromotionTemplate { get; set; }
+        public string Link { get; set; }
+        public string Image { get; set; }
     }
 
     /// <summary>
@@ -49,5 +64,34 @@ namespace CRM.Models
 
         [SQLite.Ignore]
         public string Title { get;  }
+
+        /// <summary>
+        /// Other names of the stored values: the id (Identificador, a number), the Spanish text,
+        /// the type, the validity window and whom it is for.
+        /// </summary>
+        [SQLite.Ignore]
+        public string PromotionID { get => Identificador; set => Identificador = value; }
+        [SQLite.Ignore]
+        public int Id => int.TryParse(Identificador, out var id) ? id : 0;
+        [SQLite.Ignore]
+        public string Es { get => Descripcion; set => Descripcion = value; }
+        [SQLite.Ignore]
+        public string Type { get => TipoPromocion; set => TipoPromocion = value; }
+        [SQLite.Ignore]
+        public DateTime BeginDate { get => IniciaVigencia ?? default; set => IniciaVigencia = value; }
+        [SQLite.Ignore]
+        public DateTime EndDate { get => TerminaVigencia ?? default; set => TerminaVigencia = value; }
+        [SQLite.Ignore]
+        public string Markets { get => MarketsString; set => MarketsString = value; }
+        [SQLite.Ignore]
+        public string Regions { get => RegionsString; set => RegionsString = value; }
+        [SQLite.Ignore]
+        public string Vendors { get => VendorsString; set => VendorsString = value; }
+
+        /// <summary>
+        /// The image itself, from the service's gallery (Image is its name).
+        /// </summary>
+        [SQLite.Ignore]
+        public byte[] ImageBytes { get; set; }
     }
 }

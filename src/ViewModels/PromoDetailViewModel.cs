@@ -99,7 +99,7 @@ namespace CRM.ViewModels
                         // Gallery key is "PRO" plus the id, e.g. 7 gives "PRO7". A null or empty
                         // reply shows the placeholder image.
                         byte[] image = await GalleryManager.ImageFromWSGallery("PRO" + promoId);
-                        Promotion.Image = (image != null && image.Length > 0) ? image : StringResources.NoImageBytes;
+                        Promotion.ImageBytes = (image != null && image.Length > 0) ? image : StringResources.NoImageBytes;
 
                         // Fixed links for a few ids, applied only when no link is stored.
                         if (string.IsNullOrEmpty(Promotion.Link))
@@ -113,6 +113,7 @@ namespace CRM.ViewModels
                                 Promotion.Link = "https://www.company.example/news/promotion-press.aspx";
                             }
                         }
+                        OnPropertyChanged(nameof(Promotion));
 
                         // Here _promotion is the promotion just loaded.
                         if (_promotion is not null)

@@ -39,8 +39,8 @@ namespace CRM.ViewModels
             if (item == null)
                 return;
 
-            // This will push the PromoDetailsPage onto the navigation stack
-            await Shell.Current.GoToAsync($"{nameof(PromoDetailsPage)}?{nameof(PromoDetailsViewModel.ItemId)}={item.PromotionID}");
+            // This will push the PromoDetailPage onto the navigation stack
+            await Shell.Current.GoToAsync($"{nameof(PromoDetailPage)}?{nameof(PromoDetailViewModel.ItemId)}={item.PromotionID}");
         }
         private async void LoadPromotions()
         {
@@ -64,8 +64,8 @@ namespace CRM.ViewModels
             // and apply to later searches.
             for (int i = 0; i < template.Count; i++)
             {
-                template[i].BeginDate = new DateTime(currentyear, month == 12 ? 1 : month, Math.Min(template[i].BeginDate.Day, DateTime.DaysInMonth(currentyear, month == 12 ? 1 : month)));
-                template[i].EndDate = new DateTime(month == 12 ? currentyear + 1 : currentyear, month == 12 ? 1 : month, Math.Min(template[i].EndDate.Day, DateTime.DaysInMonth(month == 12 ? currentyear + 1 : currentyear, month == 12 ? 1 : month)));
+                template[i].BeginDate = new DateTime(currentyear, month, Math.Min(template[i].BeginDate.Day, DateTime.DaysInMonth(currentyear, month)));
+                template[i].EndDate = new DateTime(currentyear, month, Math.Min(template[i].EndDate.Day, DateTime.DaysInMonth(currentyear, month)));
             }
 
             // Non-template and moved template promotions are merged and then sorted newest first
@@ -169,8 +169,8 @@ namespace CRM.ViewModels
 
             for (int i = 0; i < template.Count; i++)
             {
-                template[i].BeginDate = new DateTime(currentyear, month == 12 ? 1 : month, Math.Min(template[i].BeginDate.Day, DateTime.DaysInMonth(currentyear, month == 12 ? 1 : month)));
-                template[i].EndDate = new DateTime(month == 12 ? currentyear + 1 : currentyear, month == 12 ? 1 : month, Math.Min(template[i].EndDate.Day, DateTime.DaysInMonth(month == 12 ? currentyear + 1 : currentyear, month == 12 ? 1 : month)));
+                template[i].BeginDate = new DateTime(currentyear, month, Math.Min(template[i].BeginDate.Day, DateTime.DaysInMonth(currentyear, month)));
+                template[i].EndDate = new DateTime(currentyear, month, Math.Min(template[i].EndDate.Day, DateTime.DaysInMonth(currentyear, month)));
             }
 
             var promoList = searchList.Where(x => x.PromotionTemplate == false).ToList();
@@ -203,7 +203,7 @@ namespace CRM.ViewModels
             foreach (var item in _promotion)
                 item.Url = CheckIfIsWebAndAddToList(item);
         }
-        public ObservableCollection<DBPromotion> Promotion { set => SetProperty(ref _promotion, value); }
+        public ObservableCollection<DBPromotion> Promotion { get => _promotion; set => SetProperty(ref _promotion, value); }
 
         private string _lastSynced;
         public string LastSynced { set => SetProperty(ref _lastSynced, value); }

@@ -68,6 +68,7 @@ namespace CrmService
                 ["GetCarteraVendedor"] = r => List(Table("wallets").Where(w => !OwnOnly(r) || (int)w["VendedorId"] == r.UserId)),
                 ["UpdateTrabajoVentas"] = UpdateSaleWorks,
                 ["UpdateComments"] = UpdateComments,
+                ["GetGaleria"] = r => List(Table("gallery").Where(g => Is(g, "Clave", r["clave"]))),
             };
             listener.Prefixes.Add(BaseUrl + "/");
             listener.Start();

@@ -449,6 +449,9 @@ namespace Phone
                 case ActivityIndicator a:
                     if (a.IsRunning) Line(sb, a, "busy");
                     return;
+                case Image img:
+                    if (img.Source != null) Line(sb, img, "image: " + ImageText(img.Source));
+                    return;
                 case ListView lv:
                     ListLines(sb, lv);
                     return;
@@ -545,12 +548,22 @@ namespace Phone
                     yield return d;
         }
 
+        /// <summary>What an image shows: its file's name, or the size of its bytes.</summary>
+        static string ImageText(ImageSource source) => source switch
+        {
+            FileImageSource f => Path.GetFileName(f.File),
+            StreamImageSource s => Task.Run(() => ((IStreamImageSource)s).GetStreamAsync()).Result.Length + " bytes",
+            UriImageSource u => u.Uri?.ToString(),
+            _ => source.GetType().Name,
+        };
+
         static IEnumerable<string> Texts(Element root) => Descendants(root)
             .Select(x => x switch
             {
                 Label l => l.FormattedText?.ToString() ?? l.Text,
                 Button b => b.Text,
                 Entry e => e.Text,
+                Image i when i.Source != null => "image: " + ImageText(i.Source),
                 _ => null,
             })
             .Where(t => !string.IsNullOrEmpty(t));
