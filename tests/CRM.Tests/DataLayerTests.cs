@@ -71,5 +71,14 @@ namespace CRM.Tests
 
             Assert.Equal(2, Db.Table<DBReportNum>().Count());
         }
+
+        [Fact]
+        public async Task DownloadedCommentsAreNotSentBack()
+        {
+            DBHelper.Database.AddComments(await WebService.GetComments(new List<string> { "0000101" }, "ana", "secret"));
+
+            Assert.NotEmpty(Db.Table<DBComment>().ToList());
+            Assert.Empty(Db.Table<DBComment>().Where(c => !c.Synced).ToList());
+        }
     }
 }
