@@ -22,6 +22,9 @@ namespace CRM
             Routing.RegisterRoute("RESUMEREPORTPAGE", typeof(SalesReportPage));
             Routing.RegisterRoute("SALESWORKREPORTPAGE", typeof(SalesWorkReportPage));
             Routing.RegisterRoute("SALESWALLETREPORTPAGE", typeof(WalletByRegionPage));
+            Routing.RegisterRoute(nameof(EditClientPage), typeof(EditClientPage));
+            Routing.RegisterRoute(nameof(EditLinePage), typeof(EditLinePage));
+            Routing.RegisterRoute(nameof(PromoDetailPage), typeof(PromoDetailPage));
         }
     }
 }

@@ -69,6 +69,15 @@ namespace CRM.Dal
         }
 
         /// <summary>
+        /// The stored promotion with the id; null when there is none.
+        /// </summary>
+        public Task<DBPromotion> GetPromotionAsync(int id)
+        {
+            var key = id.ToString();
+            return Task.FromResult(Db.Table<DBPromotion>().FirstOrDefault(p => p.Identificador == key));
+        }
+
+        /// <summary>
         /// Keeps the entry in the app's log; the number of rows written.
         /// </summary>
         public Task<int> SaveLogAsync(DBLog log)

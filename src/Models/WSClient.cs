@@ -84,5 +84,11 @@ namespace CRM.Models
         public int Currency { get; set; }
         [Ignore]
         public bool Prospect { get; set; }
+
+        /// <summary>
+        /// The client's id under the name the searches use.
+        /// </summary>
+        [Ignore]
+        public int id => ClientId;
     }
 }

@@ -14,7 +14,7 @@ namespace CRM.Resx
         public const string OpportunityTitle = "Opportunity";
         public const string Caption_ErrorREST = "Error";
         public const string Caption_WSErrorREST = "The service could not give a report number";
-        public const string Caption_WSErrorREST_UNK = "The service could not be reached";
+        public const string Caption_WSErrorREST_UNK = "The information could not be loaded";
         public const string Caption_ErrorOcurred = "An error occurred";
         public const string Accept = "OK";
         /// <summary>
@@ -26,5 +26,11 @@ namespace CRM.Resx
         public const string Message_LimitIsReached = "This client already has an open opportunity for that family";
         public const string Message_SomethingWentWrong = "Something went wrong";
         public const string Message_OperationClosed = "Opportunity saved";
+
+        /// <summary>
+        /// The marker of a selection passed as a promotion's id.
+        /// </summary>
+        public const string SP_SEL = "SP_SEL";
+        public const string Close = "Close";
     }
 }

@@ -166,5 +166,33 @@ namespace CRM.Services
                 .OrderBy(c => c.Created).Skip(skip).ToList();
             return Task.FromResult<IEnumerable<DBComment>>(comments);
         }
+
+        /// <summary>
+        /// The signed-in user's name with the CRM service.
+        /// </summary>
+        public string CurrentLogin => Settings.UserName;
+
+        /// <summary>
+        /// The signed-in user as the service calls take it.
+        /// </summary>
+        public SessionUser User => new SessionUser();
+
+        /// <summary>
+        /// The stored clients (the signed-in user's, as downloaded); neither argument narrows them.
+        /// </summary>
+        public Task<IEnumerable<DBClient>> GetClientsAsync(int kind, bool forceRefresh)
+        {
+            return Task.FromResult<IEnumerable<DBClient>>(Db.Table<DBClient>().ToList());
+        }
+
+        /// <summary>
+        /// The stored phone lines, only the active ones when asked, of one client (0: of all).
+        /// </summary>
+        public Task<IEnumerable<DBLine>> GetLinesAsync(bool activeOnly, int idClient)
+        {
+            var lines = Db.Table<DBLine>().ToList()
+                .Where(l => (!activeOnly || l.Active) && (idClient == 0 || l.ClientId == idClient));
+            return Task.FromResult(lines);
+        }
     }
 }
