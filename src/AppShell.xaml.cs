@@ -13,8 +13,6 @@ namespace CRM
             Routing.RegisterRoute(nameof(CloseItemPage), typeof(CloseItemPage));
             Routing.RegisterRoute(nameof(CommentsPage).ToLower(), typeof(CommentsPage));
             Routing.RegisterRoute(nameof(CloseSalesPage), typeof(CloseSalesPage));
-            Routing.RegisterRoute(nameof(ClientLookupPage), typeof(ClientLookupPage));
-            Routing.RegisterRoute(nameof(LineClientLookupPage), typeof(LineClientLookupPage));
             Routing.RegisterRoute(nameof(ClientListPage), typeof(ClientListPage));
             Routing.RegisterRoute(nameof(ClientLineListPage), typeof(ClientLineListPage));
             Routing.RegisterRoute(nameof(ClientLinePage), typeof(ClientLinePage));

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using CRM.Models;
@@ -20,7 +21,7 @@ namespace CRM.ViewModels
         }
 
         /// <summary>
-        /// The client whose lines show: the line the client is stored with (WSClient.Line).
+        /// The client whose lines show.
         /// </summary>
         public int ClientId
         {
@@ -28,8 +29,7 @@ namespace CRM.ViewModels
             set
             {
                 clientId = value;
-                var client = DataStore.GetCatalog<DBClient>().FirstOrDefault(c => c.ClientId == value);
-                Lines = DataStore.GetCatalog<DBLine>().Where(l => l.Description == client?.Line).ToList();
+                Lines = DataStore.GetCatalog<DBLine>().Where(l => l.ClientId == value).ToList();
             }
         }
 
@@ -40,11 +40,12 @@ namespace CRM.ViewModels
         }
 
         /// <summary>
-        /// Goes back with the line picked (its id, as Param).
+        /// Goes back with the line picked: its id (Param, for the opportunity) and its name
+        /// (LineName, for the closing).
         /// </summary>
         public async void OnLineSelected(DBLine line)
         {
-            await Shell.Current.GoToAsync($"..?Param={line.Id}");
+            await Shell.Current.GoToAsync($"..?Param={line.Id}&LineName={Uri.EscapeDataString(line.Description)}");
         }
     }
 }

@@ -8,7 +8,7 @@ namespace CRM.ViewModels
 {
     /// <summary>
     /// The stored clients to pick one from, for the screen that asked (Source: Opportunity, the
-    /// new-opportunity screen).
+    /// new-opportunity screen; else the closing screen).
     /// </summary>
     [QueryProperty(nameof(Source), nameof(Source))]
     public class ClientListViewModel : BaseViewModel
@@ -23,11 +23,16 @@ namespace CRM.ViewModels
         public List<DBClient> Clients { get; }
 
         /// <summary>
-        /// Goes back with the client picked as the ItemId the opportunity reads: its code, its id,
-        /// its line (0: none) and that it is a customer.
+        /// Goes back with the client picked: for the opportunity, as the ItemId it reads (its code,
+        /// its id, its line, 0: none, and that it is a customer); for the closing, its code.
         /// </summary>
         public async void OnClientSelected(DBClient client)
         {
+            if (Source != "Opportunity")
+            {
+                await Shell.Current.GoToAsync($"..?ClientCode={client.SelvinixId}");
+                return;
+            }
             var line = DataStore.GetCatalog<DBLine>().FirstOrDefault(l => l.Description == client.Line);
             var itemId = $"{{CD:{client.SelvinixId},clientId:'{client.ClientId}',lineId:'{line?.Id ?? 0}',prospecto:1}}";
             await Shell.Current.GoToAsync($"..?ItemId={Uri.EscapeDataString(itemId)}");

@@ -341,12 +341,12 @@ namespace CRM.ViewModels
 
         async void OnSearchClientClicked(object obj)
         {
-            await Shell.Current.GoToAsync(nameof(ClientLookupPage));
+            await Shell.Current.GoToAsync(nameof(ClientListPage));
         }
 
         async void OnSearchLineClicked(object obj)
         {
-            await Shell.Current.GoToAsync(nameof(LineClientLookupPage));
+            await Shell.Current.GoToAsync(nameof(ClientLineListPage));
         }
 
         public List<string> Status
