@@ -1,3 +1,5 @@
+using System;
+
 namespace CRM.Models
 {
     public static class ModelExtensions
@@ -13,6 +15,16 @@ namespace CRM.Models
         public static decimal ToDecimal(this decimal value)
         {
             return value;
+        }
+
+        /// <summary>
+        /// When the figures of a month were last synced: the download time, or the month's end
+        /// for a month that had closed before it (its figures no longer change).
+        /// </summary>
+        public static DateTime MonthSync(this DateTime synced, int year, int month)
+        {
+            var end = new DateTime(year, month, 1).AddMonths(1).AddTicks(-1);
+            return synced < end ? synced : end;
         }
     }
 }

@@ -14,6 +14,12 @@ namespace CRM.Models
         public decimal TotalGoal { set; get; }
         public decimal TotalSale { set; get; }
         public decimal Difference { set; get; }
+        /// <summary>
+        /// The ids of the accountant, vendor accountant and sale accountant in charge of the row.
+        /// </summary>
+        public int DistributorID { get; set; }
+        public int VendorAssignerID { get; set; }
+        public int UserID { get; set; }
     }
 
     [Table("SalesYearRegion")]
@@ -34,5 +40,17 @@ namespace CRM.Models
         public string TotalGoalToStr { get { return TotalGoal.ToMoney("es"); } }
         [Ignore]
         public string TotalSaleToStr { get { return TotalSale.ToMoney("es"); } }
+
+        /// <summary>
+        /// The row under the names the sales report uses.
+        /// </summary>
+        [Ignore]
+        public DateTime LastSync { get => LastSynced.MonthSync(Year, Month); set => LastSynced = value; }
+        [Ignore]
+        public decimal Goal => TotalGoal;
+        [Ignore]
+        public decimal Gross => TotalSale;
+        [Ignore]
+        public string RegionID => RegionId;
     }
 }

@@ -30,6 +30,10 @@ namespace CRM.Models
         public string NAME => MarketDesc;
         [SQLite.Ignore]
         public string MarketID => MarketId.ToString();
+        [SQLite.Ignore]
+        public string ID => MarketID;
+        [SQLite.Ignore]
+        public string Name => MarketDesc;
         /// <summary>
         /// The market's code in the sales system, sent with the report filter.
         /// </summary>

@@ -36,5 +36,7 @@ namespace CRM.Models
         public string NAME => RegionDesc;
         [SQLite.Ignore]
         public string RegionID => RegionId.ToString();
+        [SQLite.Ignore]
+        public string ID => RegionID;
     }
 }

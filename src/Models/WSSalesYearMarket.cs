@@ -29,5 +29,17 @@ namespace CRM.Models
         public string TotalGoalToStr { get; }
         [SQLite.Ignore]
         public string TotalSaleToStr { get; }
+
+        /// <summary>
+        /// The row under the names the sales report uses.
+        /// </summary>
+        [SQLite.Ignore]
+        public DateTime LastSync { get => LastSynced.MonthSync(Year, Month); set => LastSynced = value; }
+        [SQLite.Ignore]
+        public decimal Goal => TotalGoal;
+        [SQLite.Ignore]
+        public decimal Gross => TotalSale;
+        [SQLite.Ignore]
+        public string MarketID => MarketId;
     }
 }

@@ -44,5 +44,9 @@ namespace CRM.Models
         public string NAME => PersonName;
         [Ignore]
         public string VendorID => PersonId.ToString();
+        [Ignore]
+        public string ID => VendorID;
+        [Ignore]
+        public string Name => PersonName;
     }
 }

@@ -40,7 +40,8 @@ namespace CRM.Services
             t.Assembly.GetTypes().SingleOrDefault(s => s.BaseType == t) ?? t);
 
         /// <summary>
-        /// A copy of the row as its table type, with its time of download.
+        /// A copy of the row as its table type, with its time of download, marked as in step with
+        /// the service.
         /// </summary>
         static object ToStored(object row)
         {
@@ -52,6 +53,7 @@ namespace CRM.Services
                 p.SetValue(stored, p.GetValue(row));
             foreach (var name in new[] { "LastUpdate", "LastSync", "LastSynced", "UltimaActualizacion" })
                 type.GetProperty(name, typeof(DateTime))?.SetValue(stored, DateTime.Now);
+            type.GetProperty("Synced", typeof(bool))?.SetValue(stored, true);
             return stored;
         }
     }

@@ -3,6 +3,7 @@ using CRM.Data;
 using CRM.Effects;
 using CRM.Extensions;
 using CRM.Models;
+using CRM.Repositories;
 using CRM.Services;
 using Microcharts;
 using Microcharts.Forms;
@@ -12,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -59,17 +61,12 @@ namespace CRM.ViewModels
 
                 chartClientView.HeightRequest = _dynamicHeight;
                 chartClientView.WidthRequest = _dynamicWidth;
-                // Each view is handed the chart instance held at this moment. The CreateChart
-                // methods later assign new instances to the same fields.
-                chartClientView.Chart = this._multiBarChart;
 
                 chartVendorView.HeightRequest = _dynamicHeight;
                 chartVendorView.WidthRequest = _dynamicWidth;
-                chartVendorView.Chart = this._multiBarLineChartVendor;
 
                 chartRegionView.HeightRequest = _dynamicHeight;
                 chartRegionView.WidthRequest = _dynamicWidth;
-                chartRegionView.Chart = this._multiBarLineChartRegion;
 
                 LoadVendors();
                 LoadRegions();
@@ -122,6 +119,18 @@ namespace CRM.ViewModels
         /// </summary>
         private async void RefreshTab()
         {
+            try
+            {
+                await ShowTab();
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
+        private async Task ShowTab()
+        {
             // Waits for LoadData before charting, so the chart methods read data that is already
             // loaded.
             int value = await LoadData();
@@ -166,7 +175,7 @@ namespace CRM.ViewModels
         /// at least one matching row. refresh reloads local data first; refreshByTab redraws only
         /// the chart of the selected tab, for the Accountant role only.
         /// </summary>
-        private async void LoadDataByRol(bool refresh, bool refreshByTab)
+        private async Task LoadDataByRol(bool refresh, bool refreshByTab)
         {
             if (refresh)
             {
@@ -231,15 +240,14 @@ namespace CRM.ViewModels
                 CreateChartVendor();
                 CreateChartRegion();
             }
-            // For a SaleAccountant, itemId is a user ID. The wallet name comes from the
-            // BELMEVANSales record with that ID.
+            // For a SaleAccountant, itemId is a user ID. The wallet name is that user's.
             if (userRole == AppSettings.UserRoles.SaleAccountant)
             {
                 var user = itemId;
                 DataClients = new ObservableCollection<DBSalesYearClient>(YearSalesClientDO.SharedInstance.GetAllDBSaleYearClientByUserID(int.Parse(user)));
                 DataVendors = new ObservableCollection<DBSalesYearVendor>(YearSalesVendorDO.SharedInstance.GetAllDBSaleYearVendorByUserID(int.Parse(user)));
                 DataRegions = new ObservableCollection<DBSalesYearRegion>(YearSalesRegionDO.SharedInstance.GetAllDBSaleYearRegionByUserID(int.Parse(user)));
-                var massigner = Data.BELMEVANSales.SharedInstance.Get(int.Parse(user)).FirstOrDefault();
+                var massigner = Data.MsVendorAssignerDO.SharedInstance.Get(int.Parse(user)).FirstOrDefault();
                 WalletName = massigner.Name;
                 LastSyncClient = _dataClients.FirstOrDefault().LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
                 LastSyncVendor = _dataVendors.Where(X => X.UserID == int.Parse(user)).FirstOrDefault().LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
@@ -254,7 +262,7 @@ namespace CRM.ViewModels
         }
 
         /// <summary>
-        /// Builds the vendor multi-bar and bar-line charts. It uses the vendor picked in
+        /// Builds the vendor bar-line chart. It uses the vendor picked in
         /// VendorName, or the vendor of the first loaded row when none is picked.
         /// </summary>
         private void CreateChartVendor()
@@ -304,8 +312,7 @@ namespace CRM.ViewModels
                 var entrypie = new LineEntry() { TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol} {string.Format("{0:N2}", month.Gross)}", Value = (float)month.Gross, Color = SKColor.Parse(SharedEffects.ColorAccent) };
                 entries.Add(entrygoal);
                 entries.Add(entrysales);
-                // Running gross total. At the fourth month it is the sum of the first four months
-                // only, e.g. 100 + 200 + 150 + 50 = 500.
+                // Running gross total, e.g. 100 + 200 + 150 + 50 = 500.
                 total = total + month.Gross;
                 // Rebuilt on every pass, so it ends up holding the entries of the last pass.
                 PieChart = new PieChart
@@ -314,32 +321,20 @@ namespace CRM.ViewModels
                     ValueLabelOrientation = Orientation.Horizontal,
                     Entries = entries,
                 };
-                // Charts are only built once a fourth month row is reached. With fewer than four
-                // rows, the fields keep their earlier charts.
-                if (count == 4)
+                // The charts are built at the last month row, with every month's pair.
+                if (count == data.Count())
                 {
-                    // Entries is the same list the loop keeps adding to, so months after the
-                    // fourth also end up in this chart's list.
-                    _multiBarChart = new MultiBarChart
-                    {
-                        LabelTextSize = 30,
-                        MaxValue = (float)_dataVendors.Where(x => x.VendorID == _dataVendors.FirstOrDefault().VendorID).OrderByDescending(x => x.Goal > x.Gross ? x.Goal : x.Gross).FirstOrDefault().Gross,
-                        Entries = entries,
-                        BackgroundColor = SKColor.Parse(SharedEffects.ColorPrimary)
-                    };
-                    var entryTotal = new MultiBarChartEntry() { Label = $"TOTAL - {GlobalSetting.Instance.CurrencySymbol}{string.Format("{0:N2}", total)}", TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol}{string.Format("{0:N2}", total)}", Value = (float)total, Color = SharedEffects.ColorAccent.WithAlpha(.75) };
-                    // The line series holds two points: the fourth month's gross and the
-                    // four-month total.
+                    var entryTotal = new LineEntry() { Label = $"TOTAL - {GlobalSetting.Instance.CurrencySymbol}{string.Format("{0:N2}", total)}", TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol}{string.Format("{0:N2}", total)}", Value = (float)total, Color = SKColor.Parse(SharedEffects.ColorAccent).WithAlpha(191) };
+                    // The line series holds two points: the last month's gross and the total.
                     entriesLine = new List<LineEntry>()
                     {entrypie,entryTotal};
-                    // The bar part shows only the fourth month's goal and sales pair.
                     _multiBarLineChartVendor = new MultiBarLineChart
                     { Title = $"{GlobalSetting.Instance.DistributorAlias.FirstToUpper()} sale in {_dataVendors.Where(x => x.VendorID == _dataVendors.FirstOrDefault().VendorID).FirstOrDefault().LastSync.Year} of {_dataVendors.Where(x => x.VendorID == _dataVendors.FirstOrDefault().VendorID).FirstOrDefault().VendorName}",
                         LabelTextSizeLine = 30,
                         LabelTextSize = 30,
-                        MaxValue = (float)_dataVendors.Where(x => x.VendorID == _dataVendors.FirstOrDefault().VendorID).OrderByDescending(x => x.Goal > x.Gross ? x.Goal : x.Gross).FirstOrDefault().Gross,
+                        MaxValue = (float)_dataVendors.Where(x => x.VendorID == _dataVendors.FirstOrDefault().VendorID).Max(x => x.Goal > x.Gross ? x.Goal : x.Gross),
                         MaxValueLine = (float)_dataVendors.Where(x => x.VendorID == _dataVendors.FirstOrDefault().VendorID).OrderByDescending(x => x.Gross).FirstOrDefault().Gross,
-                        Entries = new List<MultiBarChartEntry>() { entrygoal, entrysales },
+                        Entries = entries,
                         BackgroundColor = SKColor.Parse(SharedEffects.ColorPrimary),
                         SeriesLine = new List<Microcharts.Series>() { new Microcharts.Series(entriesLine) { LineSize = 4, LineMode = LineMode.Straight } }
                     };
@@ -350,7 +345,7 @@ namespace CRM.ViewModels
 
         /// <summary>
         /// Same steps as CreateChartVendor, applied to regions. A picked RegionName narrows
-        /// _dataRegions in place, and charts are built only when a fourth row is reached.
+        /// _dataRegions in place, and the charts are built at the last row.
         /// </summary>
         private void CreateChartRegion()
         {
@@ -398,18 +393,10 @@ namespace CRM.ViewModels
                     ValueLabelOrientation = Orientation.Horizontal,
                     Entries = entries,
                 };
-                if (count == 4)
+                if (count == data.Count())
                 {
-                    _multiBarChart = new MultiBarChart
-                    {
-                        LabelTextSize = 30,
-                        MaxValue = (float)_dataRegions.Where(x => x.RegionID == _dataRegions.FirstOrDefault().RegionID).OrderByDescending(x => x.Goal > x.Gross ? x.Goal : x.Gross).FirstOrDefault().Gross,
-                        Entries = entries,
-                        BackgroundColor = SKColor.Parse(SharedEffects.ColorPrimary)
-                    };
-                    // Total of the first four months' gross, shown as the second point of the line
-                    // series.
-                    var entryTotal = new MultiBarChartEntry() { Label = $"TOTAL - {GlobalSetting.Instance.CurrencySymbol}{string.Format("{0:N2}", total)}", TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol}{string.Format("{0:N2}", total)}", Value = (float)total, Color = SharedEffects.ColorAccent.WithAlpha(.75) };
+                    // Total of the months' gross, shown as the second point of the line series.
+                    var entryTotal = new LineEntry() { Label = $"TOTAL - {GlobalSetting.Instance.CurrencySymbol}{string.Format("{0:N2}", total)}", TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol}{string.Format("{0:N2}", total)}", Value = (float)total, Color = SKColor.Parse(SharedEffects.ColorAccent).WithAlpha(191) };
                     entriesLine = new List<LineEntry>()
                     {entrypie,entryTotal};
                     _multiBarLineChartRegion = new MultiBarLineChart
@@ -417,9 +404,9 @@ namespace CRM.ViewModels
                         Title = $"{GlobalSetting.Instance.DistributorAlias.FirstToUpper()} sale in {_dataRegions.Where(x => x.RegionID == _dataRegions.FirstOrDefault().RegionID).FirstOrDefault().LastSync.Year} of {_dataRegions.Where(x => x.RegionID == _dataRegions.FirstOrDefault().RegionID).FirstOrDefault().RegionName}",
                         LabelTextSizeLine = 30,
                         LabelTextSize = 30,
-                        MaxValue = (float)_dataRegions.Where(x => x.RegionID == _dataRegions.FirstOrDefault().RegionID).OrderByDescending(x => x.Goal > x.Gross ? x.Goal : x.Gross).FirstOrDefault().Gross,
+                        MaxValue = (float)_dataRegions.Where(x => x.RegionID == _dataRegions.FirstOrDefault().RegionID).Max(x => x.Goal > x.Gross ? x.Goal : x.Gross),
                         MaxValueLine = (float)_dataRegions.Where(x => x.RegionID == _dataRegions.FirstOrDefault().RegionID).OrderByDescending(x => x.Gross).FirstOrDefault().Gross,
-                        Entries = new List<MultiBarChartEntry>() { entrygoal, entrysales },
+                        Entries = entries,
                         BackgroundColor = SKColor.Parse(SharedEffects.ColorPrimary),
                         SeriesLine = new List<Microcharts.Series>() { new Microcharts.Series(entriesLine) { LineSize = 4, LineMode = LineMode.Straight } }
                     };
@@ -430,8 +417,7 @@ namespace CRM.ViewModels
 
         /// <summary>
         /// Builds the market multi-bar chart into _multiBarChartAxis, with no line series and no
-        /// pie chart. _dataMarkets is never loaded in LoadDataByRol, so it must have been assigned
-        /// through DataMarkets beforehand.
+        /// pie chart, from the market rows LoadData reads.
         /// </summary>
         private void CreateChartMarket()
         {
@@ -473,15 +459,14 @@ namespace CRM.ViewModels
                 entries.Add(entrygoal);
                 entries.Add(entrysales);
                 total = total + month.Gross;
-                // The chart is built at the fourth row, and its Entries list keeps growing with
-                // later months.
-                if (count == 4)
+                // The chart is built at the last row, with every month's pair.
+                if (count == data.Count())
                 {
 
                     _multiBarChartAxis = new MultiBarChart
                     {
                         LabelTextSize = 30,
-                        MaxValue = (float)_dataMarkets.Where(x => x.MarketID == _dataMarkets.FirstOrDefault().MarketID).OrderByDescending(x => x.Goal > x.Gross ? x.Goal : x.Gross).FirstOrDefault().Gross,
+                        MaxValue = (float)_dataMarkets.Where(x => x.MarketID == _dataMarkets.FirstOrDefault().MarketID).Max(x => x.Goal > x.Gross ? x.Goal : x.Gross),
                         Entries = entries,
                         BackgroundColor = SKColor.Parse(SharedEffects.ColorPrimary)
                     };
@@ -508,12 +493,12 @@ namespace CRM.ViewModels
                 var entrysales = new MultiBarChartEntry() { TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol} {string.Format("{0:N2}", month.Gross)}", Value = (float)month.Gross, Color = SalesColor };
                 entries.Add(entrygoal);
                 entries.Add(entrysales);
-                if (count == 4)
+                if (count == _dataClients.Count)
                 {
                     _multiBarChart = new MultiBarChart
                     {
                         LabelTextSize = 30,
-                        MaxValue = (float)_dataClients.OrderByDescending(x => x.Goal > x.Gross ? x.Goal : x.Gross).FirstOrDefault().Gross,
+                        MaxValue = (float)_dataClients.Max(x => x.Goal > x.Gross ? x.Goal : x.Gross),
                         Entries = entries,
                         BackgroundColor = SKColor.Parse(SharedEffects.ColorPrimary)
                     };
@@ -525,11 +510,9 @@ namespace CRM.ViewModels
 
         #region COMMAND METHOD                        
         /// <summary>
-        /// IsBusy keeps a second tap from starting an overlapping refresh. LoadDataByRol is async
-        /// void, so control comes back at its first await. IsBusy is therefore cleared before
-        /// loading ends, and exceptions thrown after that point do not reach this catch.
+        /// IsBusy keeps a second tap from starting an overlapping refresh until loading ends.
         /// </summary>
-        private void ExecuteRefreshCommand()
+        private async void ExecuteRefreshCommand()
         {
             if (IsBusy)
                 return;
@@ -538,7 +521,7 @@ namespace CRM.ViewModels
 
             try
             {
-                LoadDataByRol(true, true);
+                await LoadDataByRol(true, true);
                 IsBusy = false;
             }
             catch (Exception ex)
@@ -570,7 +553,7 @@ namespace CRM.ViewModels
         void LoadMarkets()
         {
             // Markets with a null name are left out, so a null MarketName can never match one.
-            Markets = MsMarketDO.SharedInstance.GetAll().Where(x => x.Name != null).ToList();
+            Markets = new DBMarketRepository().Search(null).Where(x => x.Name != null).ToList();
         }        
 
         public ObservableCollection<DBWallet> Wallet
@@ -579,22 +562,26 @@ namespace CRM.ViewModels
         }
         public MultiBarChart MultiBarChart
         {
-            set => _multiBarChart = value;
+            get => _multiBarChart;
+            set => SetProperty(ref _multiBarChart, value);
         }
 
         public MultiBarChart MultiBarChartAxis
         {
-            set => _multiBarChartAxis = value;
+            get => _multiBarChartAxis;
+            set => SetProperty(ref _multiBarChartAxis, value);
         }
 
         public MultiBarLineChart MultiBarLineChartVendor
         {
-            set => _multiBarLineChartVendor = value;
+            get => _multiBarLineChartVendor;
+            set => SetProperty(ref _multiBarLineChartVendor, value);
         }
 
         public MultiBarLineChart MultiBarLineChartRegion
         {
-            set => _multiBarLineChartRegion = value;
+            get => _multiBarLineChartRegion;
+            set => SetProperty(ref _multiBarLineChartRegion, value);
         }
 
         public MultiBarLineChart MultiBarLineChartAxisVendor
@@ -622,16 +609,17 @@ namespace CRM.ViewModels
         void LoadVendors()
         {
             // Sorted by name for display. Rows with a null name are skipped.
-            Vendors = MsVendorDO.SharedInstance.GetAll().Where(X => X.Name != null).OrderBy(x => x.Name).ToList();
+            Vendors = new DBVendorRepository().Search(null).Where(X => X.Name != null).OrderBy(x => x.Name).ToList();
         }
         void LoadRegions()
         {
-            Regions = MsRegionDO.SharedInstance.GetAll().Where(X => X.Name != null).ToList();
+            Regions = new DBRegionRepository().Search(null).Where(X => X.Name != null).ToList();
         }
         List<DBVendor> _vendors;
         public List<DBVendor> Vendors
         {
-            set => _vendors = value;
+            get => _vendors;
+            set => SetProperty(ref _vendors, value);
         }
 
         string _vendorName;
@@ -655,19 +643,22 @@ namespace CRM.ViewModels
         string _lastSyncClient;
         public string LastSyncClient
         {
-            set => _lastSyncClient = value;
+            get => _lastSyncClient;
+            set => SetProperty(ref _lastSyncClient, value);
         }
 
         string _lastSyncVendor;
         public string LastSyncVendor
         {
-            set => _lastSyncVendor = value;
+            get => _lastSyncVendor;
+            set => SetProperty(ref _lastSyncVendor, value);
         }
 
         string _lastSyncRegion;
         public string LastSyncRegion
         {
-            set => _lastSyncRegion = value;
+            get => _lastSyncRegion;
+            set => SetProperty(ref _lastSyncRegion, value);
         }
 
         string _lastSyncMarket;
@@ -685,19 +676,22 @@ namespace CRM.ViewModels
         string _subTitleVendor;
         public string SubTitleVendor
         {
-            set => _subTitleVendor = value;
+            get => _subTitleVendor;
+            set => SetProperty(ref _subTitleVendor, value);
         }
 
         string _subTitleRegion;
         public string SubTitleRegion
         {
-            set => _subTitleRegion = value;
+            get => _subTitleRegion;
+            set => SetProperty(ref _subTitleRegion, value);
         }
 
         string _subTitleMarket;
         public string SubTitleMarket
         {
-            set => _subTitleMarket = value;
+            get => _subTitleMarket;
+            set => SetProperty(ref _subTitleMarket, value);
         }
 
         string _goalSaleTitleClient;
@@ -709,42 +703,49 @@ namespace CRM.ViewModels
         string _goalSaleTitleVendor;
         public string GoalSaleTitleVendor
         {
-            set => _goalSaleTitleVendor = value;
+            get => _goalSaleTitleVendor;
+            set => SetProperty(ref _goalSaleTitleVendor, value);
         }
 
         string _goalSaleTitleRegion;
         public string GoalSaleTitleRegion
         {
-            set => _goalSaleTitleRegion = value;
+            get => _goalSaleTitleRegion;
+            set => SetProperty(ref _goalSaleTitleRegion, value);
         }
 
         string _goalSaleTitleMarket;
         public string GoalSaleTitleMarket
         {
-            set => _goalSaleTitleMarket = value;
+            get => _goalSaleTitleMarket;
+            set => SetProperty(ref _goalSaleTitleMarket, value);
         }
         bool _clientVisible;
         public bool ClientVisible
         {
-            set => _clientVisible = value;
+            get => _clientVisible;
+            set => SetProperty(ref _clientVisible, value);
         }
 
         bool _vendorVisible;
         public bool VendorVisible
         {
-            set => _vendorVisible = value;
+            get => _vendorVisible;
+            set => SetProperty(ref _vendorVisible, value);
         }
 
         bool _regionVisible;
         public bool RegionVisible
         {
-            set => _regionVisible = value;
+            get => _regionVisible;
+            set => SetProperty(ref _regionVisible, value);
         }
 
         bool _marketVisible;
         public bool MarketVisible
         {
-            set => _marketVisible = value;
+            get => _marketVisible;
+            set => SetProperty(ref _marketVisible, value);
         }
 
         ObservableCollection<DBSalesYearClient> _dataClients;
@@ -774,17 +775,20 @@ namespace CRM.ViewModels
         DBSalesYearVendor DataVendor;
         public List<string> Tabs
         {
-            set => _tabs = value;
+            get => _tabs;
+            set => SetProperty(ref _tabs, value);
         }
         List<DBRegion> _regions;
         public List<DBRegion> Regions
         {
-            set => _regions = value;
+            get => _regions;
+            set => SetProperty(ref _regions, value);
         }
         List<DBMarket> _markets;
         public List<DBMarket> Markets
         {
-            set => _markets = value;
+            get => _markets;
+            set => SetProperty(ref _markets, value);
         }
         string selectedTab;
         /// <summary>
@@ -800,13 +804,15 @@ namespace CRM.ViewModels
         int _dynamicHeight;
         public int DynamicHeight
         {
-            set => _dynamicHeight = value;
+            get => _dynamicHeight;
+            set => SetProperty(ref _dynamicHeight, value);
         }
 
         int _dynamicWidth;
         public int DynamicWidth
         {
-            set => _dynamicWidth = value;
+            get => _dynamicWidth;
+            set => SetProperty(ref _dynamicWidth, value);
         }
 
         SKColor SalesColor;

@@ -37,14 +37,21 @@ namespace CRM.Tests
         public async Task UpdateSaleWorksChangesTheServersRow()
         {
             var work = new DBSaleWork { RecordNum = "0000102", ClientId = 12346, Contact = "Nuevo Contacto", Volumn = 95, Created = DateTime.Now };
-
-            var results = await WebService.UpdateSaleWorks(new List<WSSaleWork> { work }, "ana", "secret");
-
-            Assert.True(results.Single().UpdatedOK);
-            Assert.Equal("0000102", results.Single().ReportNum);
             var row = Start.Server.Data["saleWorks"].First(s => (string)s["RecordNum"] == "0000102");
-            Assert.Equal("Nuevo Contacto", (string)row["Contact"]);
-            Assert.Equal(95, (int)row["Volumn"]);
+            var before = row.DeepClone();
+            try
+            {
+                var results = await WebService.UpdateSaleWorks(new List<WSSaleWork> { work }, "ana", "secret");
+
+                Assert.True(results.Single().UpdatedOK);
+                Assert.Equal("0000102", results.Single().ReportNum);
+                Assert.Equal("Nuevo Contacto", (string)row["Contact"]);
+                Assert.Equal(95, (int)row["Volumn"]);
+            }
+            finally
+            {
+                row.Replace(before);
+            }
         }
 
         [Fact]
