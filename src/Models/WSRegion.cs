@@ -41,5 +41,7 @@ namespace CRM.Models
         /// </summary>
         [SQLite.Ignore]
         public bool SelectedRegionId { get; set; }
+        [SQLite.Ignore]
+        public string ID => RegionID;
     }
 }

@@ -55,5 +55,7 @@ namespace CRM.Models
         public string RfcStr => SelvinixId;
         [Ignore]
         public int Typetask { get; set; }
+        [Ignore]
+        public string ID => VendorID;
     }
 }
