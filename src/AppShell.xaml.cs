@@ -14,6 +14,7 @@ namespace CRM
             Routing.RegisterRoute("RESUMEREPORTPAGE", typeof(SalesReportPage));
             Routing.RegisterRoute("SALESWORKREPORTPAGE", typeof(SalesWorkReportPage));
             Routing.RegisterRoute("SALESWALLETREPORTPAGE", typeof(WalletByRegionPage));
+            Routing.RegisterRoute(nameof(SalesWorkDetailPage), typeof(SalesWorkDetailPage));
         }
     }
 }

@@ -73,10 +73,13 @@ namespace CRM.Controls
             max = max > 0 ? max : 1;
             float step = area.Width / groups.Count;
             float barWidth = step * 0.8f / groups.Max(g => g.Count);
-            float valueSize = LabelOrientation == Orientation.Vertical ? Math.Min(LabelTextSize, barWidth * 0.9f) : Math.Min(LabelTextSize, step / 3);
-            float labelSize = FitSize(groups.Select(g => g[0].Label), XLabelOrientation == Orientation.Vertical ? float.MaxValue : step, LabelTextSize);
+            var values = groups.SelectMany(g => g).Select(e => e.ValueLabel);
+            float valueSize = LabelOrientation == Orientation.Vertical ? Math.Min(LabelTextSize, barWidth * 0.9f) : FitSize(values, barWidth, LabelTextSize);
+            float labelSize = XLabelOrientation == Orientation.Vertical
+                ? Math.Min(step * 0.8f, FitSize(groups.Select(g => g[0].Label), area.Height / 4, LabelTextSize))
+                : FitSize(groups.Select(g => g[0].Label), step, LabelTextSize);
             float labelBand = XLabelOrientation == Orientation.Vertical ? Longest(groups.Select(g => g[0].Label), labelSize) + 6 : labelSize * 1.5f;
-            float headroom = (LabelOrientation == Orientation.Vertical ? Longest(groups.SelectMany(g => g).Select(e => e.ValueLabel), valueSize) : valueSize) + 6;
+            float headroom = (LabelOrientation == Orientation.Vertical ? Longest(values, valueSize) : valueSize) + 6;
             float bottom = XAxisPosition == Position.Bottom ? area.Bottom - labelBand : area.Bottom;
             float top = (XAxisPosition == Position.Top ? area.Top + labelBand : area.Top) + headroom;
             for (int i = 0; i < groups.Count; i++)

@@ -38,5 +38,9 @@ namespace CRM.Models
         public string RegionID => RegionId.ToString();
         [SQLite.Ignore]
         public string ID => RegionID;
+        [SQLite.Ignore]
+        public int RegionManager => ManagerId;
+        [SQLite.Ignore]
+        public string RegionName => RegionDesc;
     }
 }

@@ -43,5 +43,29 @@ namespace CRM.Models
 
         [SQLite.Ignore]
         public string QuoteVolumnStr { get; }
+
+        /// <summary>
+        /// A row of the sales-work report: the month of one vendor, region or market, with the
+        /// volumes of its records by sales type (1 a qualified prospect, 2 a quote, 3 not
+        /// interested) and the id the detail opens with ("vendor,region,market", the others empty).
+        /// </summary>
+        [SQLite.Ignore]
+        public string Vendor { get => VendorName; set => VendorName = value; }
+        [SQLite.Ignore]
+        public string Region { get => RegionName; set => RegionName = value; }
+        [SQLite.Ignore]
+        public string MarketName { get; set; }
+        [SQLite.Ignore]
+        public int QualifiedProspecs { get; set; }
+        [SQLite.Ignore]
+        public int Quotes { get; set; }
+        [SQLite.Ignore]
+        public int NotInterested { get; set; }
+        [SQLite.Ignore]
+        public string IdVendorRegionMarket { get; set; }
+        [SQLite.Ignore]
+        public DateTime CreationDate { get => new DateTime(Year, Month, 1); set { Year = value.Year; Month = value.Month; } }
+        [SQLite.Ignore]
+        public string MonthName => System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(Month);
     }
 }

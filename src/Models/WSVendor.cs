@@ -48,5 +48,10 @@ namespace CRM.Models
         public string ID => VendorID;
         [Ignore]
         public string Name => PersonName;
+        /// <summary>
+        /// The user's prototype and attribute (role id and name), e.g. "AG Agent" for a vendor.
+        /// </summary>
+        [Ignore]
+        public string FirstName => $"{RoleId} {RoleName}";
     }
 }

@@ -67,6 +67,16 @@ namespace CRM.Models
         private int id;
 
         /// <summary>
+        /// Sales-work volumes charted with the wallet chart (not stored).
+        /// </summary>
+        [Ignore]
+        public int QualifiedProspecs { get; set; }
+        [Ignore]
+        public int Quotes { get; set; }
+        [Ignore]
+        public int NotInterested { get; set; }
+
+        /// <summary>
         /// SQLite-net assigns this on insert, so it stays 0 until the row is saved.
         /// </summary>
         [PrimaryKey, AutoIncrement]

@@ -5,5 +5,7 @@ namespace CRM.Resx
     /// </summary>
     public static class BaseTextResources
     {
+        public const string NotInterested = "Not interested";
+        public const string Close = "Close";
     }
 }

@@ -10,11 +10,12 @@ using System;
 using CRM.Controls;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
+using CRM.Views;
 
 namespace CRM.ViewModels
 {
     [QueryProperty(nameof(ItemId), nameof(ItemId))]
-    public class SalesWorkReportViewModel : BaseViewModel
+    public partial class SalesWorkReportViewModel : BaseViewModel
     {
         private string itemId;
 
@@ -59,12 +60,12 @@ namespace CRM.ViewModels
         /// <summary>
         /// Each chart is the instance already held by its ChartView, and the CreateChart methods
         /// change that instance in place rather than replacing it. A view whose Chart is not a
-        /// MultiBarLineChart leaves the matching field null.
+        /// MultiBarLineChart leaves the matching field null. The three builders share one pie chart.
         /// </summary>
         public SalesWorkReportViewModel(ChartView chartVendorView, ChartView chartRegionView, ChartView chartMarketView)
         {
-            // Both commands run LoadData on a thread-pool thread, so their callbacks run off the
-            // UI thread.
+            // Both commands start LoadData on a thread-pool thread; it runs their callbacks on the
+            // main thread.
             RefreshCommand = new Command(() => Task.Run(() => LoadData(reload: true, () => ExecuteRefreshCommand())));
             // Filtering reloads only the market data and rebuilds the market chart.
             FilterCommand = new Command(() => Task.Run(() => LoadData(reload: true, () => LoadMarkets())));
@@ -73,6 +74,8 @@ namespace CRM.ViewModels
             MultiBarLineChartVendor = chartVendorView.Chart as MultiBarLineChart;
             MultiBarLineChartRegion = chartRegionView.Chart as MultiBarLineChart;
             MultiBarLineChartMarket = chartMarketView.Chart as MultiBarLineChart;
+            PieChart = new PieChart();
+            userRole = Settings.UserRoleName;
 
             // Height and width are both set once, here, from the device's height class.
             SetDynamicHeight();
@@ -135,7 +138,7 @@ namespace CRM.ViewModels
         {
             if (item == null)
                 return;
-            await Shell.Current.GoToAsync($"{nameof(SalesWorkDetailPage)}?{nameof(SalesWorkDetailViewModel.ItemId)}={item.IdVendorRegionMarket.Trim()};{nameof(SalesWorkDetailViewModel.JsonCharts)}={Constants.SalesbyCharts}");
+            await Shell.Current.GoToAsync($"{nameof(SalesWorkDetailPage)}?{nameof(SalesWorkRptDetailViewModel.ItemId)}={item.IdVendorRegionMarket.Trim()}&{nameof(SalesWorkRptDetailViewModel.JsonCharts)}={Constants.SalesbyCharts}");
         }
 
         /// <summary>
@@ -219,7 +222,6 @@ namespace CRM.ViewModels
                     VendorVisible = false;
                     RegionVisible = false;
                     MarketVisible = true;
-                    CreateChartMarket();
                     break;
                 default:                   
                     break;
@@ -518,8 +520,8 @@ namespace CRM.ViewModels
         }
 
         /// <summary>
-        /// The market chart is built in the continuation, only after LoadSalesWorkByMarket has
-        /// completed, so it sees the loaded DataMarkets.
+        /// The market chart is built in the continuation, on the calling (main) thread, only after
+        /// LoadSalesWorkByMarket has completed, so it sees the loaded DataMarkets.
         /// </summary>
         private void LoadMarkets()
         {
@@ -531,7 +533,7 @@ namespace CRM.ViewModels
             Task.WhenAll(loadMarketAsync).ContinueWith(t =>
             {
                 CreateChartMarket();
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         public ObservableCollection<DBWallet> Wallet
@@ -651,21 +653,22 @@ namespace CRM.ViewModels
 
         /// <summary>
         /// Matches vendors whose FirstName equals ProtoTypeId and VendorAttribute joined by one
-        /// space. Sorting by that same name adds no order among the matches.
+        /// space (FirstName is no stored column, so the rows are read first). Sorting by that same
+        /// name adds no order among the matches.
         /// </summary>
         private void LoadVendors()
         {
             string vendor = $"{WalletOptions.ProtoTypeId} {WalletOptions.VendorAttribute}";
-            Vendors = DataBase.object_connection.Table<DBVendor>().Where(v => v.FirstName == vendor).OrderByDescending(v => v.FirstName).ToList();
+            Vendors = DataBase.object_connection.Table<DBVendor>().ToList().Where(v => v.FirstName == vendor).OrderByDescending(v => v.FirstName).ToList();
         }
 
         /// <summary>
         /// Only the regions whose RegionManager is the current user's prototype id are loaded,
-        /// sorted by region name descending.
+        /// sorted by region name descending (both are read from the rows, not as columns).
         /// </summary>
         private void LoadRegions()
         {
-            Regions = DataBase.object_connection.Table<DBRegion>().Where(r => r.RegionManager == WalletOptions.UserPrototypeId).OrderByDescending(m => m.RegionName).ToList();
+            Regions = DataBase.object_connection.Table<DBRegion>().ToList().Where(r => r.RegionManager == WalletOptions.UserPrototypeId).OrderByDescending(m => m.RegionName).ToList();
         }
 
         public List<DBVendor> Vendors

@@ -1,7 +1,9 @@
 using CRM.Models;
+using CRM.Services;
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using Xamarin.Forms;
 
@@ -11,6 +13,8 @@ namespace CRM.ViewModels
     /// Each attribute binds the navigation query key of the same name to the matching setter, so
     /// route query keys must match these property names exactly.
     /// </summary>
+    [QueryProperty(nameof(ItemId), nameof(ItemId))]
+    [QueryProperty(nameof(JsonCharts), nameof(JsonCharts))]
     [QueryProperty(nameof(CurrentTab), nameof(CurrentTab))]
     [QueryProperty(nameof(VendorId), nameof(VendorId))]
     [QueryProperty(nameof(RegionId), nameof(RegionId))]
@@ -44,6 +48,27 @@ namespace CRM.ViewModels
                 await Shell.Current.GoToAsync("..");
             }
         }
+
+        /// <summary>
+        /// The vendor, region or market the sales-work report opens this detail with,
+        /// "vendor,region,market" (the others empty).
+        /// </summary>
+        public string ItemId
+        {
+            set
+            {
+                var ids = value.Split(',');
+                VendorId = int.TryParse(ids[0], out var vendor) ? vendor : 0;
+                RegionId = ids.ElementAtOrDefault(1);
+                MarketId = ids.ElementAtOrDefault(2);
+                FillDataList();
+            }
+        }
+
+        /// <summary>
+        /// The charts the detail is opened from.
+        /// </summary>
+        public string JsonCharts { get; set; }
 
         public string CurrentTab
         {
@@ -86,38 +111,46 @@ namespace CRM.ViewModels
             "QUOTE"
             };
 
-            // Both lists start empty rather than null.
-            SalesWorkProspects = new List<DBSalesWorkYear>();
-            SalesWorkQuotes = new List<DBSalesWorkYear>();
+            // The stored records of the vendor, region and market given (any where none is): the
+            // qualified prospects (sales type 1) and the quotes (sales type 2).
+            var rows = DBHelper.Database.Connection.Table<DBSalesWorkYear>().ToList()
+                .Where(r => (_vendorId == 0 || r.VendorId == _vendorId) && (string.IsNullOrEmpty(_regionId) || r.RegionMegaId == _regionId) && (string.IsNullOrEmpty(_marketId) || r.MarketMegaId == _marketId)).ToList();
+            SalesWorkProspects = rows.Where(r => r.SalesTypeId == 1).ToList();
+            SalesWorkQuotes = rows.Where(r => r.SalesTypeId == 2).ToList();
         }
 
         private List<string> _tabs;
         public List<string> Tabs
         {
+            get { return _tabs; }
             set { SetProperty(ref _tabs, value); }
         }
 
         public List<DBSalesWorkYear> _salesWorkProspects;
         public List<DBSalesWorkYear> SalesWorkProspects
         {
+            get { return _salesWorkProspects; }
             set { SetProperty(ref _salesWorkProspects, value); }
         }
 
         public List<DBSalesWorkYear> _salesWorkQuotes;
         public List<DBSalesWorkYear> SalesWorkQuotes
         {
+            get { return _salesWorkQuotes; }
             set { SetProperty(ref _salesWorkQuotes, value); }
         }
 
         private bool _prospectVisible;
         public bool ProspectVisible
         {
+            get { return _prospectVisible; }
             set { SetProperty(ref _prospectVisible, value); }
         }
 
         private bool _quoteVisible;
         public bool QuoteVisible
         {
+            get { return _quoteVisible; }
             set { SetProperty(ref _quoteVisible, value); }
         }
 

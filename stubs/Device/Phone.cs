@@ -237,8 +237,9 @@ namespace Phone
         string Png(object element, string file)
         {
             if (element is not ChartView view || view.Chart == null) throw new ArgumentException("not a chart");
-            int width = view.WidthRequest > 0 ? (int)view.WidthRequest : 400;
-            int height = view.HeightRequest > 0 ? (int)view.HeightRequest : 300;
+            // Drawn in the screen's pixels, as the phone draws a chart view.
+            int width = (int)((view.WidthRequest > 0 ? view.WidthRequest : 400) * Device.Info.ScalingFactor);
+            int height = (int)((view.HeightRequest > 0 ? view.HeightRequest : 300) * Device.Info.ScalingFactor);
             using (var surface = SKSurface.Create(new SKImageInfo(width, height)))
             {
                 view.Chart.Draw(surface.Canvas, width, height);
