@@ -23,6 +23,7 @@ namespace CRM
             Routing.RegisterRoute(nameof(EditClientPage), typeof(EditClientPage));
             Routing.RegisterRoute(nameof(EditLinePage), typeof(EditLinePage));
             Routing.RegisterRoute(nameof(PromoDetailPage), typeof(PromoDetailPage));
+            Routing.RegisterRoute(nameof(SalesWorkDetailPage), typeof(SalesWorkDetailPage));
         }
     }
 }

@@ -43,5 +43,9 @@ namespace CRM.Models
         public bool SelectedRegionId { get; set; }
         [SQLite.Ignore]
         public string ID => RegionID;
+        [SQLite.Ignore]
+        public int RegionManager => ManagerId;
+        [SQLite.Ignore]
+        public string RegionName => RegionDesc;
     }
 }

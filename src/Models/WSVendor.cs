@@ -57,5 +57,10 @@ namespace CRM.Models
         public int Typetask { get; set; }
         [Ignore]
         public string ID => VendorID;
+        /// <summary>
+        /// The user's prototype and attribute (role id and name), e.g. "AG Agent" for a vendor.
+        /// </summary>
+        [Ignore]
+        public string FirstName => $"{RoleId} {RoleName}";
     }
 }

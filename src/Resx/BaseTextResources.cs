@@ -31,6 +31,7 @@ namespace CRM.Resx
         /// The marker of a selection passed as a promotion's id.
         /// </summary>
         public const string SP_SEL = "SP_SEL";
+        public const string NotInterested = "Not interested";
         public const string Close = "Close";
     }
 }
