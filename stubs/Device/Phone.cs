@@ -457,7 +457,9 @@ namespace Phone
                     Line(sb, c, "check: " + (c.IsChecked ? "on" : "off"));
                     return;
                 case ChartView cv:
-                    Line(sb, cv, $"chart: {cv.Chart?.GetType().Name ?? "none"} ({cv.Chart?.Entries?.Count() ?? 0} entries)");
+                    var entries = cv.Chart?.Entries?.Count() ?? 0;
+                    if (entries == 0 && cv.Chart is CRM.Controls.MultiBarLineChart bars) entries = bars.Series.Sum(s => s.Entries.Count);
+                    Line(sb, cv, $"chart: {cv.Chart?.GetType().Name ?? "none"} ({entries} entries)");
                     return;
                 case ActivityIndicator a:
                     if (a.IsRunning) Line(sb, a, "busy");
