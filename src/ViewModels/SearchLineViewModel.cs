@@ -63,6 +63,7 @@ namespace CRM.ViewModels
             }
         }
         public Command UpdateItemsCommand { get; }
+        public Command LoadItemsCommand { get; }
         public Command<DBLine> ItemTapped { get; }
 
         public SearchLineViewModel()
@@ -74,6 +75,7 @@ namespace CRM.ViewModels
             ItemTapped = new Command<DBLine>(OnItemSelected);
 
             UpdateItemsCommand = new Command(() => { ItemsRefresh(); });
+            LoadItemsCommand = new Command(async () => await ExecuteLoadLinesCommand());
         }
 
         async void OnItemSelected(DBLine line)
@@ -106,8 +108,8 @@ namespace CRM.ViewModels
             if (_searchText != null && _searchText.Length >= 10)
             {
                 // This is a plain substring match with no normalisation, so the typed format must
-                // match the stored one. _allLines is null until ExecuteLoadLinesCommand has run,
-                // and that only happens through a refresh.
+                // match the stored one. _allLines is filled by ExecuteLoadLinesCommand when the
+                // screen appears and after a refresh.
                 Lines = new ObservableCollection<DBLine>(_allLines.Where(i => i.PhoneNumber.Contains(_searchText)));
             }
             else

@@ -7,10 +7,18 @@ namespace CRM.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SearchLinePage : ContentPage
     {
+        readonly SearchLineViewModel viewModel;
+
         public SearchLinePage()
         {
             InitializeComponent();
-            BindingContext = new SearchLineViewModel();
+            BindingContext = viewModel = new SearchLineViewModel();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            viewModel.LoadItemsCommand.Execute(null);
         }
     }
 }

@@ -62,12 +62,12 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public void LinesAreFoundByTenDigitsAfterARefresh()
+        public void StoredLinesAreFoundByTenDigitsWithoutARefresh()
         {
             var phone = Start.SignedIn("ana");
             phone.Send("go //SearchLinePage");
-            phone.Tap("toolbar: Updates");
 
+            Assert.Contains("list (1 rows)", phone.Type("search", "8181000002"));
             Assert.Contains("list (0 rows)", phone.Type("search", "528181000"));
             var screen = phone.Type("search", "5261410000");
             Assert.Contains("list (2 rows)", screen);
