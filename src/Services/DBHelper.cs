@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SQLite;
 using CRM.Models;
+using CRM.SData;
 
 namespace CRM.Services
 {
@@ -866,6 +867,11 @@ namespace CRM.Services
                 // ClearSalesWork and the insert still runs.
                 ClearSalesWork();
                 db.InsertOrReplaceAll(sales);
+                // The phone's last document number catches up with the last closing the service has.
+                var lastClose = SqlService.GetCloseLastRecord(Settings.OrderSerie);
+                int.TryParse(LocalDataService.GetWorkLastRecord(Settings.OrderSerie), out var lastWork);
+                if (lastClose > lastWork)
+                    LocalDataService.UpdateControlID("workSOP", lastClose - 1);
             }
             catch (Exception ex)
             {

@@ -45,18 +45,21 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public void WithTheServerAheadTheLastClosingIsNotifiedAndNoClosingIsBuilt()
+        public void AfterSyncAClosingTakesTheNumberAfterTheServersLastClosing()
         {
+            var phone = Start.SignedIn("ana");
+            phone.Menu("Sales Work");
             var row = (JObject)Start.Server.Data["saleWorks"].First(s => (string)s["RecordNum"] == "0000103");
             row["SaleOrder"] = 150000005;
             try
             {
-                var phone = ClosingOfFirstProspect();
+                phone.Tap("toolbar: Sync");
+                phone.Send("tap " + phone.Find("list") + ".1.1");
 
                 var screen = PickClient(phone, "Constructora del Valle | 700000001");
 
-                Assert.Contains("NOTICE: The last closing synced is V101-150000005", screen);
-                Assert.Contains("== CloseItemPage", screen);
+                Assert.Contains("== CloseSalesPage", screen);
+                Assert.Contains(".1: Constructora del Valle | 150000006 | 120", screen);
             }
             finally
             {
