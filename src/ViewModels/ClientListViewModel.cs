@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using CRM.Models;
@@ -35,7 +34,8 @@ namespace CRM.ViewModels
             }
             var line = DataStore.GetCatalog<DBLine>().FirstOrDefault(l => l.Description == client.Line);
             var itemId = $"{{CD:{client.SelvinixId},clientId:'{client.ClientId}',lineId:'{line?.Id ?? 0}',prospecto:1}}";
-            await Shell.Current.GoToAsync($"..?ItemId={Uri.EscapeDataString(itemId)}");
+            // A parameter, not a query: Shell would apply a query again whenever the screen shows.
+            await Shell.Current.GoToAsync("..", new Dictionary<string, object> { [nameof(NewItemViewModel.ItemId)] = itemId });
         }
     }
 }

@@ -195,8 +195,8 @@ namespace CRM.ViewModels
         }
 
         /// <summary>
-        /// Write-only. The value is handed to SetClientId, which later sets ItemId back to null;
-        /// that second call does nothing.
+        /// Write-only. The value is handed to SetClientId. The picked client comes as a navigation
+        /// parameter, which Shell does not keep, so returning to the screen does not reload it.
         /// </summary>
         public string ItemId
         {
@@ -594,7 +594,7 @@ namespace CRM.ViewModels
                     ItemLabel = $"{BaseTextResources.OpportunityTitle} {itemJSON.CD}";
                 }
 
-                // Clearing through the setter calls SetClientId(null), which is a no-op.
+                // Calls SetClientId(null), which is a no-op; Shell keeps no query to clear.
                 ItemId = null;
 
                 // Runs for every non-null query, including paths that have just popped the page.

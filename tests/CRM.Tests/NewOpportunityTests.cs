@@ -47,7 +47,7 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public void SavingPutsTheOpportunityAndItsCommentOnTheServerAndInSalesWork()
+        public void SavingPutsTheValuesTypedAndTheCommentsOnTheServerAndInSalesWork()
         {
             var works = ServerWorks;
             var comments = (JArray)Start.Server.Data["comments"];
@@ -57,6 +57,12 @@ namespace CRM.Tests
             {
                 var phone = NewOpportunityFor("Materiales Sierra");
                 var reportNum = phone.Screen.Split('\n')[1].Split("label: ")[1].Trim();
+                phone.Type("entry [Volume]", "33");
+                phone.Send("pick " + phone.Find("(0) Residencial") + " 2");
+                phone.Send("pick " + phone.Find("(0) 6 (1) 12") + " 1");
+                phone.Send("pick " + phone.Find("(0) Sin proyecto") + " 2");
+                phone.Type("entry [Sale type]", "3");
+                phone.Type("entry [Product type]", "1");
                 foreach (var text in new[] { "Pide muestras", "Llamar el lunes" })
                 {
                     phone.Tap("button: Comments");
@@ -71,7 +77,7 @@ namespace CRM.Tests
                 Assert.Contains("NOTICE: Opportunity saved (En evaluación)", screen);
                 var row = works.Single(s => (int)s["ClientId"] == 12346 && (int?)s["FamilyId"] == 14);
                 Assert.Equal(int.Parse(reportNum), int.Parse((string)row["RecordNum"]));
-                Assert.Equal(new[] { 2, 13, 14, 14001, 1, 2, 2 },
+                Assert.Equal(new[] { 2, 3, 33, 14002, 3, 3, 1 },
                     new[] { "LineId", "ClientTypeId", "Volumn", "WeightId", "ProyectId", "SalesTypeId", "ProductTypeId" }.Select(f => (int)row[f]));
                 Assert.True(Db.Table<DBSaleWork>().Single(s => s.RecordNum == (string)row["RecordNum"]).Synced);
                 Assert.Equal(new[] { "Pide muestras", "Llamar el lunes" }, comments.Where(c => (string)c["RecordNum"] == (string)row["RecordNum"]).Select(c => (string)c["Message"]));
