@@ -8,6 +8,16 @@ using SQLite;
 namespace CRM.Data
 {
     /// <summary>
+    /// The year, and its last month, whose rows the yearly sales readers below return: the sales
+    /// report's filter, handed over when the report loads.
+    /// </summary>
+    public static class YearSalesPeriod
+    {
+        public static int Year;
+        public static int Month;
+    }
+
+    /// <summary>
     /// The stored yearly sales of the clients, month by month, of the one in charge of them: an
     /// accountant (distributor id), a vendor accountant (vendor-assigner id) or a sale accountant
     /// (user id).
@@ -16,7 +26,8 @@ namespace CRM.Data
     {
         public static YearSalesClientDO SharedInstance { get; } = new YearSalesClientDO();
 
-        static TableQuery<DBSalesYearClient> Rows => DBHelper.Database.Connection.Table<DBSalesYearClient>().OrderBy(x => x.Year).ThenBy(x => x.Month);
+        static TableQuery<DBSalesYearClient> Rows => DBHelper.Database.Connection.Table<DBSalesYearClient>()
+            .Where(x => x.Year == YearSalesPeriod.Year && x.Month <= YearSalesPeriod.Month).OrderBy(x => x.Year).ThenBy(x => x.Month);
 
         public IEnumerable<DBSalesYearClient> GetAllDBSaleYearClientByDistributorID(int id) => Rows.Where(x => x.DistributorID == id).ToList();
 
@@ -32,7 +43,8 @@ namespace CRM.Data
     {
         public static YearSalesVendorDO SharedInstance { get; } = new YearSalesVendorDO();
 
-        static TableQuery<DBSalesYearVendor> Rows => DBHelper.Database.Connection.Table<DBSalesYearVendor>().OrderBy(x => x.Year).ThenBy(x => x.Month);
+        static TableQuery<DBSalesYearVendor> Rows => DBHelper.Database.Connection.Table<DBSalesYearVendor>()
+            .Where(x => x.Year == YearSalesPeriod.Year && x.Month <= YearSalesPeriod.Month).OrderBy(x => x.Year).ThenBy(x => x.Month);
 
         public IEnumerable<DBSalesYearVendor> GetAllDBSaleYearVendorByDistributorID(int id) => Rows.Where(x => x.DistributorID == id).ToList();
 
@@ -48,7 +60,8 @@ namespace CRM.Data
     {
         public static YearSalesRegionDO SharedInstance { get; } = new YearSalesRegionDO();
 
-        static TableQuery<DBSalesYearRegion> Rows => DBHelper.Database.Connection.Table<DBSalesYearRegion>().OrderBy(x => x.Year).ThenBy(x => x.Month);
+        static TableQuery<DBSalesYearRegion> Rows => DBHelper.Database.Connection.Table<DBSalesYearRegion>()
+            .Where(x => x.Year == YearSalesPeriod.Year && x.Month <= YearSalesPeriod.Month).OrderBy(x => x.Year).ThenBy(x => x.Month);
 
         public IEnumerable<DBSalesYearRegion> GetAllDBSaleYearRegionByDistributorID(int id) => Rows.Where(x => x.DistributorID == id).ToList();
 

@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
+using CRM.Data;
 using CRM.Models;
 using CRM.Services;
 
@@ -43,7 +44,8 @@ namespace CRM.ViewModels
         /// Downloads the year's sales up to the filter's month (the clients of its vendor, the
         /// vendors of its region, the regions of its market, and the markets) into the local
         /// tables, each month's old rows first removed, and reads the year's market rows; returns
-        /// the number of rows downloaded.
+        /// the number of rows downloaded. The client, vendor and region rows are then read for the
+        /// same year and months.
         /// </summary>
         async Task<int> LoadData()
         {
@@ -65,6 +67,8 @@ namespace CRM.ViewModels
                 db.AddSalesYearMarket(markets);
                 count += clients.Count + vendors.Count + regions.Count + markets.Count;
             }
+            YearSalesPeriod.Year = _selectedYear;
+            YearSalesPeriod.Month = _month;
             DataMarkets = new ObservableCollection<DBSalesYearMarket>(db.Connection.Table<DBSalesYearMarket>()
                 .Where(x => x.Year == _selectedYear && x.Month <= _month).OrderBy(x => x.Month).ToList());
             return count;

@@ -14,14 +14,17 @@ namespace CRM.Tests
     public class SalesReportTests
     {
         /// <summary>Signs in, opens the report from the filter with the vendor, region and market at those places.</summary>
-        static PhoneDevice Report(string user, int vendor, int region, int market)
+        static PhoneDevice Report(string user, int vendor, int region, int market) => Apply(Start.SignedIn(user), vendor, region, market);
+
+        /// <summary>Opens the report from a new filter, with the month at that place (0: the current one).</summary>
+        static PhoneDevice Apply(PhoneDevice phone, int vendor, int region, int market, int month = 0)
         {
-            var phone = Start.SignedIn(user);
             phone.Menu("Reports");
             phone.Tap("button: Sales");
             phone.Send("pick " + phone.Find("picker:") + " " + vendor);
             phone.Send("pick " + phone.Find("picker [Region]") + " " + region);
             phone.Send("pick " + phone.Find("picker [Market]") + " " + market);
+            phone.Send("pick " + phone.Find("(1) January") + " " + month);
             phone.Tap("button: Apply");
             return phone;
         }
@@ -35,7 +38,7 @@ namespace CRM.Tests
         [InlineData("hugo", 2, 2, 0, "Constructora del Valle", "by Ana López")]
         [InlineData("ines", 1, 0, 0, "Inés Mora", "by Alberto Ruiz")]
         [InlineData("juan", 3, 3, 1, "Juan Cruz", "by Carla Díaz")]
-        public void EachRoleSeesItsOwnRowsAndWallet(string user, int vendor, int region, int market, string wallet, string subtitle)
+        public void EachRoleSeesItsOwnRowsAndWalletUpToTheFiltersMonth(string user, int vendor, int region, int market, string wallet, string subtitle)
         {
             var phone = Report(user, vendor, region, market);
             if (user == "hugo")
@@ -47,6 +50,13 @@ namespace CRM.Tests
             Assert.Contains($"label: Distributor sale in {DateTime.Today.Year} {subtitle}", screen);
             Assert.Contains($"chart: MultiBarLineChart ({Months.Length * 2} entries)", screen);
             Assert.Equal(user == "hugo" ? 1 : 3, screen.Split('\n').Count(l => l.Contains("chart:")));
+
+            var month = Math.Max(1, DateTime.Today.Month - 2);
+            screen = Apply(phone, vendor, region, market, month).Screen;
+            if (user == "hugo")
+                screen = phone.Tap("button: VENDOR");
+            var entries = Enumerable.Range(-5, 6).Select(o => DateTime.Today.AddMonths(o)).Count(d => d.Year == DateTime.Today.Year && d.Month <= month) * 2;
+            Assert.All(screen.Split('\n').Where(l => l.Contains("chart:")), l => Assert.Contains($"({entries} entries)", l));
         }
 
         [Fact]
