@@ -22,7 +22,8 @@ namespace CRM.DAL
         /// <summary>
         /// Downloads the user's data into the local tables: clients, contacts, sales work and its
         /// comments, promotions, wallet, vendors and this month's sales, then keeps the time of
-        /// this download (Settings.LastUpdate). An empty user name means the signed-in user.
+        /// this download (Settings.LastUpdate, and the marker About reads). A failed download
+        /// keeps neither. An empty user name means the signed-in user.
         /// </summary>
         public static async Task GetRemoteDataAsync(string userName)
         {
@@ -47,6 +48,7 @@ namespace CRM.DAL
                 db.AddVendors(await WebService.GetUserInformation(user, password));
                 db.AddVendorMonthSale(await WebService.GetVendorSale(user, password, DateTime.Now.Year, DateTime.Now.Month));
                 Settings.LastUpdate = DateTime.Now;
+                Xamarin.Essentials.Preferences.Set(Settings.LocalOnlyKeyLastDataUpdate, (int)new DateTimeOffset(Settings.LastUpdate).ToUnixTimeSeconds());
             }
             catch (Exception ex)
             {

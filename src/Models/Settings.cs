@@ -371,13 +371,13 @@ namespace CRM.Models
         }
 
         /// <summary>
-        /// The time of the last full download of the user's data (kept as the Unix seconds of
-        /// LocalOnlyKeyLastDataUpdate).
+        /// The time of the last good full download of the user's data (kept as the Unix seconds of
+        /// LocalSQLKeyLastUpdate, which Settings' Update does not reset).
         /// </summary>
         public static DateTime LastUpdate
         {
-            get => DateTimeOffset.FromUnixTimeSeconds(AppSettings.GetValueOrDefault(LocalOnlyKeyLastDataUpdate, 0)).LocalDateTime;
-            set => AppSettings.AddOrUpdateValue(LocalOnlyKeyLastDataUpdate, (int)new DateTimeOffset(value).ToUnixTimeSeconds());
+            get => DateTimeOffset.FromUnixTimeSeconds(AppSettings.GetValueOrDefault(LocalSQLKeyLastUpdate, 0)).LocalDateTime;
+            set => AppSettings.AddOrUpdateValue(LocalSQLKeyLastUpdate, (int)new DateTimeOffset(value).ToUnixTimeSeconds());
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using System;
 using CRM.DAL;
 using CRM.Models;
 using Xamarin.Essentials;
@@ -17,18 +16,15 @@ namespace CRM.Views
 
         /// <summary>
         /// With the last-data-update marker at 0 (Settings' Update sets it), the user's data is
-        /// downloaded again and the marker takes the time of that download, which is shown.
+        /// downloaded again; a good download sets the marker. The time of the last good download
+        /// is shown.
         /// </summary>
         protected override async void OnAppearing()
         {
             base.OnAppearing();
             if (Preferences.Get(Settings.LocalOnlyKeyLastDataUpdate, 0) == 0)
-            {
                 await Backgrounder.GetRemoteDataAsync(Settings.UserName);
-                Preferences.Set(Settings.LocalOnlyKeyLastDataUpdate, (int)DateTimeOffset.Now.ToUnixTimeSeconds());
-            }
-            var marker = Preferences.Get(Settings.LocalOnlyKeyLastDataUpdate, 0);
-            lastUpdate.Text = DateTimeOffset.FromUnixTimeSeconds(marker).LocalDateTime.ToString("dd/MM/yyyy HH:mm:ss");
+            lastUpdate.Text = Settings.LastUpdate.ToString("dd/MM/yyyy HH:mm:ss");
         }
     }
 }

@@ -459,6 +459,7 @@ namespace Phone
                 case ChartView cv:
                     var entries = cv.Chart?.Entries?.Count() ?? 0;
                     if (entries == 0 && cv.Chart is CRM.Controls.MultiBarLineChart bars) entries = bars.Series.Sum(s => s.Entries.Count);
+                    if (entries == 0 && cv.Chart is CRM.Controls.MultiBarStackChart stack) entries = stack.MultiBarEntries?.Sum(s => s.Count()) ?? 0;
                     Line(sb, cv, $"chart: {cv.Chart?.GetType().Name ?? "none"} ({entries} entries)");
                     return;
                 case ActivityIndicator a:
