@@ -32,7 +32,9 @@ namespace CRM.Tests
         static Microcharts.Chart Chart(string name) => ((ContentPage)Shell.Current.CurrentPage).FindByName<ChartView>(name).Chart;
 
         /// <summary>The months of the server's rows (the last six) in this year.</summary>
-        static string[] Months => Enumerable.Range(-5, 6).Select(o => DateTime.Today.AddMonths(o)).Where(d => d.Year == DateTime.Today.Year).Select(d => d.ToString("MMM")).ToArray();
+        static DateTime[] ServerMonths => Enumerable.Range(-5, 6).Select(o => DateTime.Today.AddMonths(o)).Where(d => d.Year == DateTime.Today.Year).ToArray();
+
+        static string[] Months => ServerMonths.Select(d => d.ToString("MMM")).ToArray();
 
         [Theory]
         [InlineData("hugo", 2, 2, 0, "Constructora del Valle", "by Ana López")]
@@ -55,7 +57,7 @@ namespace CRM.Tests
             screen = Apply(phone, vendor, region, market, month).Screen;
             if (user == "hugo")
                 screen = phone.Tap("button: VENDOR");
-            var entries = Enumerable.Range(-5, 6).Select(o => DateTime.Today.AddMonths(o)).Count(d => d.Year == DateTime.Today.Year && d.Month <= month) * 2;
+            var entries = ServerMonths.Count(d => d.Month <= month) * 2;
             Assert.All(screen.Split('\n').Where(l => l.Contains("chart:")), l => Assert.Contains($"({entries} entries)", l));
         }
 
