@@ -88,7 +88,11 @@ namespace CRM.Controls
         public IEnumerable<IEnumerable<ChartEntry>> MultiBarEntries
         {
             get => multiBarEntries;
-            set => multiBarEntries = value;
+            set
+            {
+                multiBarEntries = value;
+                initiated = false;
+            }
         }
 
         public List<string> LegendNames
@@ -132,8 +136,8 @@ namespace CRM.Controls
         }
 
         /// <summary>
-        /// Runs once, on the first DrawContent. Because initiated stays true, later changes to the
-        /// entries never recompute multilineMax, AxisXMargin or YOrigin.
+        /// Runs on the first DrawContent after the entries are set, so new entries recompute
+        /// multilineMax, AxisXMargin and YOrigin.
         /// </summary>
         private void init()
         {
@@ -182,7 +186,7 @@ namespace CRM.Controls
                         if (!string.IsNullOrEmpty(point.Label))
                             HeaderHeight = Math.Max(HeaderHeight, Utils.MeasureText(point.Label, Utils.HeaderTextSize).Height);
 
-                // YOrigin is set here, so the YOrigin == 0 check in DrawContent keeps this value.
+                // YOrigin is set here, and DrawContent keeps this value.
                 YOrigin = HeaderHeight + HeaderTextSize * 1.5f;
             }
 
@@ -238,13 +242,11 @@ namespace CRM.Controls
             // area of 360 by 200.
             var itemSize = new SKSize(width - 2 * Margin, height - 2 * Margin - (headerHeight + labelHeight));
 
-            // This and YOrigin are set only while they are zero, so the first draw's sizes persist
-            // after a resize.
-            if (MarginYBar == 0)
-                MarginYBar = (int)headerHeight + 10;
+            // This and YOrigin follow the size of each draw, so a resize moves the bars with it.
+            MarginYBar = (int)headerHeight + 10;
 
             //Calculate Y point 0...
-            if (YOrigin == 0)
+            if (!HideBars)
                 YOrigin = Margin + headerHeight + itemSize.Height;
 
             int count = 0;
@@ -275,7 +277,7 @@ namespace CRM.Controls
             float barHeight;
             float halfBarWidth = barWidth / 2;
 
-            var labelPaint = new SKPaint
+            using var labelPaint = new SKPaint
             {
                 Style = SKPaintStyle.Fill,
                 Color = SKColors.Black,
@@ -390,13 +392,13 @@ namespace CRM.Controls
             // drawn next to a dot of its series' colour, one after the other.
             float Offset = (float)Math.Round(height / 1.2, 0);
 
-            var dot = new SKPaint
+            using var dot = new SKPaint
             {
                 Style = SKPaintStyle.Fill,
                 Color = SKColors.Red
             };
 
-            var paint = new SKPaint
+            using var paint = new SKPaint
             {
                 Style = SKPaintStyle.Fill,
                 Color = SKColors.Black

@@ -4,6 +4,7 @@ using CRM.Controls;
 using CRM.Core.Logic;
 using CRM.ViewModels;
 using Phone;
+using SkiaSharp;
 using Xamarin.Forms;
 using Xunit;
 
@@ -25,6 +26,14 @@ namespace CRM.Tests
         static MultiBarStackChart Chart() => ((WalletByRegionViewModel)Shell.Current.CurrentPage.BindingContext).MultiBarChartRegion;
 
         static string[] Slots() => Chart().MultiBarEntries.First().Select(e => e.Label).ToArray();
+
+        static byte[] Pixels(Microcharts.Chart chart, int width, int height)
+        {
+            using var bitmap = new SKBitmap(width, height);
+            using var canvas = new SKCanvas(bitmap);
+            chart.Draw(canvas, width, height);
+            return bitmap.Bytes;
+        }
 
         [Fact]
         public void TheClientWalletListsTheUsersClientsAndSearchesThem()
@@ -82,6 +91,10 @@ namespace CRM.Tests
             Assert.Equal(new[] { 135000f, 40500f, 9000f, 4500f }, Chart().MultiBarEntries.Select(s => s.Single().Value));
             var png = Path.Combine(Path.GetTempPath(), "crm-wallet-chart.png");
             Assert.Contains("saved", phone.Send($"png {phone.Find("chart:")} {png}"));
+            // Turned to portrait, the chart is drawn again at the new size, as a chart first drawn at it.
+            var chart = Chart();
+            var fresh = new MultiBarStackChart { Entries = chart.Entries, InnerPadding = chart.InnerPadding, Margin = chart.Margin, LabelTextSize = chart.LabelTextSize, BarAreaAlpha = chart.BarAreaAlpha };
+            Assert.True(Pixels(chart, 900, 1200).SequenceEqual(Pixels(fresh, 900, 1200)), "the turned chart keeps the first size's bars");
 
             phone.Send($"tap {phone.Find("list")}.2");
             Assert.Equal(new[] { "Norte" }, Slots());
