@@ -15,10 +15,10 @@ namespace CRM.Services
         private const int _portNumber = 80;
 
         /// <summary>
-        /// The service's address; the setting CRM_SERVICE_URL (e.g. http://127.0.0.1:5080) replaces
-        /// the host part.
+        /// The service's address, over HTTPS since every query carries the user's credentials; the
+        /// setting CRM_SERVICE_URL (e.g. http://127.0.0.1:5080) replaces the host part.
         /// </summary>
-        private static string MAIN_URL => (Environment.GetEnvironmentVariable("CRM_SERVICE_URL") ?? "http://" + _hostname) + "/crmws/CRMService.svc/";
+        private static string MAIN_URL => (Environment.GetEnvironmentVariable("CRM_SERVICE_URL") ?? HttpsProtocol + _hostname) + "/crmws/CRMService.svc/";
 
         public static string HttpsProtocol { get; } = "https://";
 
@@ -955,8 +955,9 @@ namespace CRM.Services
 
                 if (arrayWorkTimeText[1].ToUpper().Contains("AM") || arrayWorkTimeText[1].ToUpper().Contains("PM"))
                 {
-                    // 12:xx pm has to be managed diferently
-                    secondHalfMinutes = 0;
+                    // 12:xx am is the first hour and 12:xx pm the hour after noon
+                    firstHalfMinutes = firstHalfMinutes % (60 * 12);
+                    secondHalfMinutes = int.Parse(arrayWorkTimeText[1].Substring(0, 2));
                 }
                 else
                 {
