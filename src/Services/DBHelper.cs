@@ -1087,8 +1087,8 @@ namespace CRM.Services
         }
 
         /// <summary>
-        /// Updates all works in one transaction. If UpdateAll throws, Commit is skipped and the
-        /// transaction is left open on the shared connection.
+        /// Updates all works in one transaction. If UpdateAll throws, it rolls the whole
+        /// transaction back itself, so no work of the batch is written and none is left open.
         /// </summary>
         public void UpdateSaleWork(List<DBSaleWork> sales)
         {
