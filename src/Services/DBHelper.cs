@@ -862,11 +862,11 @@ namespace CRM.Services
         {
             try
             {
-                // The whole SaleWork table is emptied before inserting, so locally added works not
-                // in the downloaded list are lost. If clearing fails, the error is reported inside
-                // ClearSalesWork and the insert still runs.
-                ClearSalesWork();
-                db.InsertOrReplaceAll(sales);
+                // The works the service has are replaced; those changed here and not sent yet stay,
+                // in place of their downloaded copies, for the next upload (as comments do).
+                db.Table<DBSaleWork>().Delete(w => w.Synced);
+                var pending = db.Table<DBSaleWork>().ToList().Select(w => w.RecordNum).ToList();
+                db.InsertOrReplaceAll(sales.Where(s => !pending.Contains(s.RecordNum)).ToList());
                 // The phone's last document number catches up with the last closing the service has.
                 var lastClose = SqlService.GetCloseLastRecord(Settings.OrderSerie);
                 int.TryParse(LocalDataService.GetWorkLastRecord(Settings.OrderSerie), out var lastWork);

@@ -89,6 +89,34 @@ namespace CRM.Tests
         }
 
         [Fact]
+        public void AChangeSavedWithTheServiceAwayOutlastsTheNextDownloadAndGoesWithTheNextSync()
+        {
+            var phone = FirstProspect();
+            var server = (JObject)Start.Server.Data["saleWorks"].First(s => (string)s["RecordNum"] == "0000101");
+            var before = server.DeepClone();
+            var service = System.Environment.GetEnvironmentVariable("CRM_SERVICE_URL");
+            try
+            {
+                phone.Type("entry [Volume]", "999");
+                System.Environment.SetEnvironmentVariable("CRM_SERVICE_URL", "http://127.0.0.1:1");
+                phone.Tap("button: Save");
+                System.Environment.SetEnvironmentVariable("CRM_SERVICE_URL", service);
+
+                phone.Menu("Home");
+                phone.Menu("Sales Work");
+                Assert.Contains("entry [Volume]: 999", phone.TapRow("Constructora del Valle"));
+                phone.Send("back");
+                phone.Tap("toolbar: Sync");
+                Assert.Equal(999, (int)server["Volumn"]);
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("CRM_SERVICE_URL", service);
+                server.Replace(before);
+            }
+        }
+
+        [Fact]
         public void ACommentAddedShowsWithTheSalesComments()
         {
             var phone = FirstProspect();
