@@ -131,9 +131,9 @@ namespace CRM.ViewModels
 
         private async Task ShowTab()
         {
-            // Waits for LoadData before charting, so the chart methods read data that is already
-            // loaded.
-            int value = await LoadData();
+            // Waits for LoadData and the role's rows, read again whole, before charting, so the
+            // chart methods read loaded data and a picked vendor or region is found in all of it.
+            await LoadDataByRol(true, false);
             if (selectedTab.ToString() == _tabs[0])
             {
                 ClientVisible = true;
@@ -171,8 +171,8 @@ namespace CRM.ViewModels
 
         /// <summary>
         /// Loads the yearly client, vendor and region rows for the signed-in role and fills names,
-        /// last-sync texts and charts. itemId must parse as an int, and every lookup below expects
-        /// at least one matching row. refresh reloads local data first; refreshByTab redraws only
+        /// last-sync texts and charts. itemId must parse as an int; with no rows the name and
+        /// last-sync texts stay empty. refresh reloads local data first; refreshByTab redraws only
         /// the chart of the selected tab, for the Accountant role only.
         /// </summary>
         private async Task LoadDataByRol(bool refresh, bool refreshByTab)
@@ -189,13 +189,13 @@ namespace CRM.ViewModels
                 DataClients = new ObservableCollection<DBSalesYearClient>(YearSalesClientDO.SharedInstance.GetAllDBSaleYearClientByDistributorID(int.Parse(user)));
                 DataVendors = new ObservableCollection<DBSalesYearVendor>(YearSalesVendorDO.SharedInstance.GetAllDBSaleYearVendorByDistributorID(int.Parse(user)));
                 DataRegions = new ObservableCollection<DBSalesYearRegion>(YearSalesRegionDO.SharedInstance.GetAllDBSaleYearRegionByDistributorID(int.Parse(user)));
-                WalletName = _dataClients.FirstOrDefault().Name;
+                WalletName = _dataClients.FirstOrDefault()?.Name;
                 if (refresh)
                 {
 
-                    LastSyncClient = _dataClients.FirstOrDefault().LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
-                    LastSyncVendor = _dataVendors.FirstOrDefault().LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
-                    LastSyncRegion = _dataRegions.FirstOrDefault().LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
+                    LastSyncClient = _dataClients.FirstOrDefault()?.LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
+                    LastSyncVendor = _dataVendors.FirstOrDefault()?.LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
+                    LastSyncRegion = _dataRegions.FirstOrDefault()?.LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
                 }
                 if (refreshByTab)
                 {
@@ -228,11 +228,11 @@ namespace CRM.ViewModels
                 DataRegions = new ObservableCollection<DBSalesYearRegion>(YearSalesRegionDO.SharedInstance.GetAllDBSaleYearRegionByVendorID(int.Parse(user)));
                 var massigner = Data.MsVendorAssignerDO.SharedInstance.Get(int.Parse(user)).FirstOrDefault();
                 WalletName = massigner.Name;
-                LastSyncClient = _dataClients.FirstOrDefault().LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
+                LastSyncClient = _dataClients.FirstOrDefault()?.LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
                 // Last sync is taken from the first row of this vendor assigner, not simply the
                 // first row of the list.
-                LastSyncVendor = _dataVendors.Where(X => X.VendorAssignerID == int.Parse(user)).FirstOrDefault().LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
-                LastSyncRegion = _dataRegions.Where(X => X.VendorAssignerID == int.Parse(user)).FirstOrDefault().LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
+                LastSyncVendor = _dataVendors.Where(X => X.VendorAssignerID == int.Parse(user)).FirstOrDefault()?.LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
+                LastSyncRegion = _dataRegions.Where(X => X.VendorAssignerID == int.Parse(user)).FirstOrDefault()?.LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
                 ClientVisible = true;
                 VendorVisible = true;
                 RegionVisible = true;
@@ -249,9 +249,9 @@ namespace CRM.ViewModels
                 DataRegions = new ObservableCollection<DBSalesYearRegion>(YearSalesRegionDO.SharedInstance.GetAllDBSaleYearRegionByUserID(int.Parse(user)));
                 var massigner = Data.MsVendorAssignerDO.SharedInstance.Get(int.Parse(user)).FirstOrDefault();
                 WalletName = massigner.Name;
-                LastSyncClient = _dataClients.FirstOrDefault().LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
-                LastSyncVendor = _dataVendors.Where(X => X.UserID == int.Parse(user)).FirstOrDefault().LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
-                LastSyncRegion = _dataRegions.Where(X => X.UserID == int.Parse(user)).FirstOrDefault().LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
+                LastSyncClient = _dataClients.FirstOrDefault()?.LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
+                LastSyncVendor = _dataVendors.Where(X => X.UserID == int.Parse(user)).FirstOrDefault()?.LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
+                LastSyncRegion = _dataRegions.Where(X => X.UserID == int.Parse(user)).FirstOrDefault()?.LastSync.ToString("dd/MM/yyyy hh:mm:ss tt");
                 ClientVisible = true;
                 VendorVisible = true;
                 RegionVisible = true;

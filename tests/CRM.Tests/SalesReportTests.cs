@@ -77,7 +77,7 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public void EachMonthIsAGoalAndSalesPairAndAPickedVendorNarrowsItsChart()
+        public void EachMonthIsAGoalAndSalesPairAndEachPickedVendorNarrowsItsChart()
         {
             var phone = Report("hugo", 2, 2, 0);
             phone.Tap("button: CLIENT");
@@ -97,16 +97,26 @@ namespace CRM.Tests
             Assert.Equal(110000f, vendor.Entries.TakeLast(2).First().Value);
             var total = new[] { 42000, 51800, 62399, 73800, 86000, 98999 }.TakeLast(Months.Length).Sum();
             Assert.Equal($"TOTAL - ${total:N2}", vendor.SeriesLine[0].Entries[1].Label);
+
+            phone.Send("pick " + phone.Find("picker:") + " 2");
+            phone.Tap("button: CLIENT");
+            Assert.Contains("by Ana López", phone.Tap("button: VENDOR"));
         }
 
         [Fact]
-        public void AFilterWithNoRowsOfTheRoleIsLoggedNotACrash()
+        public void AFilterWithNoRowsOfTheRoleIsLoggedNotACrashAndOneWithNoClientRowsShowsTheRest()
         {
             var phone = Report("hugo", 3, 3, 1);
 
             var screen = phone.Tap("button: REGION");
             Assert.DoesNotContain("CRASH", screen);
             Assert.Contains(DBHelper.Database.Connection.Table<DBLog>().ToList(), l => l.Titulo == nameof(NullReferenceException));
+
+            // Alberto Ruiz has no client rows of the distributor; its region's vendors have theirs.
+            Apply(phone, 1, 2, 0);
+            screen = phone.Tap("button: VENDOR");
+            Assert.Matches(@"label: \d\d/\d\d/\d{4} ", screen);
+            Assert.Contains($"chart: MultiBarLineChart ({Months.Length * 2} entries)", screen);
         }
     }
 }
