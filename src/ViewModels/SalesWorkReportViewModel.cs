@@ -492,6 +492,10 @@ namespace CRM.ViewModels
                          Task.Run(() => LoadData(reload: true, () => LoadDataByRol(refresh: true, false)));
                     }
                     break;
+                // Market users reload their market whether or not ItemId holds an id.
+                case Constants.Markets:
+                    Task.Run(() => LoadData(reload: true, () => LoadDataByRol(refresh: true, false)));
+                    break;
                 default:
                     break;
             }
@@ -692,8 +696,8 @@ namespace CRM.ViewModels
                 if (!string.IsNullOrEmpty(value))
                 {
                     DataVendors = new ObservableCollection<DBSalesWorkYear>();
-                    // The vendor picker loads the ReportSalesByMarket report.
-                    LoadData(reload: true, async () => await base.GetDataWalletAsync(Constants.ReportSalesByMarket,SelectedTab));
+                    // The vendor picker loads the ReportSalesByVendor report.
+                    LoadData(reload: true, async () => await base.GetDataWalletAsync(Constants.ReportSalesByVendor,SelectedTab));
                 }
                 else
                 {
@@ -703,8 +707,8 @@ namespace CRM.ViewModels
             }
         }
         /// <summary>
-        /// Same rule as VendorName, applied to DataRegions. It also loads the ReportSalesByMarket
-        /// report.
+        /// Same rule as VendorName, applied to DataRegions. It loads the ReportSalesByMarket report,
+        /// which holds the regions of the user's market (the region report only the user's own).
         /// </summary>
         public string RegionName
         {

@@ -5,6 +5,7 @@ using CRM.Controls;
 using CRM.ViewModels;
 using Microcharts;
 using Microcharts.Forms;
+using Newtonsoft.Json.Linq;
 using Phone;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -31,6 +32,7 @@ namespace CRM.Tests
         [InlineData("diego", 3, "Ana López", "Ana López (1) Alberto Ruiz (2) Carla Díaz")]
         [InlineData("elena", 1, "Monterrey", "Monterrey (1) Chihuahua")]
         [InlineData("fer", 1, "Oaxaca", "Oaxaca (1) Mérida")]
+        [InlineData("gabi", 1, "Sur", null)]
         public void EachRoleSeesItsSalesWorkByMonth(string user, int rowsAMonth, string firstRow, string picker)
         {
             var screen = Report(user).Screen;
@@ -38,12 +40,13 @@ namespace CRM.Tests
             var today = DateTime.Today;
             Assert.Contains("== SalesWorkReportPage  [//ReportsPage/SALESWORKREPORTPAGE]", screen);
             Assert.Contains($"button: {today.Year - 1}", screen);
-            Assert.Contains($"picker: -  (0) {picker}", screen);
+            if (picker != null)
+                Assert.Contains($"picker: -  (0) {picker}", screen);
             Assert.Contains($"label: {CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(today.Month)} {today.Year}", screen);
             Assert.Matches(@"label: Prospects [\d,]+ · Quotes [\d,]+ · Not interested [\d,]+", screen);
             Assert.Matches($@"list \({rowsAMonth * Months} rows\)\s+\d+\.1: {firstRow} \| {today.AddMonths(1 - Months):MMMM} \|", screen);
             var page = (ContentPage)Shell.Current.CurrentPage;
-            var chart = (MultiBarLineChart)page.FindByName<ChartView>(user == "diego" ? "chartVendorView" : "chartRegionView").Chart;
+            var chart = (MultiBarLineChart)page.FindByName<ChartView>(user == "diego" ? "chartVendorView" : user == "gabi" ? "chartMarketView" : "chartRegionView").Chart;
             Assert.Equal(new[] { Months, Months, Months }, chart.Series.Select(s => s.Entries.Count));
             Assert.Equal(3, ((PieChart)((SalesWorkReportViewModel)page.BindingContext).PieChart).Entries.Count());
         }
@@ -67,9 +70,21 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public void ARowOpensItsProspectsAndQuotesAndCloseReturns()
+        public void APickedVendorIsDownloadedAgainAndARowOpensItsProspectsAndQuotes()
         {
             var phone = Report("diego");
+            // Carla Díaz (not of the manager's market) has a new prospect on the service.
+            var row = (JObject)Start.Server.Data["salesWorkYears"].First(r => (string)r["RecordNum"] == "0000109" && (int)r["Month"] == DateTime.Today.Month && (int)r["Year"] == DateTime.Today.Year);
+            row["Volumn"] = 141;
+            try
+            {
+                Assert.Matches($@"\d+\.{Months}: Carla Díaz \| {DateTime.Today:MMMM} \| 141 \|", phone.Send("pick " + phone.Find("picker:") + " 2"));
+            }
+            finally
+            {
+                row["Volumn"] = 140;
+            }
+
             phone.Send("pick " + phone.Find("picker:") + " 1");
 
             var screen = phone.Send("tap " + phone.Find("list") + ".1");
