@@ -26,7 +26,7 @@ namespace CRM.ViewModels
         {
             SettingsCommand = new Command(OnSettingsClick);
             // IsBusy stays set until ExecuteLoadDataCommand, async void and not awaited, ends the
-            // load. CanExecute is never re-evaluated.
+            // load; the page runs the command only when CanExecute allows it.
             loadDataCommand = new Command(
                 execute: () =>
                 {
@@ -53,13 +53,13 @@ namespace CRM.ViewModels
 
                 // When the culture's decimal separator appears in the number, the five-group
                 // pattern is used; otherwise the four-group one. Both formats drop the fraction
-                // and round. A value of 0 formats to an empty string.
+                // and round. A value of 0 formats to "0".
                 var decimalSeparatorIndex = this.VendorSale.SaleGoal.ToDecimal().ToString().IndexOf(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
 
                 if (decimalSeparatorIndex != -1)
-                    this.TotalGoal = this.VendorSale.SaleGoal.ToDecimal().ToString("###,###,###,###,###");
+                    this.TotalGoal = this.VendorSale.SaleGoal.ToDecimal().ToString("###,###,###,###,##0");
                 else
-                    this.TotalGoal = this.VendorSale.SaleGoal.ToDecimal().ToString("###,###,###,###");
+                    this.TotalGoal = this.VendorSale.SaleGoal.ToDecimal().ToString("###,###,###,##0");
 
                 // A null amount or difference is shown as "0".
                 if (this.VendorSale.SaleAmount != null)
@@ -67,9 +67,9 @@ namespace CRM.ViewModels
                     decimalSeparatorIndex = this.VendorSale.SaleAmount.ToDecimal().ToString().IndexOf(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
 
                     if (decimalSeparatorIndex != -1)
-                        this.TotalSale = this.VendorSale.SaleAmount.ToDecimal().ToString("###,###,###,###,###");
+                        this.TotalSale = this.VendorSale.SaleAmount.ToDecimal().ToString("###,###,###,###,##0");
                     else
-                        this.TotalSale = this.VendorSale.SaleAmount.ToDecimal().ToString("###,###,###,###");
+                        this.TotalSale = this.VendorSale.SaleAmount.ToDecimal().ToString("###,###,###,##0");
                 }
                 else
                     this.TotalSale = 0.ToString();
@@ -79,9 +79,9 @@ namespace CRM.ViewModels
                     decimalSeparatorIndex = this.VendorSale.Difference.ToDecimal().ToString().IndexOf(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
 
                     if (decimalSeparatorIndex != -1)
-                        this.Difference = this.VendorSale.Difference.ToDecimal().ToString("###,###,###,###,###");
+                        this.Difference = this.VendorSale.Difference.ToDecimal().ToString("###,###,###,###,##0");
                     else
-                        this.Difference = this.VendorSale.Difference.ToDecimal().ToString("###,###,###,###");
+                        this.Difference = this.VendorSale.Difference.ToDecimal().ToString("###,###,###,##0");
                 }
                 else
                     this.Difference = 0.ToString();

@@ -18,7 +18,8 @@ namespace CRM.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            viewModel.LoadDataCommand.Execute(null);
+            if (viewModel.LoadDataCommand.CanExecute(null))
+                viewModel.LoadDataCommand.Execute(null);
         }
     }
 }
