@@ -48,7 +48,7 @@ namespace CRM.ViewModels
 
         /// <summary>
         /// Shell sets this from the query string. Setting it loads the wallet straight away, and
-        /// any failure is only written to the console.
+        /// any failure is written to the console and shown in an alert.
         /// </summary>
         public int ItemId
         {
@@ -59,9 +59,10 @@ namespace CRM.ViewModels
                 {
                     LoadWallet(itemId);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
                     Console.WriteLine("Failed to Load Item");
+                    _ = App.Current.MainPage.DisplayAlert(Core.Logic.Labels.AlertaLabel, Logic.ExceptionManager.GetDescription(ex), Core.Logic.Labels.Ok);
                 }
 
             }
