@@ -29,7 +29,7 @@ namespace CRM.ViewModels
         {
             if (Source != "Opportunity")
             {
-                await Shell.Current.GoToAsync($"..?ClientCode={client.SelvinixId}");
+                await Shell.Current.GoToAsync("..", new Dictionary<string, object> { ["ClientCode"] = client.SelvinixId });
                 return;
             }
             var line = DataStore.GetCatalog<DBLine>().FirstOrDefault(l => l.Description == client.Line);

@@ -42,6 +42,8 @@ namespace CRM.Tests
 
             Assert.Contains("== CloseSalesPage", screen);
             Assert.Contains(".1: Constructora del Valle | 150000000 | 120", screen);
+
+            Assert.Contains("== CloseItemPage", phone.Send("back"));
         }
 
         [Fact]
