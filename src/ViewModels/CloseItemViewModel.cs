@@ -187,7 +187,7 @@ namespace CRM.ViewModels
                     closeinfo.ASSIGNED_TYPE = "C";
                     closeinfo.ACTIVITY_TYPE = "N";
                     closeinfo.QTY = Volumn;
-                    closeinfo.CLIENT_TYPE = _clientTypeSelected.LocalId.ToString();
+                    closeinfo.CLIENT_TYPE = _clientTypeSelected?.LocalId.ToString();
 
                     
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using CRM.Services;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -44,6 +45,12 @@ namespace CRM.Tests
             Assert.Contains(".1: Constructora del Valle | 150000000 | 120", screen);
 
             Assert.Contains("== CloseItemPage", phone.Send("back"));
+            // A client with no client type stored builds its closing too.
+            DBHelper.Database.Connection.Execute("UPDATE DBClient SET ClientTypeId = 0 WHERE ClientId = 12347");
+            screen = PickClient(phone, "Ferretería La Llave | 700000003");
+
+            Assert.Contains("== CloseSalesPage", screen);
+            Assert.Contains(".1: Ferretería La Llave | 150000001 | 120", screen);
         }
 
         [Fact]
