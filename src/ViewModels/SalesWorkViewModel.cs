@@ -297,12 +297,11 @@ namespace CRM.ViewModels
             int status = 0;
             var db = DataBase.Instance;
 
-            // Only deals without a CloseDate are pushed to the web service. Status ends up holding
-            // the result of the last UpdateSaleWork call, so an earlier failure is overwritten by
-            // a later success.
+            // Only deals without a CloseDate are pushed to the web service. Status keeps the worst
+            // result (500 over 200), so one failed UpdateSaleWork fails the sync.
             var dbSaleWork = db.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork] WHERE [DBSaleWork].[CloseDate] IS NULL");
             foreach (var item in dbSaleWork) //update each saleitem from the one in local database.
-                status = await WebServiceHelper.UpdateSaleWork(item.ToLocalSaleWork());
+                status = Math.Max(status, await WebServiceHelper.UpdateSaleWork(item.ToLocalSaleWork()));
 
             // Only comments flagged IsValid are sent; the local list is kept so the results
             // returned by the service can be matched back to it.
@@ -310,6 +309,8 @@ namespace CRM.ViewModels
             var web = local.Select(dbc => dbc.ToWsComment()).ToList(); //convert the same comments to webservice one
 
             var result = await WebServiceHelper.UpdateComments(web);
+            // Only the comments the service took come back; any other one fails the sync.
+            if (result.Count() < web.Count) status = 500;
             foreach (var item in result)
             {
                 // Each returned item is matched by comparing its SaleWorkGuid with a local
@@ -318,10 +319,7 @@ namespace CRM.ViewModels
                 var comment = local.First(lc => lc.Guid == item.SaleWorkGuid);
                 comment.Sync().UpdateBy = item.LastUpdateBy;
                 comment.Sync().UpdateDate = item.LastUpdateDate;
-                // After the loop, status is the result of the last local Update; when the service
-                // returns no comments, it is the value left by the sale work updates, or 0 if
-                // nothing ran.
-                status = db.Update(comment);
+                db.Update(comment);
             }
 
             return status;
@@ -330,19 +328,19 @@ namespace CRM.ViewModels
         async Task RefreshAll()
         {
             // The local push runs before any download, so local edits reach the web service before
-            // the fresh server copies are fetched. Each call overwrites status, so only the last
-            // one, GetAccounts, decides whether the sync counts as successful.
+            // the fresh server copies are fetched. Each call keeps the worst status so far (500
+            // over 200), so any failed upload or download fails the sync.
             var status = await syncLogic();
-            status = await WebServiceHelper.GetSaleWork();
-            status = await WebServiceHelper.GetComments();
-            status = await WebServiceHelper.GetContactGridViews();
-            status = await WebServiceHelper.GetContactPhoneNumbers();
-            status = await WebServiceHelper.GetContacts();
-            status = await WebServiceHelper.GetContactAddresses();
-            status = await WebServiceHelper.GetAccounts();
+            status = Math.Max(status, await WebServiceHelper.GetSaleWork());
+            status = Math.Max(status, await WebServiceHelper.GetComments());
+            status = Math.Max(status, await WebServiceHelper.GetContactGridViews());
+            status = Math.Max(status, await WebServiceHelper.GetContactPhoneNumbers());
+            status = Math.Max(status, await WebServiceHelper.GetContacts());
+            status = Math.Max(status, await WebServiceHelper.GetContactAddresses());
+            status = Math.Max(status, await WebServiceHelper.GetAccounts());
 
-            // The last sync time is saved and the sales work is unlocked only on a 200 from the
-            // final call; in every other case only the failure snack is shown.
+            // The last sync time is saved and the sales work is unlocked only when every call
+            // answered 200; in every other case only the failure snack is shown.
             if (status == 200)
             {
                 Preferences.Set(SettingsKey.LastSync,DateTime.Now.ToString());

@@ -70,7 +70,7 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public void SyncWithTheServerStoppedSaysSoAndKeepsTheLocalRows()
+        public void SyncWithTheServerStoppedOrARowRefusedSaysItFailed()
         {
             var phone = SalesWork();
             var service = Environment.GetEnvironmentVariable("CRM_SERVICE_URL");
@@ -86,6 +86,10 @@ namespace CRM.Tests
             {
                 Environment.SetEnvironmentVariable("CRM_SERVICE_URL", service);
             }
+
+            // A new opportunity of a client and family that has an open one on the server is refused.
+            Db.Insert(new DBSaleWork { RecordNum = "0000150", ClientId = 12346, ClientName = "Materiales Sierra", FamilyId = 2, UserId = 101, ConquestStatusValue = 1 });
+            Assert.Contains("NOTICE: Error: Synchronization failed", phone.Tap("toolbar: Sync"));
         }
 
         [Fact]
