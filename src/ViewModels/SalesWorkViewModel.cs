@@ -252,16 +252,14 @@ namespace CRM.ViewModels
                     Closed = new ObservableCollection<DBSaleWork>(_allClosed.OrderByDescending(scs => scs.SeqId)); break;
                 case "SortByState":
                     {
-                        // The first query already takes all four closed states, and each of the
-                        // next four takes one of them again, so a row in any of those states shows
-                        // up twice in the concatenated list, once in the combined group and once
-                        // in its own group.
+                        // The first query takes all four closed states, which the next four take
+                        // one by one, so only those four groups are listed: each row shows once.
                         var state1 = DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork], [DBCloseStatus] WHERE [DBSaleWork].[CloseDate] is not null AND [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] AND [DBSaleWork].[StateName] in ('Gagné','Perdu','Abandonné','Acceptation en coupure') ORDER BY [DBSaleWork].[SeqId]");
                         var state2 = DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork], [DBCloseStatus] WHERE [DBSaleWork].[CloseDate] is not null AND [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] AND [DBSaleWork].[StateName] = 'Gagné' ORDER BY [DBSaleWork].[SeqId]");
                         var state3 = DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork], [DBCloseStatus] WHERE [DBSaleWork].[CloseDate] is not null AND [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] AND [DBSaleWork].[StateName] = 'Perdu' ORDER BY [DBSaleWork].[SeqId]");
                         var state4 = DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork], [DBCloseStatus] WHERE [DBSaleWork].[CloseDate] is not null AND [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] AND [DBSaleWork].[StateName] = 'Abandonné' ORDER BY [DBSaleWork].[SeqId]");
                         var state5 = DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork], [DBCloseStatus] WHERE [DBSaleWork].[CloseDate] is not null AND [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] AND [DBSaleWork].[StateName] = 'Acceptation en coupure' ORDER BY [DBSaleWork].[SeqId]");
-                        Closed = new ObservableCollection<DBSaleWork>(state1.Concat(state2).Concat(state3).Concat(state4).Concat(state5));
+                        Closed = new ObservableCollection<DBSaleWork>(state2.Concat(state3).Concat(state4).Concat(state5));
                     }
                     break;
                 case "SortByDate":

@@ -11,11 +11,13 @@ namespace CRM.Tests
     {
         static SQLite.SQLiteConnection Db => DBHelper.Database.Connection;
 
-        static Phone.PhoneDevice SalesWork(string prospectOrder = null)
+        static Phone.PhoneDevice SalesWork(string prospectOrder = null, string closedOrder = null)
         {
             var phone = Start.SignedIn("ana");
             if (prospectOrder != null)
                 Xamarin.Essentials.Preferences.Set("SearchProspect", prospectOrder);
+            if (closedOrder != null)
+                Xamarin.Essentials.Preferences.Set("SearchClose", closedOrder);
             phone.Menu("Sales Work");
             return phone;
         }
@@ -31,6 +33,9 @@ namespace CRM.Tests
 
             screen = SalesWork("Descending").Screen;
             Assert.Matches(@"list \(2 rows\)\s+\d+\.1: Ferretería La Llave [^\n]*\n\s+\d+\.2: Constructora del Valle", screen);
+
+            screen = SalesWork(closedOrder: "SortByState").Screen;
+            Assert.Matches(@"list \(1 rows\)\s+\d+\.1: Ferretería La Llave \| Pedro Luna \| Válvulas \| Gagné", screen);
         }
 
         [Fact]
