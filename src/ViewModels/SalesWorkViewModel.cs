@@ -114,14 +114,15 @@ namespace CRM.ViewModels
             set
             {
                 // The search text is lowercased before it is wrapped in "%…%" as a LIKE parameter;
-                // a null or whitespace-only value runs the unfiltered query instead.
+                // a null or whitespace-only value runs the unfiltered query instead. An empty (null)
+                // field counts as empty text, so the row is still found by its other fields.
                 string search = value?.ToLower();
 
                 // An open prospect has neither a CloseDate nor a QuoteDate, and its
                 // ConquestStatusValue is below 5. The same three conditions are repeated in
                 // ProspectsRefresh, so a change here has to be made there as well.
                 if (String.IsNullOrWhiteSpace(search)) Prospects = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("select * FROM [DBSaleWork] WHERE [DBSaleWork].[CloseDate] IS NULL AND [DBSaleWork].[QuoteDate] IS NULL AND [DBSaleWork].[ConquestStatusValue] < 5 ORDER BY [DBSaleWork].[SeqId]"));
-                    else Prospects = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("select * FROM [DBSaleWork] WHERE [DBSaleWork].[CloseDate] IS NULL AND [DBSaleWork].[QuoteDate] IS NULL AND [DBSaleWork].[ConquestStatusValue] < 5 AND ([DBSaleWork].[Account1Name] || [DBSaleWork].[Contact1Name]) \r\n\t\t|| [DBSaleWork].[ConquestProductName] || [DBSaleWork].[CreateBy] LIKE ? ORDER BY [DBSaleWork].[SeqId]", "%" + search + "%"));
+                    else Prospects = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("select * FROM [DBSaleWork] WHERE [DBSaleWork].[CloseDate] IS NULL AND [DBSaleWork].[QuoteDate] IS NULL AND [DBSaleWork].[ConquestStatusValue] < 5 AND (IFNULL([DBSaleWork].[Account1Name], '') || IFNULL([DBSaleWork].[Contact1Name], '')) \r\n\t\t|| IFNULL([DBSaleWork].[ConquestProductName], '') || IFNULL([DBSaleWork].[CreateBy], '') LIKE ? ORDER BY [DBSaleWork].[SeqId]", "%" + search + "%"));
 
                 // Every change to the search text marks that a search has been run, even when it
                 // only clears the filter.
@@ -137,7 +138,7 @@ namespace CRM.ViewModels
                 // A quote has a QuoteDate but no CloseDate, and its ConquestStatusValue is below
                 // 5, the same rule QuotesRefresh uses.
                 if (String.IsNullOrWhiteSpace(search)) Quotes = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork] WHERE [DBSaleWork].[QuoteDate] IS NOT NULL AND [DBSaleWork].[CloseDate] IS NULL AND [DBSaleWork].[ConquestStatusValue] < 5  ORDER BY [DBSaleWork].[SeqId]"));
-                else Quotes = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork] WHERE [DBSaleWork].[QuoteDate] IS NOT NULL AND [DBSaleWork].[CloseDate] IS NULL AND [DBSaleWork].[ConquestStatusValue] < 5 AND ([DBSaleWork].[Account1Name] || [DBSaleWork].[Contact1Name]) \r\n\t\t|| [DBSaleWork].[ConquestProductName] || [DBSaleWork].[CreateBy] LIKE ? ORDER BY [DBSaleWork].[SeqId]", "%" + search + "%"));
+                else Quotes = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork] WHERE [DBSaleWork].[QuoteDate] IS NOT NULL AND [DBSaleWork].[CloseDate] IS NULL AND [DBSaleWork].[ConquestStatusValue] < 5 AND (IFNULL([DBSaleWork].[Account1Name], '') || IFNULL([DBSaleWork].[Contact1Name], '')) \r\n\t\t|| IFNULL([DBSaleWork].[ConquestProductName], '') || IFNULL([DBSaleWork].[CreateBy], '') LIKE ? ORDER BY [DBSaleWork].[SeqId]", "%" + search + "%"));
                 DataMode.HasSearched = true;
             }
         }
@@ -150,7 +151,7 @@ namespace CRM.ViewModels
                 // Closed rows are joined to DBCloseStatus on ConquestStatusValue, so a closed deal
                 // whose status value has no matching DBCloseStatus row is left out.
                 if (String.IsNullOrWhiteSpace(search)) Closed = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork],[DBCloseStatus] WHERE [DBSaleWork].[CloseDate] IS NOT NULL AND [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] ORDER BY [DBSaleWork].[SeqId]"));
-                else Closed = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("select * from [DBSaleWork], [DBCloseStatus] where [DBSaleWork].[CloseDate] is not null and [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] and ([DBSaleWork].[Account1Name] || [DBSaleWork].[Contact1Name]) \r\n\t\t|| [DBSaleWork].[ConquestProductName] || [DBSaleWork].[CreateBy] LIKE ? ORDER BY [DBSaleWork].[SeqId]", "%" + search + "%"));
+                else Closed = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("select * from [DBSaleWork], [DBCloseStatus] where [DBSaleWork].[CloseDate] is not null and [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] and (IFNULL([DBSaleWork].[Account1Name], '') || IFNULL([DBSaleWork].[Contact1Name], '')) \r\n\t\t|| IFNULL([DBSaleWork].[ConquestProductName], '') || IFNULL([DBSaleWork].[CreateBy], '') LIKE ? ORDER BY [DBSaleWork].[SeqId]", "%" + search + "%"));
                 DataMode.HasSearched = true;
             }
         }

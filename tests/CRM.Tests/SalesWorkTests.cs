@@ -48,6 +48,10 @@ namespace CRM.Tests
 
             screen = phone.Type("search", "");
             Assert.Matches(@"list \(2 rows\)\s+\d+\.1: Constructora del Valle", screen);
+
+            // A row with no contact is still found by its other fields.
+            Db.Execute("UPDATE DBSaleWork SET Contact1Name = NULL WHERE RecordNum = '0000106'");
+            Assert.Matches(@"list \(1 rows\)\s+\d+\.1: Ferretería La Llave \| Conexiones", phone.Type("search", "llave"));
         }
 
         [Fact]
