@@ -279,7 +279,8 @@ namespace CRM.ViewModels
                         /// En una venta nueva, se debe pintar Propietario por ClientId Nuevo, Familia y Tipo por Default   
                         // ********************************************************************************************
 
-                        RecordNumFormat = dataResult.RfcStr;
+                        // With no person stored for the client, the number waits for GetWSReportNum.
+                        RecordNumFormat = dataResult?.RfcStr;
 
                         // The fabric type id from the volume decides which family list the service
                         // returns.
@@ -311,7 +312,7 @@ namespace CRM.ViewModels
 
                         GainReasonSelected = GainReasons.FirstOrDefault();
 
-                        ItemLabel = $"{BaseTextResources.OpportunityTitle} {dataResult.Name}";
+                        ItemLabel = $"{BaseTextResources.OpportunityTitle} {dataResult?.Name}";
 
                         // Not awaited, so the report number replaces RecordNumFormat (set to
                         // RfcStr above) only once the service answers.
