@@ -286,7 +286,7 @@ namespace CRM.ViewModels
                         // returns.
                         var dr = await CrmManager.GetOpportunityProperties("0", fabricTypeId.ToString());
                         _familyList = dr.familias;
-                        Families = new ObservableCollection<DBFamily>(_familyList.Where(d => d.Id == weightClassId));
+                        Families = new ObservableCollection<DBFamily>(_familyList?.Where(d => d.Id == weightClassId) ?? Enumerable.Empty<DBFamily>());
 
                         FamilySelected = Families.FirstOrDefault();
                         if (_familyList != null)
@@ -446,7 +446,7 @@ namespace CRM.ViewModels
                             _familyList = dr.familias;
                             // Families holds only the family whose id equals Volumn, so at most
                             // the entries with that id.
-                            Families = new ObservableCollection<DBFamily>(_familyList.Where(d => d.Id == Volumn));
+                            Families = new ObservableCollection<DBFamily>(_familyList?.Where(d => d.Id == Volumn) ?? Enumerable.Empty<DBFamily>());
 
                             FamilySelected = Families.FirstOrDefault();
                             if (_familyList != null)
@@ -547,7 +547,7 @@ namespace CRM.ViewModels
 
                             var dr = await CrmManager.GetOpportunityProperties("0", SaleOrder.ToString());
                             _familyList = dr.familias;
-                            Families = new ObservableCollection<DBFamily>(_familyList.Where(d => d.Id == Volumn));
+                            Families = new ObservableCollection<DBFamily>(_familyList?.Where(d => d.Id == Volumn) ?? Enumerable.Empty<DBFamily>());
 
                             FamilySelected = Families.FirstOrDefault();
                             if (_familyList != null)
