@@ -485,10 +485,11 @@ namespace CRM.ViewModels
                                 Descripcion = "El ClientId " + _clientId + " no retornó un registro DBCustomer dataResult"
                             };
 
-                            await App.Database.SaveLogAsync(dBLog).ConfigureAwait(false);
+                            await App.Database.SaveLogAsync(dBLog);
 
                             // Awaited directly here, unlike the other alerts, which are marshalled
-                            // through BeginInvokeOnMainThread.
+                            // through BeginInvokeOnMainThread: the log above is awaited on the UI
+                            // thread, so the alert and the pop stay on it.
                             await Application.Current.MainPage.DisplayAlert(BaseTextResources.Caption_ErrorREST, BaseTextResources.Caption_WSErrorREST_UNK, BaseTextResources.Accept);
 
                             await Application.Current.MainPage.Navigation.PopAsync();
@@ -582,7 +583,7 @@ namespace CRM.ViewModels
                                 Descripcion = "El ClientId " + _clientId + " no retornó un registro DBCustomerProspecting dataResult"
                             };
 
-                            await App.Database.SaveLogAsync(dBLog).ConfigureAwait(false);
+                            await App.Database.SaveLogAsync(dBLog);
 
                             await Application.Current.MainPage.DisplayAlert(BaseTextResources.Caption_ErrorREST, BaseTextResources.Caption_WSErrorREST_UNK, BaseTextResources.Accept);
 
@@ -740,7 +741,7 @@ namespace CRM.ViewModels
                                 Descripcion = "El numero de reporte que se intento guardar es 0 y el servicio REST para generar un nuevo numero de reporte no fue exitoso"
                             };
 
-                            await App.Database.SaveLogAsync(dBLog).ConfigureAwait(false);
+                            await App.Database.SaveLogAsync(dBLog);
 
                             await Application.Current.MainPage.DisplayAlert(BaseTextResources.Caption_ErrorREST, BaseTextResources.Caption_WSErrorREST_UNK, BaseTextResources.Accept);
 
@@ -948,7 +949,7 @@ namespace CRM.ViewModels
                                         Descripcion = $"Se desea Guardar el Cierre el folio {recordNum} con Local ID {results.pTroLocalID} que no es válido"
                                     };
 
-                                    await App.Database.SaveLogAsync(dBLog).ConfigureAwait(false);
+                                    await App.Database.SaveLogAsync(dBLog);
 
                                     await Application.Current.MainPage.DisplayAlert(BaseTextResources.Caption_ErrorREST, BaseTextResources.Caption_WSErrorREST_UNK, BaseTextResources.Accept);
 
@@ -1006,7 +1007,7 @@ namespace CRM.ViewModels
                     Descripcion = "Excepcion " + ex.Message
                 };
 
-                await App.Database.SaveLogAsync(dBLog).ConfigureAwait(false);
+                await App.Database.SaveLogAsync(dBLog);
 
                 await Application.Current.MainPage.DisplayAlert(BaseTextResources.Caption_ErrorREST, BaseTextResources.Caption_WSErrorREST_UNK, BaseTextResources.Accept);
 
