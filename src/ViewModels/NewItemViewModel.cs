@@ -228,10 +228,10 @@ namespace CRM.ViewModels
                 {
                     AddGains = false;
                     CloseDateFormat = DateTime.Now.ToString("dd/MM/yyyy");
-                    // Round-trips through "dd/MM/yyyy" text and then Convert.ToDateTime, which
-                    // uses the current culture. The result carries the date only, at midnight.
-                    _createdDate = Convert.ToDateTime(CloseDateFormat);
-                    _closeDate = Convert.ToDateTime(CloseDateFormat);
+                    // Round-trips through "dd/MM/yyyy" text, read back in that format whatever
+                    // the phone's culture. The result carries the date only, at midnight.
+                    _createdDate = DateTime.ParseExact(CloseDateFormat, "dd/MM/yyyy", CultureInfo.InvariantCulture);
+                    _closeDate = DateTime.ParseExact(CloseDateFormat, "dd/MM/yyyy", CultureInfo.InvariantCulture);
                     // Limpiar los comentarios
                     Comments.Clear();
                     sCommentsText = string.Empty;
