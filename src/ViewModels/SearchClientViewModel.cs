@@ -17,7 +17,7 @@ namespace CRM.ViewModels
     public class SearchClientViewModel : BaseViewModel
     {
         private string itemId;
-        private List<DBClient> _allclients;
+        private List<DBClient> _allclients = new List<DBClient>();
         private ObservableCollection<DBClient> _clients;
         private string _searchText;
 
@@ -150,8 +150,8 @@ namespace CRM.ViewModels
                         }
                         if (idClient != 0)
                         {
-                            // _allclients is null until the first load finishes, so typing before
-                            // then throws here and in the branches below.
+                            // _allclients is empty until the first load finishes, which filters
+                            // again with the text typed so far.
                             var updateclient = _allclients.FirstOrDefault(i => i.id == idClient);
                             if (updateclient != null)
                             {
