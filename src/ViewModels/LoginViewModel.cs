@@ -72,12 +72,12 @@ namespace CRM.ViewModels
         }
 
         /// <summary>
-        /// async void and not awaited by the caller. The Shell route change is not awaited before
-        /// the pop that follows.
+        /// async void and not awaited by the caller. The pop runs once the Shell route change is
+        /// done.
         /// </summary>
         async void LoadCatalogues()
         {
-                Shell.Current.GoToAsync("//home");
+                await Shell.Current.GoToAsync("//home");
                 await Shell.Current.Navigation.PopAsync();
         }
     }
