@@ -142,12 +142,13 @@ namespace CRM.ViewModels
 
                     var last_num_close_sync = SqlService.GetCloseLastRecord(Settings.OrderSerie);
                     // If the synced closing count is ahead of the local record, the user is shown
-                    // the last document number and no draft is built. IsBusy is left unchanged on
-                    // this path.
+                    // the last document number and no draft is built; IsBusy is cleared as on the
+                    // other paths.
                     if (last_num_close_sync > Settings.LastRecordNum)
                     {
                         var doc_number = SqlService.GetWorkLastRecordRes(Settings.OrderSerie);
                         Utils.Notifications.Success(string.Format(AppResources.CloseLastDocumentSyncMsg, doc_number));
+                        IsBusy = false;
                         return;
                     }
 
