@@ -45,7 +45,8 @@ namespace CRM.ViewModels
                         // The search page is popped before navigating, so the editor replaces it
                         // rather than stacking on top of it.
                         await Shell.Current.Navigation.PopAsync();
-                        await Shell.Current.GoToAsync($"{nameof(EditClientPage)}?{nameof(EditClientViewModel.ItemId)}={parametr[0]}&{nameof(EditClientViewModel.FullName)}={parametr[2]}");
+                        // The name goes as a navigation parameter, as in OnItemSelected.
+                        await Shell.Current.GoToAsync($"{nameof(EditClientPage)}?{nameof(EditClientViewModel.ItemId)}={parametr[0]}", new Dictionary<string, object> { [nameof(EditClientViewModel.FullName)] = parametr[2] });
                     }
                     else
                     {
