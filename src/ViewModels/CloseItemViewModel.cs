@@ -68,7 +68,7 @@ namespace CRM.ViewModels
         /// <summary>
         /// This is the total width shared by the user name and the record number. The padding is 9
         /// minus the user name length: for a 4-character user, 42 becomes "00042". A user name
-        /// longer than 9 gives PadLeft a negative width, which throws.
+        /// of 9 characters or more leaves the number unpadded.
         /// </summary>
         private const byte RECORD_LENGTH = 9;
 
@@ -131,7 +131,7 @@ namespace CRM.ViewModels
                         
                     // The int.Parse round trip strips any existing leading zeros before
                     // re-padding, and it throws if the stored value is not numeric.
-                    var recordNum = int.Parse(SqlService.GetWorkLastRecord(Settings.OrderSerie)).ToString().PadLeft(RECORD_LENGTH - Settings.User.Length, '0');
+                    var recordNum = int.Parse(SqlService.GetWorkLastRecord(Settings.OrderSerie)).ToString().PadLeft(Math.Max(0, RECORD_LENGTH - Settings.User.Length), '0');
 
                     var last_num_work = LocalDataService.GetWorkLastRecord(Settings.OrderSerie);
                     int last_num_work_int;

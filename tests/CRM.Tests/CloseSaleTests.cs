@@ -51,6 +51,23 @@ namespace CRM.Tests
 
             Assert.Contains("== CloseSalesPage", screen);
             Assert.Contains(".1: Ferretería La Llave | 150000001 | 120", screen);
+
+            // A user name longer than the number's width builds a closing too.
+            var users = (JArray)Start.Server.Data["users"];
+            var user = (JObject)users.First(u => (string)u["Username"] == "ana").DeepClone();
+            user["Username"] = "ana.lopez.g";
+            lock (Start.Server.Data) users.Add(user);
+            try
+            {
+                phone = Start.SignedIn("ana.lopez.g");
+                phone.Menu("Sales Work");
+                phone.Send("tap " + phone.Find("list") + ".1.1");
+                Assert.Contains("== CloseSalesPage", PickClient(phone, "Constructora del Valle | 700000001"));
+            }
+            finally
+            {
+                lock (Start.Server.Data) user.Remove();
+            }
         }
 
         [Fact]
