@@ -68,7 +68,7 @@ namespace CRM.ViewModels
         /// <summary>
         /// This is the total width shared by the user name and the record number. The padding is 9
         /// minus the user name length: for a 4-character user, 42 becomes "00042". A user name
-        /// longer than 9 gives PadLeft a negative width, which throws.
+        /// of 9 characters or more leaves the number unpadded.
         /// </summary>
         private const byte RECORD_LENGTH = 9;
 
@@ -131,7 +131,7 @@ namespace CRM.ViewModels
                         
                     // The int.Parse round trip strips any existing leading zeros before
                     // re-padding, and it throws if the stored value is not numeric.
-                    var recordNum = int.Parse(SqlService.GetWorkLastRecord(Settings.OrderSerie)).ToString().PadLeft(RECORD_LENGTH - Settings.User.Length, '0');
+                    var recordNum = int.Parse(SqlService.GetWorkLastRecord(Settings.OrderSerie)).ToString().PadLeft(Math.Max(0, RECORD_LENGTH - Settings.User.Length), '0');
 
                     var last_num_work = LocalDataService.GetWorkLastRecord(Settings.OrderSerie);
                     int last_num_work_int;
@@ -142,12 +142,13 @@ namespace CRM.ViewModels
 
                     var last_num_close_sync = SqlService.GetCloseLastRecord(Settings.OrderSerie);
                     // If the synced closing count is ahead of the local record, the user is shown
-                    // the last document number and no draft is built. IsBusy is left unchanged on
-                    // this path.
+                    // the last document number and no draft is built; IsBusy is cleared as on the
+                    // other paths.
                     if (last_num_close_sync > Settings.LastRecordNum)
                     {
                         var doc_number = SqlService.GetWorkLastRecordRes(Settings.OrderSerie);
                         Utils.Notifications.Success(string.Format(AppResources.CloseLastDocumentSyncMsg, doc_number));
+                        IsBusy = false;
                         return;
                     }
 
@@ -187,7 +188,7 @@ namespace CRM.ViewModels
                     closeinfo.ASSIGNED_TYPE = "C";
                     closeinfo.ACTIVITY_TYPE = "N";
                     closeinfo.QTY = Volumn;
-                    closeinfo.CLIENT_TYPE = _clientTypeSelected.LocalId.ToString();
+                    closeinfo.CLIENT_TYPE = _clientTypeSelected?.LocalId.ToString();
 
                     
 

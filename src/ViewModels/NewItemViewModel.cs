@@ -228,10 +228,10 @@ namespace CRM.ViewModels
                 {
                     AddGains = false;
                     CloseDateFormat = DateTime.Now.ToString("dd/MM/yyyy");
-                    // Round-trips through "dd/MM/yyyy" text and then Convert.ToDateTime, which
-                    // uses the current culture. The result carries the date only, at midnight.
-                    _createdDate = Convert.ToDateTime(CloseDateFormat);
-                    _closeDate = Convert.ToDateTime(CloseDateFormat);
+                    // Round-trips through "dd/MM/yyyy" text, read back in that format whatever
+                    // the phone's culture. The result carries the date only, at midnight.
+                    _createdDate = DateTime.ParseExact(CloseDateFormat, "dd/MM/yyyy", CultureInfo.InvariantCulture);
+                    _closeDate = DateTime.ParseExact(CloseDateFormat, "dd/MM/yyyy", CultureInfo.InvariantCulture);
                     // Limpiar los comentarios
                     Comments.Clear();
                     sCommentsText = string.Empty;
@@ -279,13 +279,14 @@ namespace CRM.ViewModels
                         /// En una venta nueva, se debe pintar Propietario por ClientId Nuevo, Familia y Tipo por Default   
                         // ********************************************************************************************
 
-                        RecordNumFormat = dataResult.RfcStr;
+                        // With no person stored for the client, the number waits for GetWSReportNum.
+                        RecordNumFormat = dataResult?.RfcStr;
 
                         // The fabric type id from the volume decides which family list the service
                         // returns.
                         var dr = await CrmManager.GetOpportunityProperties("0", fabricTypeId.ToString());
                         _familyList = dr.familias;
-                        Families = new ObservableCollection<DBFamily>(_familyList.Where(d => d.Id == weightClassId));
+                        Families = new ObservableCollection<DBFamily>(_familyList?.Where(d => d.Id == weightClassId) ?? Enumerable.Empty<DBFamily>());
 
                         FamilySelected = Families.FirstOrDefault();
                         if (_familyList != null)
@@ -311,7 +312,7 @@ namespace CRM.ViewModels
 
                         GainReasonSelected = GainReasons.FirstOrDefault();
 
-                        ItemLabel = $"{BaseTextResources.OpportunityTitle} {dataResult.Name}";
+                        ItemLabel = $"{BaseTextResources.OpportunityTitle} {dataResult?.Name}";
 
                         // Not awaited, so the report number replaces RecordNumFormat (set to
                         // RfcStr above) only once the service answers.
@@ -445,7 +446,7 @@ namespace CRM.ViewModels
                             _familyList = dr.familias;
                             // Families holds only the family whose id equals Volumn, so at most
                             // the entries with that id.
-                            Families = new ObservableCollection<DBFamily>(_familyList.Where(d => d.Id == Volumn));
+                            Families = new ObservableCollection<DBFamily>(_familyList?.Where(d => d.Id == Volumn) ?? Enumerable.Empty<DBFamily>());
 
                             FamilySelected = Families.FirstOrDefault();
                             if (_familyList != null)
@@ -484,10 +485,11 @@ namespace CRM.ViewModels
                                 Descripcion = "El ClientId " + _clientId + " no retornó un registro DBCustomer dataResult"
                             };
 
-                            await App.Database.SaveLogAsync(dBLog).ConfigureAwait(false);
+                            await App.Database.SaveLogAsync(dBLog);
 
                             // Awaited directly here, unlike the other alerts, which are marshalled
-                            // through BeginInvokeOnMainThread.
+                            // through BeginInvokeOnMainThread: the log above is awaited on the UI
+                            // thread, so the alert and the pop stay on it.
                             await Application.Current.MainPage.DisplayAlert(BaseTextResources.Caption_ErrorREST, BaseTextResources.Caption_WSErrorREST_UNK, BaseTextResources.Accept);
 
                             await Application.Current.MainPage.Navigation.PopAsync();
@@ -546,7 +548,7 @@ namespace CRM.ViewModels
 
                             var dr = await CrmManager.GetOpportunityProperties("0", SaleOrder.ToString());
                             _familyList = dr.familias;
-                            Families = new ObservableCollection<DBFamily>(_familyList.Where(d => d.Id == Volumn));
+                            Families = new ObservableCollection<DBFamily>(_familyList?.Where(d => d.Id == Volumn) ?? Enumerable.Empty<DBFamily>());
 
                             FamilySelected = Families.FirstOrDefault();
                             if (_familyList != null)
@@ -581,7 +583,7 @@ namespace CRM.ViewModels
                                 Descripcion = "El ClientId " + _clientId + " no retornó un registro DBCustomerProspecting dataResult"
                             };
 
-                            await App.Database.SaveLogAsync(dBLog).ConfigureAwait(false);
+                            await App.Database.SaveLogAsync(dBLog);
 
                             await Application.Current.MainPage.DisplayAlert(BaseTextResources.Caption_ErrorREST, BaseTextResources.Caption_WSErrorREST_UNK, BaseTextResources.Accept);
 
@@ -739,7 +741,7 @@ namespace CRM.ViewModels
                                 Descripcion = "El numero de reporte que se intento guardar es 0 y el servicio REST para generar un nuevo numero de reporte no fue exitoso"
                             };
 
-                            await App.Database.SaveLogAsync(dBLog).ConfigureAwait(false);
+                            await App.Database.SaveLogAsync(dBLog);
 
                             await Application.Current.MainPage.DisplayAlert(BaseTextResources.Caption_ErrorREST, BaseTextResources.Caption_WSErrorREST_UNK, BaseTextResources.Accept);
 
@@ -947,7 +949,7 @@ namespace CRM.ViewModels
                                         Descripcion = $"Se desea Guardar el Cierre el folio {recordNum} con Local ID {results.pTroLocalID} que no es válido"
                                     };
 
-                                    await App.Database.SaveLogAsync(dBLog).ConfigureAwait(false);
+                                    await App.Database.SaveLogAsync(dBLog);
 
                                     await Application.Current.MainPage.DisplayAlert(BaseTextResources.Caption_ErrorREST, BaseTextResources.Caption_WSErrorREST_UNK, BaseTextResources.Accept);
 
@@ -1005,7 +1007,7 @@ namespace CRM.ViewModels
                     Descripcion = "Excepcion " + ex.Message
                 };
 
-                await App.Database.SaveLogAsync(dBLog).ConfigureAwait(false);
+                await App.Database.SaveLogAsync(dBLog);
 
                 await Application.Current.MainPage.DisplayAlert(BaseTextResources.Caption_ErrorREST, BaseTextResources.Caption_WSErrorREST_UNK, BaseTextResources.Accept);
 

@@ -114,14 +114,15 @@ namespace CRM.ViewModels
             set
             {
                 // The search text is lowercased before it is wrapped in "%…%" as a LIKE parameter;
-                // a null or whitespace-only value runs the unfiltered query instead.
+                // a null or whitespace-only value runs the unfiltered query instead. An empty (null)
+                // field counts as empty text, so the row is still found by its other fields.
                 string search = value?.ToLower();
 
                 // An open prospect has neither a CloseDate nor a QuoteDate, and its
                 // ConquestStatusValue is below 5. The same three conditions are repeated in
                 // ProspectsRefresh, so a change here has to be made there as well.
                 if (String.IsNullOrWhiteSpace(search)) Prospects = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("select * FROM [DBSaleWork] WHERE [DBSaleWork].[CloseDate] IS NULL AND [DBSaleWork].[QuoteDate] IS NULL AND [DBSaleWork].[ConquestStatusValue] < 5 ORDER BY [DBSaleWork].[SeqId]"));
-                    else Prospects = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("select * FROM [DBSaleWork] WHERE [DBSaleWork].[CloseDate] IS NULL AND [DBSaleWork].[QuoteDate] IS NULL AND [DBSaleWork].[ConquestStatusValue] < 5 AND ([DBSaleWork].[Account1Name] || [DBSaleWork].[Contact1Name]) \r\n\t\t|| [DBSaleWork].[ConquestProductName] || [DBSaleWork].[CreateBy] LIKE ? ORDER BY [DBSaleWork].[SeqId]", "%" + search + "%"));
+                    else Prospects = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("select * FROM [DBSaleWork] WHERE [DBSaleWork].[CloseDate] IS NULL AND [DBSaleWork].[QuoteDate] IS NULL AND [DBSaleWork].[ConquestStatusValue] < 5 AND (IFNULL([DBSaleWork].[Account1Name], '') || IFNULL([DBSaleWork].[Contact1Name], '')) \r\n\t\t|| IFNULL([DBSaleWork].[ConquestProductName], '') || IFNULL([DBSaleWork].[CreateBy], '') LIKE ? ORDER BY [DBSaleWork].[SeqId]", "%" + search + "%"));
 
                 // Every change to the search text marks that a search has been run, even when it
                 // only clears the filter.
@@ -137,7 +138,7 @@ namespace CRM.ViewModels
                 // A quote has a QuoteDate but no CloseDate, and its ConquestStatusValue is below
                 // 5, the same rule QuotesRefresh uses.
                 if (String.IsNullOrWhiteSpace(search)) Quotes = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork] WHERE [DBSaleWork].[QuoteDate] IS NOT NULL AND [DBSaleWork].[CloseDate] IS NULL AND [DBSaleWork].[ConquestStatusValue] < 5  ORDER BY [DBSaleWork].[SeqId]"));
-                else Quotes = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork] WHERE [DBSaleWork].[QuoteDate] IS NOT NULL AND [DBSaleWork].[CloseDate] IS NULL AND [DBSaleWork].[ConquestStatusValue] < 5 AND ([DBSaleWork].[Account1Name] || [DBSaleWork].[Contact1Name]) \r\n\t\t|| [DBSaleWork].[ConquestProductName] || [DBSaleWork].[CreateBy] LIKE ? ORDER BY [DBSaleWork].[SeqId]", "%" + search + "%"));
+                else Quotes = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork] WHERE [DBSaleWork].[QuoteDate] IS NOT NULL AND [DBSaleWork].[CloseDate] IS NULL AND [DBSaleWork].[ConquestStatusValue] < 5 AND (IFNULL([DBSaleWork].[Account1Name], '') || IFNULL([DBSaleWork].[Contact1Name], '')) \r\n\t\t|| IFNULL([DBSaleWork].[ConquestProductName], '') || IFNULL([DBSaleWork].[CreateBy], '') LIKE ? ORDER BY [DBSaleWork].[SeqId]", "%" + search + "%"));
                 DataMode.HasSearched = true;
             }
         }
@@ -150,7 +151,7 @@ namespace CRM.ViewModels
                 // Closed rows are joined to DBCloseStatus on ConquestStatusValue, so a closed deal
                 // whose status value has no matching DBCloseStatus row is left out.
                 if (String.IsNullOrWhiteSpace(search)) Closed = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork],[DBCloseStatus] WHERE [DBSaleWork].[CloseDate] IS NOT NULL AND [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] ORDER BY [DBSaleWork].[SeqId]"));
-                else Closed = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("select * from [DBSaleWork], [DBCloseStatus] where [DBSaleWork].[CloseDate] is not null and [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] and ([DBSaleWork].[Account1Name] || [DBSaleWork].[Contact1Name]) \r\n\t\t|| [DBSaleWork].[ConquestProductName] || [DBSaleWork].[CreateBy] LIKE ? ORDER BY [DBSaleWork].[SeqId]", "%" + search + "%"));
+                else Closed = new ObservableCollection<DBSaleWork>(DataBase.Instance.Connection.Query<DBSaleWork>("select * from [DBSaleWork], [DBCloseStatus] where [DBSaleWork].[CloseDate] is not null and [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] and (IFNULL([DBSaleWork].[Account1Name], '') || IFNULL([DBSaleWork].[Contact1Name], '')) \r\n\t\t|| IFNULL([DBSaleWork].[ConquestProductName], '') || IFNULL([DBSaleWork].[CreateBy], '') LIKE ? ORDER BY [DBSaleWork].[SeqId]", "%" + search + "%"));
                 DataMode.HasSearched = true;
             }
         }
@@ -252,16 +253,14 @@ namespace CRM.ViewModels
                     Closed = new ObservableCollection<DBSaleWork>(_allClosed.OrderByDescending(scs => scs.SeqId)); break;
                 case "SortByState":
                     {
-                        // The first query already takes all four closed states, and each of the
-                        // next four takes one of them again, so a row in any of those states shows
-                        // up twice in the concatenated list, once in the combined group and once
-                        // in its own group.
+                        // The first query takes all four closed states, which the next four take
+                        // one by one, so only those four groups are listed: each row shows once.
                         var state1 = DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork], [DBCloseStatus] WHERE [DBSaleWork].[CloseDate] is not null AND [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] AND [DBSaleWork].[StateName] in ('Gagné','Perdu','Abandonné','Acceptation en coupure') ORDER BY [DBSaleWork].[SeqId]");
                         var state2 = DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork], [DBCloseStatus] WHERE [DBSaleWork].[CloseDate] is not null AND [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] AND [DBSaleWork].[StateName] = 'Gagné' ORDER BY [DBSaleWork].[SeqId]");
                         var state3 = DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork], [DBCloseStatus] WHERE [DBSaleWork].[CloseDate] is not null AND [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] AND [DBSaleWork].[StateName] = 'Perdu' ORDER BY [DBSaleWork].[SeqId]");
                         var state4 = DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork], [DBCloseStatus] WHERE [DBSaleWork].[CloseDate] is not null AND [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] AND [DBSaleWork].[StateName] = 'Abandonné' ORDER BY [DBSaleWork].[SeqId]");
                         var state5 = DataBase.Instance.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork], [DBCloseStatus] WHERE [DBSaleWork].[CloseDate] is not null AND [DBCloseStatus].[ConquestStatusValue] = [DBSaleWork].[ConquestStatusValue] AND [DBSaleWork].[StateName] = 'Acceptation en coupure' ORDER BY [DBSaleWork].[SeqId]");
-                        Closed = new ObservableCollection<DBSaleWork>(state1.Concat(state2).Concat(state3).Concat(state4).Concat(state5));
+                        Closed = new ObservableCollection<DBSaleWork>(state2.Concat(state3).Concat(state4).Concat(state5));
                     }
                     break;
                 case "SortByDate":
@@ -297,12 +296,11 @@ namespace CRM.ViewModels
             int status = 0;
             var db = DataBase.Instance;
 
-            // Only deals without a CloseDate are pushed to the web service. Status ends up holding
-            // the result of the last UpdateSaleWork call, so an earlier failure is overwritten by
-            // a later success.
+            // Only deals without a CloseDate are pushed to the web service. Status keeps the worst
+            // result (500 over 200), so one failed UpdateSaleWork fails the sync.
             var dbSaleWork = db.Connection.Query<DBSaleWork>("SELECT * FROM [DBSaleWork] WHERE [DBSaleWork].[CloseDate] IS NULL");
             foreach (var item in dbSaleWork) //update each saleitem from the one in local database.
-                status = await WebServiceHelper.UpdateSaleWork(item.ToLocalSaleWork());
+                status = Math.Max(status, await WebServiceHelper.UpdateSaleWork(item.ToLocalSaleWork()));
 
             // Only comments flagged IsValid are sent; the local list is kept so the results
             // returned by the service can be matched back to it.
@@ -310,6 +308,8 @@ namespace CRM.ViewModels
             var web = local.Select(dbc => dbc.ToWsComment()).ToList(); //convert the same comments to webservice one
 
             var result = await WebServiceHelper.UpdateComments(web);
+            // Only the comments the service took come back; any other one fails the sync.
+            if (result.Count() < web.Count) status = 500;
             foreach (var item in result)
             {
                 // Each returned item is matched by comparing its SaleWorkGuid with a local
@@ -318,10 +318,7 @@ namespace CRM.ViewModels
                 var comment = local.First(lc => lc.Guid == item.SaleWorkGuid);
                 comment.Sync().UpdateBy = item.LastUpdateBy;
                 comment.Sync().UpdateDate = item.LastUpdateDate;
-                // After the loop, status is the result of the last local Update; when the service
-                // returns no comments, it is the value left by the sale work updates, or 0 if
-                // nothing ran.
-                status = db.Update(comment);
+                db.Update(comment);
             }
 
             return status;
@@ -330,19 +327,19 @@ namespace CRM.ViewModels
         async Task RefreshAll()
         {
             // The local push runs before any download, so local edits reach the web service before
-            // the fresh server copies are fetched. Each call overwrites status, so only the last
-            // one, GetAccounts, decides whether the sync counts as successful.
+            // the fresh server copies are fetched. Each call keeps the worst status so far (500
+            // over 200), so any failed upload or download fails the sync.
             var status = await syncLogic();
-            status = await WebServiceHelper.GetSaleWork();
-            status = await WebServiceHelper.GetComments();
-            status = await WebServiceHelper.GetContactGridViews();
-            status = await WebServiceHelper.GetContactPhoneNumbers();
-            status = await WebServiceHelper.GetContacts();
-            status = await WebServiceHelper.GetContactAddresses();
-            status = await WebServiceHelper.GetAccounts();
+            status = Math.Max(status, await WebServiceHelper.GetSaleWork());
+            status = Math.Max(status, await WebServiceHelper.GetComments());
+            status = Math.Max(status, await WebServiceHelper.GetContactGridViews());
+            status = Math.Max(status, await WebServiceHelper.GetContactPhoneNumbers());
+            status = Math.Max(status, await WebServiceHelper.GetContacts());
+            status = Math.Max(status, await WebServiceHelper.GetContactAddresses());
+            status = Math.Max(status, await WebServiceHelper.GetAccounts());
 
-            // The last sync time is saved and the sales work is unlocked only on a 200 from the
-            // final call; in every other case only the failure snack is shown.
+            // The last sync time is saved and the sales work is unlocked only when every call
+            // answered 200; in every other case only the failure snack is shown.
             if (status == 200)
             {
                 Preferences.Set(SettingsKey.LastSync,DateTime.Now.ToString());

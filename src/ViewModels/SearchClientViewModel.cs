@@ -17,7 +17,7 @@ namespace CRM.ViewModels
     public class SearchClientViewModel : BaseViewModel
     {
         private string itemId;
-        private List<DBClient> _allclients;
+        private List<DBClient> _allclients = new List<DBClient>();
         private ObservableCollection<DBClient> _clients;
         private string _searchText;
 
@@ -45,7 +45,8 @@ namespace CRM.ViewModels
                         // The search page is popped before navigating, so the editor replaces it
                         // rather than stacking on top of it.
                         await Shell.Current.Navigation.PopAsync();
-                        await Shell.Current.GoToAsync($"{nameof(EditClientPage)}?{nameof(EditClientViewModel.ItemId)}={parametr[0]}&{nameof(EditClientViewModel.FullName)}={parametr[2]}");
+                        // The name goes as a navigation parameter, as in OnItemSelected.
+                        await Shell.Current.GoToAsync($"{nameof(EditClientPage)}?{nameof(EditClientViewModel.ItemId)}={parametr[0]}", new Dictionary<string, object> { [nameof(EditClientViewModel.FullName)] = parametr[2] });
                     }
                     else
                     {
@@ -150,8 +151,8 @@ namespace CRM.ViewModels
                         }
                         if (idClient != 0)
                         {
-                            // _allclients is null until the first load finishes, so typing before
-                            // then throws here and in the branches below.
+                            // _allclients is empty until the first load finishes, which filters
+                            // again with the text typed so far.
                             var updateclient = _allclients.FirstOrDefault(i => i.id == idClient);
                             if (updateclient != null)
                             {

@@ -1,4 +1,5 @@
 using System.Linq;
+using CRM.Services;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -42,6 +43,31 @@ namespace CRM.Tests
 
             Assert.Contains("== CloseSalesPage", screen);
             Assert.Contains(".1: Constructora del Valle | 150000000 | 120", screen);
+
+            Assert.Contains("== CloseItemPage", phone.Send("back"));
+            // A client with no client type stored builds its closing too.
+            DBHelper.Database.Connection.Execute("UPDATE DBClient SET ClientTypeId = 0 WHERE ClientId = 12347");
+            screen = PickClient(phone, "Ferretería La Llave | 700000003");
+
+            Assert.Contains("== CloseSalesPage", screen);
+            Assert.Contains(".1: Ferretería La Llave | 150000001 | 120", screen);
+
+            // A user name longer than the number's width builds a closing too.
+            var users = (JArray)Start.Server.Data["users"];
+            var user = (JObject)users.First(u => (string)u["Username"] == "ana").DeepClone();
+            user["Username"] = "ana.lopez.g";
+            lock (Start.Server.Data) users.Add(user);
+            try
+            {
+                phone = Start.SignedIn("ana.lopez.g");
+                phone.Menu("Sales Work");
+                phone.Send("tap " + phone.Find("list") + ".1.1");
+                Assert.Contains("== CloseSalesPage", PickClient(phone, "Constructora del Valle | 700000001"));
+            }
+            finally
+            {
+                lock (Start.Server.Data) user.Remove();
+            }
         }
 
         [Fact]

@@ -11,11 +11,13 @@ namespace CRM.Tests
     {
         static SQLite.SQLiteConnection Db => DBHelper.Database.Connection;
 
-        static Phone.PhoneDevice SalesWork(string prospectOrder = null)
+        static Phone.PhoneDevice SalesWork(string prospectOrder = null, string closedOrder = null)
         {
             var phone = Start.SignedIn("ana");
             if (prospectOrder != null)
                 Xamarin.Essentials.Preferences.Set("SearchProspect", prospectOrder);
+            if (closedOrder != null)
+                Xamarin.Essentials.Preferences.Set("SearchClose", closedOrder);
             phone.Menu("Sales Work");
             return phone;
         }
@@ -31,6 +33,9 @@ namespace CRM.Tests
 
             screen = SalesWork("Descending").Screen;
             Assert.Matches(@"list \(2 rows\)\s+\d+\.1: Ferretería La Llave [^\n]*\n\s+\d+\.2: Constructora del Valle", screen);
+
+            screen = SalesWork(closedOrder: "SortByState").Screen;
+            Assert.Matches(@"list \(1 rows\)\s+\d+\.1: Ferretería La Llave \| Pedro Luna \| Válvulas \| Gagné", screen);
         }
 
         [Fact]
@@ -43,6 +48,10 @@ namespace CRM.Tests
 
             screen = phone.Type("search", "");
             Assert.Matches(@"list \(2 rows\)\s+\d+\.1: Constructora del Valle", screen);
+
+            // A row with no contact is still found by its other fields.
+            Db.Execute("UPDATE DBSaleWork SET Contact1Name = NULL WHERE RecordNum = '0000106'");
+            Assert.Matches(@"list \(1 rows\)\s+\d+\.1: Ferretería La Llave \| Conexiones", phone.Type("search", "llave"));
         }
 
         [Fact]
@@ -70,7 +79,7 @@ namespace CRM.Tests
         }
 
         [Fact]
-        public void SyncWithTheServerStoppedSaysSoAndKeepsTheLocalRows()
+        public void SyncWithTheServerStoppedOrARowRefusedSaysItFailed()
         {
             var phone = SalesWork();
             var service = Environment.GetEnvironmentVariable("CRM_SERVICE_URL");
@@ -86,6 +95,10 @@ namespace CRM.Tests
             {
                 Environment.SetEnvironmentVariable("CRM_SERVICE_URL", service);
             }
+
+            // A new opportunity of a client and family that has an open one on the server is refused.
+            Db.Insert(new DBSaleWork { RecordNum = "0000150", ClientId = 12346, ClientName = "Materiales Sierra", FamilyId = 2, UserId = 101, ConquestStatusValue = 1 });
+            Assert.Contains("NOTICE: Error: Synchronization failed", phone.Tap("toolbar: Sync"));
         }
 
         [Fact]
