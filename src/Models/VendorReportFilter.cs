@@ -11,6 +11,6 @@ namespace CRM.Models
         public string VendorId { get; set; }
         public string RegionId { get; set; }
         public string MarketId { get; set; }
-        public string SubmitionId { get; set; }
+        public string SubmissionId { get; set; }
     }
 }

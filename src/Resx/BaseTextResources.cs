@@ -15,7 +15,7 @@ namespace CRM.Resx
         public const string Caption_ErrorREST = "Error";
         public const string Caption_WSErrorREST = "The service could not give a report number";
         public const string Caption_WSErrorREST_UNK = "The information could not be loaded";
-        public const string Caption_ErrorOcurred = "An error occurred";
+        public const string Caption_ErrorOccurred = "An error occurred";
         public const string Accept = "OK";
         /// <summary>
         /// Marks of an opportunity opened to change (SP:m) or to view (SP:vw).

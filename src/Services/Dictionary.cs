@@ -412,20 +412,16 @@ namespace CRM.Services
             }
         }
 
-        /// <summary>
-        /// The spelling CommingSoon is part of the property name used by both initializers;
-        /// renaming it means changing both sets.
-        /// </summary>
-        string _commingSoon;
-        public string CommingSoon
+        string _comingSoon;
+        public string ComingSoon
         {
             get
             {
-                return _commingSoon;
+                return _comingSoon;
             }
             set
             {
-                _commingSoon = value;
+                _comingSoon = value;
             }
         }
 
@@ -486,20 +482,16 @@ namespace CRM.Services
             }
         }
 
-        /// <summary>
-        /// BuisnessName keeps this spelling in both initializers, so renaming it means changing
-        /// both sets together.
-        /// </summary>
-        string _buisnessName;
-        public string BuisnessName
+        string _businessName;
+        public string BusinessName
         {
             get
             {
-                return _buisnessName;
+                return _businessName;
             }
             set
             {
-                _buisnessName = value;
+                _businessName = value;
             }
         }
 

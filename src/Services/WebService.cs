@@ -274,13 +274,13 @@ namespace CRM.Services
             {
                 var content = await client.GetStringAsync(url);
 
-                GetFamilyWheight ws = (GetFamilyWheight)JsonConvert.DeserializeObject(content, typeof(GetFamilyWheight));
+                GetFamilyWeight ws = (GetFamilyWeight)JsonConvert.DeserializeObject(content, typeof(GetFamilyWeight));
 
                 return ws.lista.ToList<WSFamilyWeight>();
             }
         }
 
-        class GetFamilyWheight
+        class GetFamilyWeight
         {
             public WSFamilyWeight[] lista;
         }

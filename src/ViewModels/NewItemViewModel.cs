@@ -1278,7 +1278,7 @@ namespace CRM.ViewModels
                 }
                 else
                 {
-                    await Application.Current.MainPage.DisplayAlert(BaseTextResources.Caption_ErrorOcurred, BaseTextResources.Message_SomethingWentWrong, BaseTextResources.Accept);
+                    await Application.Current.MainPage.DisplayAlert(BaseTextResources.Caption_ErrorOccurred, BaseTextResources.Message_SomethingWentWrong, BaseTextResources.Accept);
                 }
             }
 

@@ -114,7 +114,7 @@ namespace CRM.ViewModels
             vendorReportFilter.VendorId = this._selectedVendor == null ? "" : this._selectedVendor.VendorID;
             vendorReportFilter.RegionId = this._selectedRegion == null ? "" : this._selectedRegion.RegionID;
             vendorReportFilter.MarketId = this._selectedMarket == null ? "" : this._selectedMarket.MarketID;
-            vendorReportFilter.SubmitionId = this._selectedMarket == null ? "" : this._selectedMarket.SubmissionID;
+            vendorReportFilter.SubmissionId = this._selectedMarket == null ? "" : this._selectedMarket.SubmissionID;
 
 
             // SALESREPORTPAGE, WALLETREGIONREPORTPAGE and any other tab all open the summary

@@ -62,7 +62,7 @@ namespace CRM.ViewModels
             vendorReportFilter.VendorId = "";
             vendorReportFilter.RegionId = this._selectedRegion == null ? "" : this._selectedRegion.RegionID;
             vendorReportFilter.MarketId = this._selectedMarket == null ? "" : this._selectedMarket.MarketID;
-            vendorReportFilter.SubmitionId = this._selectedMarket == null ? "" : this._selectedMarket.SubmissionID;
+            vendorReportFilter.SubmissionId = this._selectedMarket == null ? "" : this._selectedMarket.SubmissionID;
 
 
             await Application.Current.MainPage.Navigation.PopModalAsync();

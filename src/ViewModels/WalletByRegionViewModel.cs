@@ -69,12 +69,12 @@ namespace CRM.ViewModels
             });
             selectedTab = "REGION";
             Tabs = new List<string> { selectedTab, "MARKET" };
-            MessagingCenter.Instance.Unsubscribe<SelectMarketssViewModel>(this, "MarketsUpdated");
+            MessagingCenter.Instance.Unsubscribe<SelectMarketsViewModel>(this, "MarketsUpdated");
             // Markets sent by the selection page are merged into the local list by Id, and entries
             // already present are kept as they are.
-            MessagingCenter.Subscribe<SelectMarketssViewModel>(this, "MarketsUpdated", (obj) =>
+            MessagingCenter.Subscribe<SelectMarketsViewModel>(this, "MarketsUpdated", (obj) =>
             {
-                var actualCategory = obj as SelectMarketssViewModel;
+                var actualCategory = obj as SelectMarketsViewModel;
                 if (actualCategory != null && actualCategory.Markets != null)
                 {
 
@@ -188,7 +188,7 @@ namespace CRM.ViewModels
             // removal also affects any later use of _dataRegion.
             _dataRegion.RemoveAll(x => x.TipiPortofolit == "0");
 
-            var appicationSettings = CRM.Logic.Client.AppSettings;
+            var applicationSettings = CRM.Logic.Client.AppSettings;
 
             List<Microcharts.Entry> entries = new List<Microcharts.Entry>();
 
@@ -288,7 +288,7 @@ namespace CRM.ViewModels
                 {
                     TextSize = 1,
                     Value = (float)resultDelq[i].Regulli,
-                    ValueLabel = appicationSettings.Currency + Core.Logic.Converter.DecimalToStringFormat(resultDelq[i].Regulli),
+                    ValueLabel = applicationSettings.Currency + Core.Logic.Converter.DecimalToStringFormat(resultDelq[i].Regulli),
                     Color = SKColors.White,
                     Label = resultDelq[i].RegionName,
                 });
@@ -302,7 +302,7 @@ namespace CRM.ViewModels
                 {
                     TextSize = 1,
                     Value = (float)resultDelq[i].Monitorim,
-                    ValueLabel = appicationSettings.Currency + Core.Logic.Converter.DecimalToStringFormat(resultDelq[i].Monitorim),
+                    ValueLabel = applicationSettings.Currency + Core.Logic.Converter.DecimalToStringFormat(resultDelq[i].Monitorim),
                     Color = SKColors.White,
                     Label = resultDelq[i].RegionName,
                 });
@@ -316,7 +316,7 @@ namespace CRM.ViewModels
                 {
                     TextSize = 1,
                     Value = (float)resultFWL[i].FWL,
-                    ValueLabel = appicationSettings.Currency + Core.Logic.Converter.DecimalToStringFormat(resultFWL[i].FWL),
+                    ValueLabel = applicationSettings.Currency + Core.Logic.Converter.DecimalToStringFormat(resultFWL[i].FWL),
                     Color = SKColors.White,
                     Label = resultFWL[i].RegionName,
                 });
@@ -330,7 +330,7 @@ namespace CRM.ViewModels
                 {
                     TextSize = 1,
                     Value = (float)resultSLWO[i].SLWO,
-                    ValueLabel = appicationSettings.Currency + Core.Logic.Converter.DecimalToStringFormat(resultSLWO[i].SLWO),
+                    ValueLabel = applicationSettings.Currency + Core.Logic.Converter.DecimalToStringFormat(resultSLWO[i].SLWO),
                     Color = SKColors.White,
                     Label = resultSLWO[i].RegionName,
                 });

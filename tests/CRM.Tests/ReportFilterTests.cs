@@ -85,7 +85,7 @@ namespace CRM.Tests
                 var screen = phone.Tap("button: Apply");
                 Assert.Contains("== SalesReportPage  [//ReportsPage/RESUMEREPORTPAGE]", screen);
                 var f = report.Filter;
-                Assert.Equal((3, DateTime.Today.Year - 1, "101", "21", "2", "M02"), (f.Month, f.Year, f.VendorId, f.RegionId, f.MarketId, f.SubmitionId));
+                Assert.Equal((3, DateTime.Today.Year - 1, "101", "21", "2", "M02"), (f.Month, f.Year, f.VendorId, f.RegionId, f.MarketId, f.SubmissionId));
 
                 phone.Send("back");
                 phone.Tap("button: Sales Work");

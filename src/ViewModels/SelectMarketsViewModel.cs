@@ -7,7 +7,7 @@ namespace CRM.ViewModels
     /// The markets chosen for the wallet report's filter, which the report takes when
     /// they are sent ("MarketsUpdated").
     /// </summary>
-    public class SelectMarketssViewModel : BaseViewModel
+    public class SelectMarketsViewModel : BaseViewModel
     {
         public IEnumerable<DBMarket> Markets { get; set; }
     }
