@@ -23,7 +23,7 @@ namespace CRM.SData
         /// <summary>
         /// The stored client with that code (mega number), with its line and contact.
         /// </summary>
-        public static List<ClientRow> GetClientById2(string megaId)
+        public static List<ClientRow> GetClientById(string megaId)
         {
             return Db.Query<ClientRow>(
                 "SELECT c.ClientName AS NAME, c.Line AS LINK, c.Email AS EMAIL, c.PhoneNum AS PHONE, t.ContactName AS CONTACT, c.ClientId AS LocalId, c.ClientTypeId AS CLIENT_TYPE_ID " +

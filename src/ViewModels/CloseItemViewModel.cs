@@ -111,7 +111,7 @@ namespace CRM.ViewModels
 
             if (ClientMegaId != null && ClientMegaId.Length > 0)
             {
-                var client = SqlService.GetClientById2(ClientMegaId);
+                var client = SqlService.GetClientById(ClientMegaId);
 
                 if(client != null && client.Count > 0)
                 {
@@ -137,7 +137,7 @@ namespace CRM.ViewModels
                     int last_num_work_int;
                     // When parsing fails, last_num_work_int stays 0, so LastRecordNum is reset to
                     // 0.
-                    var flag = int.TryParse(last_num_work, out last_num_work_int);
+                    var lastRecordParsed = int.TryParse(last_num_work, out last_num_work_int);
                     Settings.LastRecordNum = last_num_work_int;
 
                     var last_num_close_sync = SqlService.GetCloseLastRecord(Settings.OrderSerie);
@@ -164,7 +164,7 @@ namespace CRM.ViewModels
                     // kept one below IDControl.
                     if (reportNum == true)
                     {
-                        if (flag)
+                        if (lastRecordParsed)
                         {
                             Settings.IDControl = last_num_work_int + 1;
                             LocalDataService.UpdateControlID("workSOP", last_num_work_int);
@@ -229,7 +229,7 @@ namespace CRM.ViewModels
                     closeinfo.WHR_SERIE = Settings.OrderSerie;
                     closeinfo.SERIE_DOCUMENT = "1";
                     closeinfo.SALLER = Settings.User;
-                    closeinfo.BILL_CUSTOMER = __StaticMethods.ObtenerClienteFactura(ClientMegaId);
+                    closeinfo.BILL_CUSTOMER = InvoiceHelper.ObtenerClienteFactura(ClientMegaId);
 
                     // Only a changed closing is marked closed (1) and carries the sale order.
                     // Otherwise IS_CLOSED stays 2.
@@ -296,9 +296,9 @@ namespace CRM.ViewModels
             }
         }
 
-        private void SetLine(string itemId)
+        private void SetLine(string lineName)
         {
-            Line = itemId;
+            Line = lineName;
         }
 
         /// <summary>

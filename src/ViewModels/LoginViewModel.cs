@@ -45,7 +45,7 @@ namespace CRM.ViewModels
 
             if (loggedIn)
             {
-                LoadCatalogues();
+                GoToHome();
 
                 Backgrounder.LoadAllData();
 
@@ -75,7 +75,7 @@ namespace CRM.ViewModels
         /// async void and not awaited by the caller. The pop runs once the Shell route change is
         /// done.
         /// </summary>
-        async void LoadCatalogues()
+        async void GoToHome()
         {
                 await Shell.Current.GoToAsync("//home");
                 await Shell.Current.Navigation.PopAsync();

@@ -263,9 +263,8 @@ namespace CRM.ViewModels
                         DBVendor dataResult = await App.Database.GetPersonAsync(personIdFromClient);
 
                         var docOpenedVolumeResult = await CrmManager.DocOpened_volumen(_clientId, personIdFromClient).ConfigureAwait(false);
-                        DocOpenedVolumeResult dataResult3 = docOpenedVolumeResult;
 
-                        if (dataResult3 is { no_conexion: false, volumenes: { Count: > 0 } })
+                        if (docOpenedVolumeResult is { no_conexion: false, volumenes: { Count: > 0 } })
                         {
                             // Only the first volume entry is used.
                             DocOpenedVolumeResult.VolumenesResult volume = docOpenedVolumeResult.volumenes.FirstOrDefault();
@@ -322,16 +321,15 @@ namespace CRM.ViewModels
                     {
                         // The document is not available. This call fetches the reason to show the
                         // user.
-                        var docOpenedResult_doc = await CrmManager.DocOpened_doc(Constants.UserProfile.UserCode, itemJSON.CD).ConfigureAwait(false);
-                        DocOpenedDocResult dataResult3 = docOpenedResult_doc;
+                        DocOpenedDocResult docOpenedDocResult = await CrmManager.DocOpened_doc(Constants.UserProfile.UserCode, itemJSON.CD).ConfigureAwait(false);
 
-                        if (dataResult3 is { no_conexion: false, clientes: { Count: > 0 } })
+                        if (docOpenedDocResult is { no_conexion: false, clientes: { Count: > 0 } })
                         {
                             Device.BeginInvokeOnMainThread(async () =>
                             {
                                 await Application.Current.MainPage.DisplayAlert(
                                     BaseTextResources.Caption_ErrorREST,
-                                    string.Format(dataResult3.clientes.FirstOrDefault().MsnMensaje.Replace(BaseTextResources.Caption_ErrorREST, ""), itemJSON.CD),
+                                    string.Format(docOpenedDocResult.clientes.FirstOrDefault().MsnMensaje.Replace(BaseTextResources.Caption_ErrorREST, ""), itemJSON.CD),
                                     BaseTextResources.Accept);
                             });
                         }
@@ -393,11 +391,11 @@ namespace CRM.ViewModels
 
                             if (_lineId != 0)
                             {
-                                DBLine dataResult2 = await App.Database.GetCustomerLineAsync(_lineId);
+                                DBLine line = await App.Database.GetCustomerLineAsync(_lineId);
 
-                                if (dataResult2 != null)
+                                if (line != null)
                                 {
-                                    Line = $"{dataResult2.Name}";
+                                    Line = $"{line.Name}";
                                 }
                             }
 
@@ -629,20 +627,20 @@ namespace CRM.ViewModels
             try
             {
                 IsBusy = true;
-                bool NotTested = true;
+                bool canSave = true;
                 string lenguaje = await SystemPreferences.TwoLetterISOLanguageName;
 
                 // Obtener los damos de la Seleccion del Cliente
-                DBClient dataResult1 = await App.Database.GetCustomerAsync(_clientId);
+                DBClient client = await App.Database.GetCustomerAsync(_clientId);
                 // With no line id selected, the line lookup is skipped and lineId becomes 0.
-                DBLine dataResult2 = (_lineId is 0 ? null : await App.Database.GetCustomerLineAsync(_lineId));
-                DBVendor dataResult3 = await App.Database.GetPersonAsync(CrmManager.PersonIdFromClient(_clientId));
+                DBLine line = (_lineId is 0 ? null : await App.Database.GetCustomerLineAsync(_lineId));
+                DBVendor person = await App.Database.GetPersonAsync(CrmManager.PersonIdFromClient(_clientId));
 
                 // Both missing records are logged separately. No alert is shown, and the page
                 // stays open with IsBusy cleared.
-                if (dataResult1 == null || dataResult3 == null)
+                if (client == null || person == null)
                 {
-                    if (dataResult1 == null)
+                    if (client == null)
                     {
                         DBLog dBLog = new()
                         {
@@ -655,7 +653,7 @@ namespace CRM.ViewModels
                         _ = await App.Database.SaveLogAsync(dBLog).ConfigureAwait(false);
                     }
 
-                    if (dataResult3 == null)
+                    if (person == null)
                     {
                         DBLog dBLog = new()
                         {
@@ -668,18 +666,18 @@ namespace CRM.ViewModels
                         _ = await App.Database.SaveLogAsync(dBLog).ConfigureAwait(false);
                     }
 
-                    NotTested = false;
+                    canSave = false;
                     IsBusy = false;
                 }
                 else
                 {
                     bool isLocal = false;
-                    bool isProspect = dataResult1.Prospect;
+                    bool isProspect = client.Prospect;
                     string memberId = Constants.UserProfile.UserCode;
                     string supervisorId = Constants.UserProfile.SuperiorCode;
-                    int lineId = dataResult2?.Id ?? 0;
-                    int operationId = dataResult3.Id;
-                    int clientId = (int)dataResult1.Id;
+                    int lineId = line?.Id ?? 0;
+                    int operationId = person.Id;
+                    int clientId = (int)client.Id;
 
                     // A Division that is missing, non-numeric or "0" falls back to the customer's
                     // division.
@@ -687,7 +685,7 @@ namespace CRM.ViewModels
 
                     if (divisionId == 0)
                     {
-                        divisionId = dataResult1.DivisionId;
+                        divisionId = client.DivisionId;
                     }
 
                     bool userIsAdmin = await CrmManager.UserIsAdmin();
@@ -704,14 +702,14 @@ namespace CRM.ViewModels
                     int reminderTimeHour = -1;
                     int reminderTimeMin = -1;
                     int reminderId = 0;
-                    string name = $"{Constants.UserProfile.UserCode} {dataResult1.Name}";
+                    string name = $"{Constants.UserProfile.UserCode} {client.Name}";
 
                     DBActivity dataResult = await CrmManager.ActivityProperties();
 
                     string activity = dataResult.Description;
                     int activityId = dataResult.Id;
                     int activityTypeId = dataResult.TypeId;
-                    int activityTypeTaskId = (int)dataResult3.Typetask;
+                    int activityTypeTaskId = (int)person.Typetask;
 
                     // The close date is always today at save time, whatever was shown before.
                     CloseDateFormat = DateTime.Now.ToString("dd/MM/yyyy");
@@ -748,12 +746,12 @@ namespace CRM.ViewModels
                             await Application.Current.MainPage.Navigation.PopAsync();
 
                             // Stops the save; the page has already been popped.
-                            NotTested = false;
+                            canSave = false;
                         }
                     }
 
                     // Reached only when a report number exists or the service reply is usable.
-                    if (NotTested)
+                    if (canSave)
                     {
                         SPResult results = await CrmManager.SaveOpportunity(
                             _localId,

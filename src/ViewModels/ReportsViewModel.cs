@@ -40,8 +40,8 @@ namespace CRM.ViewModels
             ReportFilterViewModel reportFilterViewModel = new ReportFilterViewModel((ReportFilterPage)Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault(),
                                             "SALESREPORTPAGE", new DBVendorRepository().Search(null).ToList(), new DBRegionRepository().Search(null).ToList(), new DBMarketRepository().Search(null).ToList());
 
-            ReportFilterPage sdd = new ReportFilterPage(reportFilterViewModel);
-            await Application.Current.MainPage.Navigation.PushModalAsync(sdd);
+            ReportFilterPage filterPage = new ReportFilterPage(reportFilterViewModel);
+            await Application.Current.MainPage.Navigation.PushModalAsync(filterPage);
         }
         /// <summary>
         /// The wallet filter gets no vendor list because its report has no vendor selection.
@@ -51,8 +51,8 @@ namespace CRM.ViewModels
             ReportFilterWalletViewModel reportFilterViewModel = new ReportFilterWalletViewModel((ReportFilterWalletPage)Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault(),
                                             "WALLETPAGE", new DBRegionRepository().Search(null).ToList(), new DBMarketRepository().Search(null).ToList());
 
-            ReportFilterWalletPage sdd = new ReportFilterWalletPage(reportFilterViewModel);
-            await Application.Current.MainPage.Navigation.PushModalAsync(sdd);
+            ReportFilterWalletPage filterPage = new ReportFilterWalletPage(reportFilterViewModel);
+            await Application.Current.MainPage.Navigation.PushModalAsync(filterPage);
         }
         /// <summary>
         /// This tab name is not matched in ExecuteFilterCommand, so it opens the summary report
@@ -63,8 +63,8 @@ namespace CRM.ViewModels
             ReportFilterViewModel reportFilterViewModel = new ReportFilterViewModel((ReportFilterPage)Application.Current.MainPage.Navigation.NavigationStack.LastOrDefault(),
                                             "WALLETREGIONREPORTPAGE", new DBVendorRepository().Search(null).ToList(), new DBRegionRepository().Search(null).ToList(), new DBMarketRepository().Search(null).ToList());
 
-            ReportFilterPage sdd = new ReportFilterPage(reportFilterViewModel);
-            await Application.Current.MainPage.Navigation.PushModalAsync(sdd);
+            ReportFilterPage filterPage = new ReportFilterPage(reportFilterViewModel);
+            await Application.Current.MainPage.Navigation.PushModalAsync(filterPage);
         }
         /// <summary>
         /// "SALESWORKPAGE" is the tab name that ExecuteFilterCommand maps to the sales work report
@@ -77,8 +77,8 @@ namespace CRM.ViewModels
                                                             new DBRegionRepository().Search(null).ToList(),
                                                             new DBMarketRepository().Search(null).ToList());
 
-            ReportFilterPage sdd = new ReportFilterPage(reportFilterViewModel);
-            await Application.Current.MainPage.Navigation.PushModalAsync(sdd);
+            ReportFilterPage filterPage = new ReportFilterPage(reportFilterViewModel);
+            await Application.Current.MainPage.Navigation.PushModalAsync(filterPage);
         }
         public bool VisibleWalletByRegion { get => _visibleWalletByRegion; set => SetProperty(ref _visibleWalletByRegion, value); }
     }

@@ -275,17 +275,17 @@ namespace CRM.ViewModels
                 {
                     // Names are matched exactly. Vendors with a null name were dropped in
                     // LoadVendors, so they can never be picked here.
-                    var iDs = _vendors.Where(x => x.Name == _vendorName).FirstOrDefault();
-                    if (iDs != null)
+                    var vendor = _vendors.Where(x => x.Name == _vendorName).FirstOrDefault();
+                    if (vendor != null)
                     {
                         if (_dataVendors != null)
                         {
-                            SubTitleVendor = $"{GlobalSetting.Instance.DistributorAlias.FirstToUpper()} sale in {_dataVendors.Where(x => x.VendorID == iDs.ID).FirstOrDefault().LastSync.Year} by {_vendorName}";
-                            GoalSaleTitleVendor = $" Sale Goal in {_dataVendors.Where(x => x.VendorID == iDs.ID).FirstOrDefault().LastSync.Year} in {_vendorName}";
+                            SubTitleVendor = $"{GlobalSetting.Instance.DistributorAlias.FirstToUpper()} sale in {_dataVendors.Where(x => x.VendorID == vendor.ID).FirstOrDefault().LastSync.Year} by {_vendorName}";
+                            GoalSaleTitleVendor = $" Sale Goal in {_dataVendors.Where(x => x.VendorID == vendor.ID).FirstOrDefault().LastSync.Year} in {_vendorName}";
                             // Narrows _dataVendors to the picked vendor in place. The narrowed
                             // list stays for later calls until LoadDataByRol assigns DataVendors
                             // again.
-                            _dataVendors = new ObservableCollection<DBSalesYearVendor>(_dataVendors.Where(x => x.VendorID == iDs.ID));
+                            _dataVendors = new ObservableCollection<DBSalesYearVendor>(_dataVendors.Where(x => x.VendorID == vendor.ID));
                         }
                     }
                 }
@@ -309,7 +309,7 @@ namespace CRM.ViewModels
                 // name followed by a dash as the pair's label, and the sales bar has no label.
                 var entrygoal = new MultiBarChartEntry() { Label = $"{month.LastSync.ToString("MMM")}-", TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{ GlobalSetting.Instance.CurrencySymbol}{string.Format("{0:N2}", month.Goal)}", Value = (float)month.Goal, Color = GoalColor };
                 var entrysales = new MultiBarChartEntry() { TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol} {string.Format("{0:N2}", month.Gross)}", Value = (float)month.Gross, Color = SalesColor };
-                var entrypie = new LineEntry() { TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol} {string.Format("{0:N2}", month.Gross)}", Value = (float)month.Gross, Color = SKColor.Parse(SharedEffects.ColorAccent) };
+                var entryLine = new LineEntry() { TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol} {string.Format("{0:N2}", month.Gross)}", Value = (float)month.Gross, Color = SKColor.Parse(SharedEffects.ColorAccent) };
                 entries.Add(entrygoal);
                 entries.Add(entrysales);
                 // Running gross total, e.g. 100 + 200 + 150 + 50 = 500.
@@ -327,7 +327,7 @@ namespace CRM.ViewModels
                     var entryTotal = new LineEntry() { Label = $"TOTAL - {GlobalSetting.Instance.CurrencySymbol}{string.Format("{0:N2}", total)}", TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol}{string.Format("{0:N2}", total)}", Value = (float)total, Color = SKColor.Parse(SharedEffects.ColorAccent).WithAlpha(191) };
                     // The line series holds two points: the last month's gross and the total.
                     entriesLine = new List<LineEntry>()
-                    {entrypie,entryTotal};
+                    {entryLine,entryTotal};
                     _multiBarLineChartVendor = new MultiBarLineChart
                     { Title = $"{GlobalSetting.Instance.DistributorAlias.FirstToUpper()} sale in {_dataVendors.Where(x => x.VendorID == _dataVendors.FirstOrDefault().VendorID).FirstOrDefault().LastSync.Year} of {_dataVendors.Where(x => x.VendorID == _dataVendors.FirstOrDefault().VendorID).FirstOrDefault().VendorName}",
                         LabelTextSizeLine = 30,
@@ -355,14 +355,14 @@ namespace CRM.ViewModels
             {
                 if (_regions != null)
                 {
-                    var iDs = _regions.Where(x => x.Name == _regionName).FirstOrDefault();
-                    if (iDs != null)
+                    var region = _regions.Where(x => x.Name == _regionName).FirstOrDefault();
+                    if (region != null)
                     {
                         if (_dataRegions != null)
                         {
-                            SubTitleRegion = $"{GlobalSetting.Instance.DistributorAlias.FirstToUpper()} sale in {_dataRegions.Where(x => x.RegionID == iDs.ID).FirstOrDefault().LastSync.Year} in {_regionName}";
-                            GoalSaleTitleRegion = $" Sale Goal in {_dataRegions.Where(x => x.RegionID == iDs.ID).FirstOrDefault().LastSync.Year} in {_regionName}";
-                            _dataRegions = new ObservableCollection<DBSalesYearRegion>(_dataRegions.Where(x => x.RegionID == iDs.ID));
+                            SubTitleRegion = $"{GlobalSetting.Instance.DistributorAlias.FirstToUpper()} sale in {_dataRegions.Where(x => x.RegionID == region.ID).FirstOrDefault().LastSync.Year} in {_regionName}";
+                            GoalSaleTitleRegion = $" Sale Goal in {_dataRegions.Where(x => x.RegionID == region.ID).FirstOrDefault().LastSync.Year} in {_regionName}";
+                            _dataRegions = new ObservableCollection<DBSalesYearRegion>(_dataRegions.Where(x => x.RegionID == region.ID));
                         }
                     }
                 }
@@ -383,7 +383,7 @@ namespace CRM.ViewModels
                 GoalColor = AppSettings.Colors.ChartGoalColor;
                 var entrygoal = new MultiBarChartEntry() { Label = $"{month.LastSync.ToString("MMM")}-", TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol}{string.Format("{0:N2}", month.Goal)}", Value = (float)month.Goal, Color = GoalColor };
                 var entrysales = new MultiBarChartEntry() { TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol} {string.Format("{0:N2}", month.Gross)}", Value = (float)month.Gross, Color = SalesColor };
-                var entrypie = new LineEntry() { TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol} {string.Format("{0:N2}", month.Gross)}", Value = (float)month.Gross, Color = SKColor.Parse(SharedEffects.ColorAccent) };
+                var entryLine = new LineEntry() { TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol} {string.Format("{0:N2}", month.Gross)}", Value = (float)month.Gross, Color = SKColor.Parse(SharedEffects.ColorAccent) };
                 entries.Add(entrygoal);
                 entries.Add(entrysales);
                 total = total + month.Gross;
@@ -398,7 +398,7 @@ namespace CRM.ViewModels
                     // Total of the months' gross, shown as the second point of the line series.
                     var entryTotal = new LineEntry() { Label = $"TOTAL - {GlobalSetting.Instance.CurrencySymbol}{string.Format("{0:N2}", total)}", TextColor = SKColor.Parse(SharedEffects.ColorAccent), ValueLabel = $"{GlobalSetting.Instance.CurrencySymbol}{string.Format("{0:N2}", total)}", Value = (float)total, Color = SKColor.Parse(SharedEffects.ColorAccent).WithAlpha(191) };
                     entriesLine = new List<LineEntry>()
-                    {entrypie,entryTotal};
+                    {entryLine,entryTotal};
                     _multiBarLineChartRegion = new MultiBarLineChart
                     {
                         Title = $"{GlobalSetting.Instance.DistributorAlias.FirstToUpper()} sale in {_dataRegions.Where(x => x.RegionID == _dataRegions.FirstOrDefault().RegionID).FirstOrDefault().LastSync.Year} of {_dataRegions.Where(x => x.RegionID == _dataRegions.FirstOrDefault().RegionID).FirstOrDefault().RegionName}",
@@ -427,16 +427,16 @@ namespace CRM.ViewModels
             {
                 if (_markets != null)
                 {
-                    var iDs = _markets.Where(x => x.Name == _marketName).FirstOrDefault();
-                    if (iDs != null)
+                    var market = _markets.Where(x => x.Name == _marketName).FirstOrDefault();
+                    if (market != null)
                     {
                         if (_dataMarkets != null)
                         {
-                            SubTitleMarket = $"{GlobalSetting.Instance.DistributorAlias.FirstToUpper()} sale in {_dataMarkets.Where(x => x.MarketID == iDs.ID).FirstOrDefault().LastSync.Year} in {_marketName}";
-                            GoalSaleTitleMarket = $" Sale Goal in {_dataMarkets.Where(x => x.MarketID == iDs.ID).FirstOrDefault().LastSync.Year} in {_marketName}";
+                            SubTitleMarket = $"{GlobalSetting.Instance.DistributorAlias.FirstToUpper()} sale in {_dataMarkets.Where(x => x.MarketID == market.ID).FirstOrDefault().LastSync.Year} in {_marketName}";
+                            GoalSaleTitleMarket = $" Sale Goal in {_dataMarkets.Where(x => x.MarketID == market.ID).FirstOrDefault().LastSync.Year} in {_marketName}";
                             // Narrows _dataMarkets to the picked market in place, in the same way
                             // as the vendor and region lists.
-                            _dataMarkets = new ObservableCollection<DBSalesYearMarket>(_dataMarkets.Where(x => x.MarketID == iDs.ID));
+                            _dataMarkets = new ObservableCollection<DBSalesYearMarket>(_dataMarkets.Where(x => x.MarketID == market.ID));
                         }
                     }
                 }

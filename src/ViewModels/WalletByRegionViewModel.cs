@@ -58,13 +58,13 @@ namespace CRM.ViewModels
             // refresh or tab work, and does not change at once.
             MessagingCenter.Subscribe<FilterPopupViewModel, object>(this, "ItemSelected", (obj, item) =>
             {
-                var actualCategory = obj as FilterPopupViewModel;
-                if (actualCategory != null && actualCategory.ConfigFilter != null)
+                var popup = obj as FilterPopupViewModel;
+                if (popup != null && popup.ConfigFilter != null)
                 {
-                    if (actualCategory.ConfigFilter.ContainsKey(nameof(DBWallet.RegionId)))
-                        regionId = actualCategory.ConfigFilter[nameof(DBWallet.RegionId)];
-                    if (actualCategory.ConfigFilter.ContainsKey(nameof(DBWallet.MarketId)))
-                        marketId = actualCategory.ConfigFilter[nameof(DBWallet.MarketId)];
+                    if (popup.ConfigFilter.ContainsKey(nameof(DBWallet.RegionId)))
+                        regionId = popup.ConfigFilter[nameof(DBWallet.RegionId)];
+                    if (popup.ConfigFilter.ContainsKey(nameof(DBWallet.MarketId)))
+                        marketId = popup.ConfigFilter[nameof(DBWallet.MarketId)];
                 }
             });
             selectedTab = "REGION";
@@ -74,15 +74,15 @@ namespace CRM.ViewModels
             // already present are kept as they are.
             MessagingCenter.Subscribe<SelectMarketsViewModel>(this, "MarketsUpdated", (obj) =>
             {
-                var actualCategory = obj as SelectMarketsViewModel;
-                if (actualCategory != null && actualCategory.Markets != null)
+                var marketSelection = obj as SelectMarketsViewModel;
+                if (marketSelection != null && marketSelection.Markets != null)
                 {
 
-                    if (actualCategory.Markets != null)
+                    if (marketSelection.Markets != null)
                     {
                         if (_markets == null)
                             Markets = new List<DBMarket>();
-                            foreach (var item in actualCategory.Markets)
+                            foreach (var item in marketSelection.Markets)
                             {
                                 // The Id check keeps duplicates out. For example, a list holding
                                 // Ids 1 and 2 that receives 2 and 3 ends up with 1, 2 and 3.
@@ -97,14 +97,14 @@ namespace CRM.ViewModels
             // Regions sent by the selection page are merged by Id in the same way as markets.
             MessagingCenter.Subscribe<SelectRegionsViewModel>(this, "RegionsUpdated", (obj) =>
             {
-                var actualCategory = obj as SelectRegionsViewModel;
-                if (actualCategory != null && actualCategory.Regions != null)
+                var regionSelection = obj as SelectRegionsViewModel;
+                if (regionSelection != null && regionSelection.Regions != null)
                 {
-                    if (actualCategory.Regions != null)
+                    if (regionSelection.Regions != null)
                     {
                         if (_regions == null)
                             Regions = new List<DBRegion>();
-                        foreach (var item in actualCategory.Regions)
+                        foreach (var item in regionSelection.Regions)
                         {
                             if (_regions.Where(x => x.Id == item.Id).FirstOrDefault() == null)
                                 _regions.Add(item);
@@ -200,7 +200,7 @@ namespace CRM.ViewModels
             switch (_tabs.IndexOf(selectedTab))
             {
                 case 0:
-                    resultDelq = _dataRegion.GroupBy(n => new { n.RegionName }).Select((c, regionid) => new DBWallet() { RegionName = c.Key.RegionName, Regulli = c.Sum(s => s.Regulli), Monitorim = c.Sum(s => s.Monitorim), FWL = c.Sum(s => s.FWL), SLWO = c.Sum(s => s.SLWO) }).ToList();
+                    resultDelq = _dataRegion.GroupBy(n => new { n.RegionName }).Select(c => new DBWallet() { RegionName = c.Key.RegionName, Regulli = c.Sum(s => s.Regulli), Monitorim = c.Sum(s => s.Monitorim), FWL = c.Sum(s => s.FWL), SLWO = c.Sum(s => s.SLWO) }).ToList();
                     resultFWL = _dataRegion.GroupBy(n => new { n.RegionName }).Select(c => new DBWallet() { RegionName = c.Key.RegionName, Regulli = c.Sum(s => s.Regulli), Monitorim = c.Sum(s => s.Monitorim), FWL = c.Sum(s => s.FWL), SLWO = c.Sum(s => s.SLWO) }).ToList();
                     resultSLWO = _dataRegion.GroupBy(n => new { n.RegionName }).Select(c => new DBWallet() { RegionName = c.Key.RegionName, Regulli = c.Sum(s => s.Regulli), Monitorim = c.Sum(s => s.Monitorim), FWL = c.Sum(s => s.FWL), SLWO = c.Sum(s => s.SLWO) }).OrderBy(x => x.RegionName).ToList();
                     break;
@@ -429,14 +429,14 @@ namespace CRM.ViewModels
 
                     // The header is read by region id on the region tab and by market id on any
                     // other tab.
-                    var walletHeaderid = selectedTab == "REGION" ? regionId : marketId;
-                    var walletHeader = CRM.Logic.Client.GetItem<DBWalletHeader>(walletHeaderid, true);
+                    var walletHeaderId = selectedTab == "REGION" ? regionId : marketId;
+                    var walletHeader = CRM.Logic.Client.GetItem<DBWalletHeader>(walletHeaderId, true);
                     // If the cached header file exists, the sync text shows the hours since it was
                     // written. Otherwise it falls back to the raw timestamp.
-                    if (System.IO.File.Exists(CRM.Logic.Client.GetDataFileLocalPath<DBWalletHeader>(CRM.Logic.Client.GetOrRefreshItemUrl<DBWalletHeader>(walletHeaderid), walletHeaderid.ToString())))
-                        LastSync = Core.Logic.Labels.UpdatedOnLabel + CRM.Logic.Client.UpdateHoursPassed(System.IO.File.GetLastWriteTimeUtc(CRM.Logic.Client.GetDataFileLocalPath<DBWalletHeader>(CRM.Logic.Client.GetOrRefreshItemUrl<DBWalletHeader>(walletHeaderid), walletHeaderid.ToString()))) + " " + Core.Logic.Labels.AgoLabel;
+                    if (System.IO.File.Exists(CRM.Logic.Client.GetDataFileLocalPath<DBWalletHeader>(CRM.Logic.Client.GetOrRefreshItemUrl<DBWalletHeader>(walletHeaderId), walletHeaderId.ToString())))
+                        LastSync = Core.Logic.Labels.UpdatedOnLabel + CRM.Logic.Client.UpdateHoursPassed(System.IO.File.GetLastWriteTimeUtc(CRM.Logic.Client.GetDataFileLocalPath<DBWalletHeader>(CRM.Logic.Client.GetOrRefreshItemUrl<DBWalletHeader>(walletHeaderId), walletHeaderId.ToString()))) + " " + Core.Logic.Labels.AgoLabel;
                     else
-                        LastSync = Core.Logic.Labels.UpdatedOnLabel + System.IO.File.GetLastWriteTimeUtc(CRM.Logic.Client.GetDataFileLocalPath<DBWalletHeader>(CRM.Logic.Client.GetOrRefreshItemUrl<DBWalletHeader>(walletHeaderid), walletHeaderid.ToString())) + " " + Core.Logic.Labels.AgoLabel;
+                        LastSync = Core.Logic.Labels.UpdatedOnLabel + System.IO.File.GetLastWriteTimeUtc(CRM.Logic.Client.GetDataFileLocalPath<DBWalletHeader>(CRM.Logic.Client.GetOrRefreshItemUrl<DBWalletHeader>(walletHeaderId), walletHeaderId.ToString())) + " " + Core.Logic.Labels.AgoLabel;
 
                     // The header's DataCreation field, when set, takes priority over the file
                     // time.

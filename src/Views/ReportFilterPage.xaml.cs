@@ -52,11 +52,11 @@ namespace CRM.Views
                 case 2:
                     foreach (var item in regions)
                     {
-                        regularPicker.Items.Add(item.NAME);
+                        regionPicker.Items.Add(item.NAME);
                     }
 
-                    if (regularPicker.Items.Count > 0)
-                        regularPicker.SelectedIndex = Settings.DefaultRegion;
+                    if (regionPicker.Items.Count > 0)
+                        regionPicker.SelectedIndex = Settings.DefaultRegion;
 
                     if (markets != null)
                     {
@@ -81,11 +81,11 @@ namespace CRM.Views
                 case 4:
                     foreach (var item in regions)
                     {
-                        regularPicker.Items.Add(item.NAME);
+                        regionPicker.Items.Add(item.NAME);
                     }
 
-                    if (regularPicker.Items.Count > 0)
-                        regularPicker.SelectedIndex = Settings.DefaultRegion;
+                    if (regionPicker.Items.Count > 0)
+                        regionPicker.SelectedIndex = Settings.DefaultRegion;
 
                     if (markets != null)
                     {

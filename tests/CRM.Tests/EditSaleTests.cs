@@ -67,8 +67,8 @@ namespace CRM.Tests
         public void ClosingASaleAsWonSavesItOnTheServerAndOpensItsClosing()
         {
             var phone = FirstProspect();
-            var server = (JObject)Start.Server.Data["saleWorks"].First(s => (string)s["RecordNum"] == "0000101");
-            var before = server.DeepClone();
+            var row = (JObject)Start.Server.Data["saleWorks"].First(s => (string)s["RecordNum"] == "0000101");
+            var before = row.DeepClone();
             try
             {
                 phone.Send("pick " + phone.Find("picker [Status]") + " 0");
@@ -78,13 +78,13 @@ namespace CRM.Tests
 
                 Assert.Contains("== CloseSalesPage", screen);
                 Assert.Contains(".1: Constructora del Valle | ", screen);
-                Assert.Equal(1, (int)server["CloseStatusId"]);
-                Assert.Equal(2, (int)server["GainReasonId"]);
+                Assert.Equal(1, (int)row["CloseStatusId"]);
+                Assert.Equal(2, (int)row["GainReasonId"]);
                 Assert.Equal(5, Db.Table<DBSaleChange>().Single().StageId);
             }
             finally
             {
-                server.Replace(before);
+                row.Replace(before);
             }
         }
 
@@ -92,8 +92,8 @@ namespace CRM.Tests
         public void AChangeSavedWithTheServiceAwayOutlastsTheNextDownloadAndGoesWithTheNextSync()
         {
             var phone = FirstProspect();
-            var server = (JObject)Start.Server.Data["saleWorks"].First(s => (string)s["RecordNum"] == "0000101");
-            var before = server.DeepClone();
+            var row = (JObject)Start.Server.Data["saleWorks"].First(s => (string)s["RecordNum"] == "0000101");
+            var before = row.DeepClone();
             var service = System.Environment.GetEnvironmentVariable("CRM_SERVICE_URL");
             try
             {
@@ -107,12 +107,12 @@ namespace CRM.Tests
                 Assert.Contains("entry [Volume]: 999", phone.TapRow("Constructora del Valle"));
                 phone.Send("back");
                 phone.Tap("toolbar: Sync");
-                Assert.Equal(999, (int)server["Volumn"]);
+                Assert.Equal(999, (int)row["Volumn"]);
             }
             finally
             {
                 System.Environment.SetEnvironmentVariable("CRM_SERVICE_URL", service);
-                server.Replace(before);
+                row.Replace(before);
             }
         }
 

@@ -110,7 +110,7 @@ namespace CRM.Tests
         public void TheScreenHeightGivesTheChartSize()
         {
             Start.Phone(out _);
-            var phone = Device.Info;
+            var savedInfo = Device.Info;
             try
             {
                 foreach (var (height, size) in new[] { (900, (300, 500)), (640, (200, 400)), (500, (150, 300)) })
@@ -123,7 +123,7 @@ namespace CRM.Tests
             }
             finally
             {
-                Device.Info = phone;
+                Device.Info = savedInfo;
             }
         }
     }

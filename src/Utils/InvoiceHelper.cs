@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace CRM.Utils
 {
-    public static class __StaticMethods
+    public static class InvoiceHelper
     {
         /// <summary>
         /// The customer an invoice is made out to: the client's name, or its code when the client
@@ -11,7 +11,7 @@ namespace CRM.Utils
         /// </summary>
         public static string ObtenerClienteFactura(string megaId)
         {
-            return SqlService.GetClientById2(megaId).FirstOrDefault()?.NAME ?? megaId;
+            return SqlService.GetClientById(megaId).FirstOrDefault()?.NAME ?? megaId;
         }
     }
 }
