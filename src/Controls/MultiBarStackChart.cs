@@ -148,7 +148,7 @@ namespace CRM.Controls
                 foreach (var item in multiBarEntries)
                     foreach (var point in item)
                         if (!string.IsNullOrEmpty(point.Label))
-                            labelHeight = (float)Utils.MeasureText(point.Label, LabelTextSize).Height;
+                            labelHeight = Utils.MeasureText(point.Label, LabelTextSize).Height;
                 AxisXMargin = (int)(HeaderTextSize - labelHeight) + 20;
 
             }
@@ -311,7 +311,7 @@ namespace CRM.Controls
                     // A negative height extends the bar upward from the top of the bar below it
                     // in the slot (YOrigin for the first series). Example: value 50 with max 200
                     // and an area height of 200 gives -50.
-                    barHeight = -(float)(itemSize.Height * (b.value / multilineMax));
+                    barHeight = -(itemSize.Height * (b.value / multilineMax));
                     float bottom = i > 0 && Ypoints[i - 1].TryGetValue(j, out var below) ? below : YOrigin;
 
                     // The colour is chosen by series i, cycling through seven paints.

@@ -90,16 +90,16 @@ namespace CRM.Services
         {
             try
             {
-                var res = db.DeleteAll<DBVendor>();
-                res = db.DeleteAll<DBProyect>();
-                res = db.DeleteAll<DBFamily>();
-                res = db.DeleteAll<DBRegion>();
-                res = db.DeleteAll<DBMarket>();
-                res = db.DeleteAll<DBContact>();
-                res = db.DeleteAll<DBCloseStatus>();
-                res = db.DeleteAll<DBLine>();
-                res = db.DeleteAll<DBClient>();
-                res = db.DeleteAll<DBClientType>();
+                db.DeleteAll<DBVendor>();
+                db.DeleteAll<DBProyect>();
+                db.DeleteAll<DBFamily>();
+                db.DeleteAll<DBRegion>();
+                db.DeleteAll<DBMarket>();
+                db.DeleteAll<DBContact>();
+                db.DeleteAll<DBCloseStatus>();
+                db.DeleteAll<DBLine>();
+                db.DeleteAll<DBClient>();
+                db.DeleteAll<DBClientType>();
             }
             catch (Exception ex)
             {

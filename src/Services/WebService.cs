@@ -791,9 +791,7 @@ namespace CRM.Services
             {
                 var content = await client.GetStringAsync(url);
 
-                WSVendorSale vendorSale = JsonConvert.DeserializeObject<WSVendorSale>(content);
-
-                return vendorSale;
+                return JsonConvert.DeserializeObject<WSVendorSale>(content);
             }
         }
 
@@ -923,9 +921,7 @@ namespace CRM.Services
                 var response = await client.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json"));
                 var content = await response.Content.ReadAsStringAsync();
 
-                List<CommentUpdateResult> results = JsonConvert.DeserializeObject<List<CommentUpdateResult>>(content);
-
-                return results;
+                return JsonConvert.DeserializeObject<List<CommentUpdateResult>>(content);
             }
         }
 
@@ -1075,9 +1071,7 @@ namespace CRM.Services
                 var response = await client.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json"));
                 var content = await response.Content.ReadAsStringAsync();
 
-                List<SaleWorkUpdateResult> results = JsonConvert.DeserializeObject<List<SaleWorkUpdateResult>>(content);
-
-                return results;
+                return JsonConvert.DeserializeObject<List<SaleWorkUpdateResult>>(content);
             }
         }
 

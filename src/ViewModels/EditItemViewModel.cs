@@ -100,7 +100,7 @@ namespace CRM.ViewModels
                 // check is skipped and the pending-opportunity message is used as the result. The
                 // comparison on the next line tells the two outcomes apart by that exact
                 // translated text.
-                string result = _clientId != client.Id ? result = await MainService.CustomerService.GetValidClientAsync(itemId, _clientwithBlacklist) : $"{itemId} {TongueExtensions.Translate("Con_este_cliente_tienes_vinculado_oportunidad_pendiente")}";
+                string result = _clientId != client.Id ? await MainService.CustomerService.GetValidClientAsync(itemId, _clientwithBlacklist) : $"{itemId} {TongueExtensions.Translate("Con_este_cliente_tienes_vinculado_oportunidad_pendiente")}";
 
                 // Any result except the pending-opportunity message counts as a valid client, so
                 // the translated text has to match the string built above exactly.

@@ -269,9 +269,9 @@ namespace CRM.ViewModels
                             // Only the first volume entry is used.
                             DocOpenedVolumeResult.VolumenesResult volume = docOpenedVolumeResult.volumenes.FirstOrDefault();
 
-                            volumeId = (int)volume.troVolumeId;
-                            fabricTypeId = (int)volume.woTypeId;
-                            weightClassId = (int)volume.weightId;
+                            volumeId = volume.troVolumeId;
+                            fabricTypeId = volume.woTypeId;
+                            weightClassId = volume.weightId;
                         }
 
                         // ********************************************************************************************
@@ -406,9 +406,9 @@ namespace CRM.ViewModels
                             // keeps the currency id.
                             if (dataResult is { Currency: > 0 })
                             {
-                                SaleOrder = (int)dataResult.Currency;
+                                SaleOrder = dataResult.Currency;
 
-                                DBCurrency currency = await App.Database.GetCurrencyAsync((int)dataResult.Currency);
+                                DBCurrency currency = await App.Database.GetCurrencyAsync(dataResult.Currency);
 
                                 if (currency != null)
                                 {
@@ -422,7 +422,7 @@ namespace CRM.ViewModels
 
                                         if (currency2 != null)
                                         {
-                                            DBExchangeRate currencyExchange = await App.Database.GetCurrencyExchangeAsync((int)dataResult.Currency, currency2.Id);
+                                            DBExchangeRate currencyExchange = await App.Database.GetCurrencyExchangeAsync(dataResult.Currency, currency2.Id);
 
                                             if (currencyExchange != null && (currencyExchange.StartDate < DateTime.Today || DateTime.Today >= currencyExchange.EndDate))
                                             {
@@ -513,9 +513,9 @@ namespace CRM.ViewModels
 
                             if (dataResult.Currency > 0)
                             {
-                                SaleOrder = (int)dataResult.Currency;
+                                SaleOrder = dataResult.Currency;
 
-                                DBCurrency currency = await App.Database.GetCurrencyAsync((int)dataResult.Currency);
+                                DBCurrency currency = await App.Database.GetCurrencyAsync(dataResult.Currency);
 
                                 if (currency != null)
                                 {
@@ -529,7 +529,7 @@ namespace CRM.ViewModels
 
                                         if (currency2 != null)
                                         {
-                                            DBExchangeRate currencyExchange = await App.Database.GetCurrencyExchangeAsync((int)dataResult.Currency, currency2.Id);
+                                            DBExchangeRate currencyExchange = await App.Database.GetCurrencyExchangeAsync(dataResult.Currency, currency2.Id);
 
                                             if (currencyExchange != null && (currencyExchange.StartDate < DateTime.Today || DateTime.Today >= currencyExchange.EndDate))
                                             {
@@ -677,7 +677,7 @@ namespace CRM.ViewModels
                     string supervisorId = Constants.UserProfile.SuperiorCode;
                     int lineId = line?.Id ?? 0;
                     int operationId = person.Id;
-                    int clientId = (int)client.Id;
+                    int clientId = client.Id;
 
                     // A Division that is missing, non-numeric or "0" falls back to the customer's
                     // division.
@@ -709,7 +709,7 @@ namespace CRM.ViewModels
                     string activity = dataResult.Description;
                     int activityId = dataResult.Id;
                     int activityTypeId = dataResult.TypeId;
-                    int activityTypeTaskId = (int)person.Typetask;
+                    int activityTypeTaskId = person.Typetask;
 
                     // The close date is always today at save time, whatever was shown before.
                     CloseDateFormat = DateTime.Now.ToString("dd/MM/yyyy");

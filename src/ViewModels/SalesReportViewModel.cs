@@ -179,7 +179,7 @@ namespace CRM.ViewModels
         {
             if (refresh)
             {
-                int value = await LoadData();
+                await LoadData();
             }
             // For an Accountant, itemId is a distributor ID. Last-sync texts are only updated on
             // refresh, and charts only when refreshByTab is set.
@@ -203,15 +203,15 @@ namespace CRM.ViewModels
                     // RefreshTab alone.
                     if (selectedTab != null)
                     {
-                        if (selectedTab.ToString() == _tabs[0])
+                        if (selectedTab == _tabs[0])
                         {
                             CreateChartClient();
                         }
-                        else if (selectedTab.ToString() == _tabs[1])
+                        else if (selectedTab == _tabs[1])
                         {
                             CreateChartVendor();
                         }
-                        else if (selectedTab.ToString() == _tabs[2])
+                        else if (selectedTab == _tabs[2])
                         {
                             CreateChartRegion();
                         }

@@ -110,7 +110,7 @@ namespace CRM.ViewModels
                 // query string, so spaces or '&' in the name cannot break the URI.
                 var ret_page = new Dictionary<string, object>
                 {
-                    [nameof(EditClientViewModel.FullName)] = ((DBClient)client).ClientName
+                    [nameof(EditClientViewModel.FullName)] = client.ClientName
                 };
 
                 await Shell.Current.Navigation.PopAsync();
@@ -193,9 +193,7 @@ namespace CRM.ViewModels
                 
                 // The full client list is cached in _allclients so that each keystroke filters
                 // locally without another store query.
-                var itemsall = await DataStore.GetClientsAsync(1, true);
-
-                _allclients = new List<DBClient>(itemsall);
+                _allclients = new List<DBClient>(await DataStore.GetClientsAsync(1, true));
                 UpdateClientList();
 
             }

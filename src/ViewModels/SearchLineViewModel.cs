@@ -88,7 +88,7 @@ namespace CRM.ViewModels
                 // The phone number travels as a navigation parameter object, not in the URI query.
                 var ret_page = new Dictionary<string, object>
                 {
-                    [nameof(EditLineViewModel.PhoneNumber)] = ((DBLine)line).PhoneNumber
+                    [nameof(EditLineViewModel.PhoneNumber)] = line.PhoneNumber
                 };
 
                 await Shell.Current.Navigation.PopAsync();
@@ -126,12 +126,8 @@ namespace CRM.ViewModels
             {
                 _lines.Clear();
 
-                IEnumerable<DBLine> itemsall;
-
                 // With idClient 0, the default, lines for every client are loaded.
-                itemsall = await DataStore.GetLinesAsync(true, idClient);
-
-                _allLines = new List<DBLine>(itemsall);
+                _allLines = new List<DBLine>(await DataStore.GetLinesAsync(true, idClient));
 
                 UpdateLineList();
 

@@ -443,7 +443,7 @@ namespace Phone
                     return;
                 case Picker p:
                     var items = p.Items.Cast<object>().ToList();
-                    if (items.Count == 0 && p.ItemsSource != null) items = p.ItemsSource.Cast<object>().Select(x => (object)p.ItemDisplayBinding == null ? x : Display(p, x)).ToList();
+                    if (items.Count == 0 && p.ItemsSource != null) items = p.ItemsSource.Cast<object>().Select(x => p.ItemDisplayBinding == null ? x : Display(p, x)).ToList();
                     Line(sb, p, $"picker{Hint(p.Title)}: {(p.SelectedIndex >= 0 && p.SelectedIndex < items.Count ? items[p.SelectedIndex] : "-")}  " +
                         string.Join(" ", items.Take(30).Select((x, i) => $"({i}) {x}")) + (items.Count > 30 ? $" ... {items.Count} in all" : ""));
                     return;

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using CRM.Controls;
 using CRM.ViewModels;
-using Microcharts;
 using Microcharts.Forms;
 using Newtonsoft.Json.Linq;
 using Phone;
@@ -48,7 +47,7 @@ namespace CRM.Tests
             var page = (ContentPage)Shell.Current.CurrentPage;
             var chart = (MultiBarLineChart)page.FindByName<ChartView>(user == "diego" ? "chartVendorView" : user == "gabi" ? "chartMarketView" : "chartRegionView").Chart;
             Assert.Equal(new[] { Months, Months, Months }, chart.Series.Select(s => s.Entries.Count));
-            Assert.Equal(3, ((PieChart)((SalesWorkReportViewModel)page.BindingContext).PieChart).Entries.Count());
+            Assert.Equal(3, ((SalesWorkReportViewModel)page.BindingContext).PieChart.Entries.Count());
         }
 
         [Fact]
