@@ -135,7 +135,7 @@ namespace CRM.Models
         /// offline; whether the dashboard and the opportunities must be read again.
         /// </summary>
         private const string DefaultCloseReasonKey = "DefaultCloseReason";
-        private static readonly string DefaultCloseReasonDefault = "3";
+        private static readonly string DefaultCloseReasonDefault = Dal.Constants.ReasonEvaluation.ToString();
         private const string DefaultLastParticipationReasonKey = "DefaultLastParticipationReason";
         private static readonly string DefaultLastParticipationReasonDefault = string.Empty;
         private const string LastAvailableExecutionKey = "LastAvailableExecution";

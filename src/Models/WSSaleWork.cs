@@ -233,9 +233,9 @@ namespace CRM.Models
         public string RecordNumFormat { get { return RecordNum.ToTitleListSeg(); } }
         [Ignore]
         public string StatusImage { get {
-                // Status 1 shows the ready icon, 0 the closed icon; null or any other value falls
-                // through to the in-progress icon.
-                if (CloseStatusId == 1) return "ready.png";
+                // A won sale shows the ready icon, status 0 the closed icon; null or any other
+                // value falls through to the in-progress icon.
+                if (CloseStatusId == AppConstants.SaleStatus.CERRADA_GANADO) return "ready.png";
                 if (CloseStatusId == 0) return "closed.png";
                 return "tics.png";
             } }

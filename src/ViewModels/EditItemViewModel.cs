@@ -355,7 +355,7 @@ namespace CRM.ViewModels
             DBCloseStatus closeStatusSelected = (DBCloseStatus)sender;
             var index = CloseStatuses.FindIndex(i => i.Id == closeStatusSelected.Id);
             // Only the second entry in the list asks for a free-text explanation.
-            if (index == 1)
+            if (index == (int)CloseStatus.CERRADO_NO_GANADO)
             {
                 this._addSpecify = true;
                 OnPropertyChanged(nameof(AddSpecify));
