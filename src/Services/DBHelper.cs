@@ -674,8 +674,7 @@ namespace CRM.Services
         {
             try
             {
-                // InsertAll rather than InsertOrReplaceAll, so families must be cleared first or a
-                // duplicate key throws and the batch fails.
+                // A family already stored with the same (unique) Id is replaced, not added twice.
                 db.InsertOrReplaceAll(families);
             }
             catch (Exception ex)
@@ -689,8 +688,7 @@ namespace CRM.Services
         {
             try
             {
-                // Like families, weights are inserted without replace and need ClearFamilyWeights
-                // to run first.
+                // Like families, a weight already stored is replaced.
                 db.InsertOrReplaceAll(families);
             }
             catch (Exception ex)
