@@ -418,11 +418,11 @@ namespace CRM.ViewModels
                                     }
                                     else
                                     {
-                                        DBCurrency currency2 = await App.Database.GetCurrency_USDAsync();
+                                        DBCurrency usdCurrency = await App.Database.GetCurrency_USDAsync();
 
-                                        if (currency2 != null)
+                                        if (usdCurrency != null)
                                         {
-                                            DBExchangeRate currencyExchange = await App.Database.GetCurrencyExchangeAsync(dataResult.Currency, currency2.Id);
+                                            DBExchangeRate currencyExchange = await App.Database.GetCurrencyExchangeAsync(dataResult.Currency, usdCurrency.Id);
 
                                             if (currencyExchange != null && (currencyExchange.StartDate < DateTime.Today || DateTime.Today >= currencyExchange.EndDate))
                                             {
@@ -525,11 +525,11 @@ namespace CRM.ViewModels
                                     }
                                     else
                                     {
-                                        DBCurrency currency2 = await App.Database.GetCurrency_USDAsync();
+                                        DBCurrency usdCurrency = await App.Database.GetCurrency_USDAsync();
 
-                                        if (currency2 != null)
+                                        if (usdCurrency != null)
                                         {
-                                            DBExchangeRate currencyExchange = await App.Database.GetCurrencyExchangeAsync(dataResult.Currency, currency2.Id);
+                                            DBExchangeRate currencyExchange = await App.Database.GetCurrencyExchangeAsync(dataResult.Currency, usdCurrency.Id);
 
                                             if (currencyExchange != null && (currencyExchange.StartDate < DateTime.Today || DateTime.Today >= currencyExchange.EndDate))
                                             {

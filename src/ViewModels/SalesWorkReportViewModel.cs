@@ -370,7 +370,7 @@ namespace CRM.ViewModels
         private void ExecuteRefreshCommand()
         {
             Years = new List<int>();
-            SelectedYear = new int();
+            SelectedYear = 0;
 
             DataVendors = new ObservableCollection<DBSalesWorkYear>();
             DataRegions = new ObservableCollection<DBSalesWorkYear>();
